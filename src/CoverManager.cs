@@ -381,7 +381,7 @@ namespace DorteRia
             chapter.GetComponent<LocalizationText>().color = color;
 
             chapter.SetActive( true );
-            var userEpisode = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.episodeID;
+            var userEpisode = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.lobbyEpisode;
             chapter.GetComponent<LocalizationText>().text = "Chapter " + userEpisode;
             chapter.GetComponent<LocalizationText>().DOFade( 1, 1f );
 

@@ -51,7 +51,7 @@ namespace DorteRia
 
 			// Loads Resources/LevelJson/<gid>; a missing asset logs an error, calls back with null
 			// and returns null.
-			TextAsset textAsset = Resources.Load<TextAsset>( @"LevelJson\" + gid.ToString() );
+			TextAsset textAsset = Resources.Load<TextAsset>( "LevelJson/" + gid.ToString() );
 			if( textAsset )
 			{
                 PacketGameInfo packetInfo = JsonUtility.FromJson<PacketGameInfo>(textAsset.text);

@@ -105,6 +105,8 @@ namespace DorteRia
                 param.state = SceneParamData.State.START;
                 param.levelData = levelData;
                 StartScene(param);
+                // No scene change is pending on a retry, so play is started here.
+                OnSceneReady(param);
             }
             else
             {

@@ -70,7 +70,7 @@ namespace DorteRia
                     // destroyed object; this also counts toward the clear goal.
                     curCell.SlotCarpet = null;
 
-                    IngameManager.Instance.DecreaseClearCondition(null, type, isMatched:true);
+                    IngameManager.Instance.DecreaseClearCondition(null, type, isPoolingObj:true);
                     Destroy(gameObject);
                 }
 

@@ -18,9 +18,13 @@ namespace DorteRia
         #endregion public property
 
         #region monobehaviour
-        /// <summary>
-        /// The verifier must be assigned before Start, or this subscription throws.
-        /// </summary>
+        protected override void DorteRiaAwake()
+        {
+            // Nothing else gives the manager a verifier, so it adds one to its own object when unset.
+            if( internetReachabilityVerifier == null )
+                internetReachabilityVerifier = gameObject.AddComponent<InternetReachabilityVerifier>();
+        }
+
         void Start()
         {
             internetReachabilityVerifier.statusChangedDelegate += NetStatusChanged;

@@ -79,13 +79,12 @@ namespace DorteRia
             targetScale += rateSum;
             SetGauge(targetScale, true);
 
-            // If Facebook is already initialized, the FB step and the later auth and login steps
-            // are not started from here.
+            // If Facebook is already initialized (as on a second pass after Reconnect), startup
+            // goes straight on to the auth step.
             if (FB.IsInitialized)
             {
                 //초기화가 되면 앱 액티베이트.
-                FB.ActivateApp();
-                SingletonForGameObject<AppEventManager>.Instance.init();
+                OnFBInitialize();
             }
             else
             {

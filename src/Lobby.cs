@@ -220,11 +220,11 @@ namespace DorteRia
 		{
 			// The price comes from the current episode's spec and is taken before the buy script
 			// plays.
-			int episodeId = _bsUser.episodeID;
+			int episodeId = _bsUser.lobbyEpisode;
 			int price_ = DataManager.Instance.GetSpecData().furnitureSpecData.GetEpisodeFurniture(episodeId).GetFurniturePrice(currentID_);
 			_bsUser.UpdateForBuyFurniture(price_);
 			trailerHandler.OnConfirmIcon();
-			ScriptManager.Instance.PlayScript(E_ScriptType.BUY_FURNITURE, _bsUser.episodeID, currentID_);
+			ScriptManager.Instance.PlayScript(E_ScriptType.BUY_FURNITURE, _bsUser.lobbyEpisode, currentID_);
 			// The icon stays hidden until the BUY_FURNITURE script ends and OnFinishScript shows
 			// it again.
 			trailerHandler.SetIconVisible(false);
@@ -232,7 +232,7 @@ namespace DorteRia
 		#region Touch BtnEvent
 		public void OnPlayScript()
 		{
-			ScriptManager.Instance.PlayScript(E_ScriptType.EPI_START, _bsUser.episodeID, 0);
+			ScriptManager.Instance.PlayScript(E_ScriptType.EPI_START, _bsUser.lobbyEpisode, 0);
 			trailerHandler.SetIconVisible(false);
 		}
 		#endregion
@@ -274,7 +274,7 @@ namespace DorteRia
                     break;
                 case E_ScriptType.BUY_FURNITURE:
                     trailerHandler.SetIconVisible(true);
-                    int episodeId = _bsUser.episodeID;
+                    int episodeId = _bsUser.lobbyEpisode;
                     int allCnt = DataManager.Instance.GetSpecData().furnitureSpecData.GetEpisodeFurniture(episodeId).totalFurnitureNum;
                     int purCnt = DataManager.Instance.GetUserData().trailerUserData.GetEpisodeTrailer(episodeId).GetOpenedFurnitureNum();
                     // Buying the last piece of furniture starts the episode-complete popup after a
@@ -301,7 +301,7 @@ namespace DorteRia
 
         public void OnEpisodeUpgrade()
         {
-            ScriptManager.Instance.PlayScript(E_ScriptType.EPI_END, _bsUser.episodeID, 0);
+            ScriptManager.Instance.PlayScript(E_ScriptType.EPI_END, _bsUser.lobbyEpisode, 0);
         }
 
         #endregion

@@ -107,7 +107,7 @@ namespace DorteRia
 		public void SetScriptMode(bool isShow_)
 		{
 
-			int nEpisode = _bsUser.episodeID;
+			int nEpisode = _bsUser.lobbyEpisode;
 			// When every furniture piece of the current episode is opened, the letterbox and the
 			// script board appear together with no staggering, and the coin bar and play button
 			// are left as they are.

@@ -44,7 +44,7 @@ namespace DorteRia
             direction = Utils.MirrorSide(direction);
 
             var targetPosition = Board.GetPositionByBoardPos(targetPos);
-            curCell.transform.DOMove(targetPosition, duration);
+            curCell.transform.DOLocalMove(targetPosition, duration);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace DorteRia
         public delegate void DelegateOnFail();
         private delegate void DelegateOnReceive( string strData_, DelegateOnSuccess onSuccess_, DelegateOnFail onFail_ );
         #endregion delegate on receive
-        private const string NETWORK_URL = "https://dev1.server.example/ppr_server/api.php";
+        public static string NETWORK_URL = "http://127.0.0.1:18080/ppr_server/api.php"; // setting: the host points it at the game server
         private const float TIME_DELAY = 0.5f;
         private const int STRING_ID_NETWORK_ERROR = 130000;
         private List<HTTPRequest> _listAvailableRequest = new List<HTTPRequest>();
@@ -62,16 +62,16 @@ namespace DorteRia
         {
             HTTPRequest request = GetHttpRequest( NETWORK_URL );
 
-            // The JSON is read back as a flat string map; each entry becomes one form field, and
-            // null values are left out.
-            Dictionary<string, string> dicData = JsonReader.Deserialize<Dictionary<string, string>>( strData_ );
+            // The JSON is read back as a map; each top-level entry becomes one form field (a nested
+            // struct such as param goes as its JSON text), and null values are left out.
+            Dictionary<string, object> dicData = JsonReader.Deserialize<Dictionary<string, object>>( strData_ );
             var postString = dicData.GetEnumerator();
             while( postString.MoveNext() )
             {
                 if( postString.Current.Value == null )
                     continue;
 
-                request.AddField( postString.Current.Key, postString.Current.Value );
+                request.AddField( postString.Current.Key, postString.Current.Value.ToString() );
             }
 
             request.Send();
@@ -152,8 +152,8 @@ namespace DorteRia
         #endregion local save
         #region request
         /// <summary>
-        /// Reused requests keep the header and POST method set when they were first created; only
-        /// the URI and redirect/download counters are reset.
+        /// Reused requests keep the header and POST method set when they were first created; the
+        /// URI, the form fields and the redirect/download counters are reset.
         /// </summary>
         private HTTPRequest GetHttpRequest( string strURL_ )
         {
@@ -163,6 +163,7 @@ namespace DorteRia
                 request = _listAvailableRequest[ 0 ];
                 _listAvailableRequest.RemoveAt( 0 );
                 request.Uri = new Uri( strURL_ );
+                request.ClearForm();
             }
             else
             {

@@ -119,7 +119,7 @@ namespace DorteRia
         public void ParseData()
         {
             // Needs user data already parsed, so DataManager must parse users before spec.
-            this._targetEpisode = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.episodeID;
+            this._targetEpisode = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.lobbyEpisode;
             ParseEpisode(this._targetEpisode);
         }
 

@@ -62,7 +62,7 @@ namespace DorteRia
                     // held.
                     curCell.isFixed = false;
 
-                    IngameManager.Instance.DecreaseClearCondition(null, type, isMatched: true);
+                    IngameManager.Instance.DecreaseClearCondition(null, type, isPoolingObj: true);
 
 
                     Destroy(gameObject);

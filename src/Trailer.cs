@@ -144,8 +144,8 @@ namespace DorteRia
 			_bsUserData = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData;
 			_currentEpisodeID = _bsUserData.lobbyEpisode;
 
-			EpisodeFurnitureSpecData specData_ = SingletonForGameObject<DataManager>.Instance.GetSpecData().furnitureSpecData;
-			EpisodeFurnitureUserData userData_ = SingletonForGameObject<DataManager>.Instance.GetUserData().trailerUserData;
+			FurnitureSpecData specData_ = SingletonForGameObject<DataManager>.Instance.GetSpecData().furnitureSpecData;
+			TrailerUserData userData_ = SingletonForGameObject<DataManager>.Instance.GetUserData().trailerUserData;
 
 			_efSpecData = specData_.GetEpisodeFurniture(_currentEpisodeID);
 			_efUserData = userData_.GetEpisodeTrailer(_currentEpisodeID);

@@ -146,6 +146,8 @@ namespace DorteRia
 				levelTxt.text = "max";
 		}
 
+		public void Show() { Show(true); }
+
 		public void Show(bool isShow_)
 		{
 			playBtn.gameObject.SetActive(isShow_);

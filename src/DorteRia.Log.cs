@@ -1,0 +1,4 @@
+// Imported by Loader.cs and Lobby.cs; no type of it is used.
+namespace DorteRia.Log
+{
+}

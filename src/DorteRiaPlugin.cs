@@ -1,0 +1,4 @@
+// Imported by ClearCondition.cs and Lobby.cs; no type of it is used.
+namespace DorteRiaPlugin
+{
+}

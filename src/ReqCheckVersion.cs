@@ -1,0 +1,9 @@
+namespace DorteRia
+{
+	[System.Serializable]
+	public struct ReqCheckVersion
+	{
+		public string device_id;
+		public string device;
+	}
+}

@@ -1,0 +1,8 @@
+namespace DorteRia
+{
+	[System.Serializable]
+	public class ResSampleSpec
+	{
+		public string[] option;
+	}
+}

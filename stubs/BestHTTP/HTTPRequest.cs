@@ -1,0 +1,167 @@
+// Stand-in for Best HTTP (BestHTTP.HTTPRequest, HTTPResponse, HTTPMethods, HTTPRequestStates), handed on to
+// System.Net.Http. Send() performs the request at once (synchronously, short timeouts) so that runs on simulated
+// time repeat; the request is finished when Send returns. Form fields go as application/x-www-form-urlencoded.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+
+namespace BestHTTP
+{
+    public enum HTTPMethods
+    {
+        Get,
+        Post
+    }
+
+    public enum HTTPRequestStates
+    {
+        Initial,
+        Queued,
+        Processing,
+        Finished,
+        Error,
+        Aborted,
+        ConnectionTimedOut,
+        TimedOut
+    }
+
+    // Yielding a request in a coroutine waits until it is finished (Best HTTP's IEnumerator).
+    public sealed class HTTPRequest : IEnumerator
+    {
+        static readonly TimeSpan ConnectTimeout = TimeSpan.FromSeconds(5);
+        static readonly TimeSpan RequestTimeout = TimeSpan.FromSeconds(5);
+        static HttpClient client;
+
+        readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
+        readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+
+        public HTTPRequest(Uri uri)
+        {
+            Uri = uri;
+            MethodType = HTTPMethods.Get;
+            State = HTTPRequestStates.Initial;
+        }
+
+        public Uri Uri { get; set; }
+        public HTTPMethods MethodType { get; set; }
+        public HTTPRequestStates State { get; private set; }
+        public Exception Exception { get; private set; }
+        public HTTPResponse Response { get; private set; }
+        public bool IsRedirected { get; set; }
+        public int RedirectCount { get; set; }
+        public int Downloaded { get; set; }
+        public int DownloadLength { get; set; }
+
+        public void SetHeader(string name, string value)
+        {
+            headers.RemoveAll(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase));
+            headers.Add(new KeyValuePair<string, string>(name, value));
+        }
+
+        // Fields stay on the request (as in Best HTTP) until it is cleared.
+        public void AddField(string fieldName, string value)
+        {
+            fields.Add(new KeyValuePair<string, string>(fieldName, value));
+        }
+
+        public void ClearForm() { fields.Clear(); }
+
+        public HTTPRequest Send()
+        {
+            State = HTTPRequestStates.Processing;
+            Exception = null;
+            Response = null;
+            using var cts = new CancellationTokenSource(RequestTimeout);
+            try
+            {
+                using var message = new HttpRequestMessage(MethodType == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, Uri);
+                if (MethodType == HTTPMethods.Post || fields.Count > 0)
+                    message.Content = new FormUrlEncodedContent(fields);
+                foreach (var h in headers)
+                {
+                    // The form's own Content-Type stands (the body is url-encoded).
+                    if (string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase))
+                        continue;
+                    if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value) && message.Content != null)
+                        message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+                }
+                using HttpResponseMessage res = Client.Send(message, HttpCompletionOption.ResponseContentRead, cts.Token);
+                byte[] data = res.Content.ReadAsByteArrayAsync(cts.Token).GetAwaiter().GetResult();
+                Response = new HTTPResponse((int)res.StatusCode, data);
+                Downloaded = DownloadLength = data.Length;
+                State = HTTPRequestStates.Finished;
+            }
+            catch (OperationCanceledException e) when (cts.IsCancellationRequested)
+            {
+                Exception = e;
+                State = HTTPRequestStates.TimedOut;
+            }
+            catch (Exception e) when (IsConnectTimeout(e))
+            {
+                Exception = e;
+                State = HTTPRequestStates.ConnectionTimedOut;
+            }
+            catch (Exception e)
+            {
+                Exception = e;
+                State = HTTPRequestStates.Error;
+            }
+            return this;
+        }
+
+        static bool IsConnectTimeout(Exception e)
+        {
+            for (Exception x = e; x != null; x = x.InnerException)
+                if (x is TimeoutException || x is OperationCanceledException)
+                    return true;
+            return false;
+        }
+
+        static HttpClient Client
+        {
+            get
+            {
+                if (client == null)
+                {
+                    var handler = new SocketsHttpHandler { ConnectTimeout = ConnectTimeout, UseProxy = false, AllowAutoRedirect = true };
+                    client = new HttpClient(handler) { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
+                }
+                return client;
+            }
+        }
+
+        bool IsFinished
+        {
+            get
+            {
+                return State >= HTTPRequestStates.Finished;
+            }
+        }
+
+        object IEnumerator.Current { get { return null; } }
+        bool IEnumerator.MoveNext() { return !IsFinished; }
+        void IEnumerator.Reset() { }
+    }
+
+    public sealed class HTTPResponse
+    {
+        readonly byte[] data;
+        string text;
+
+        internal HTTPResponse(int statusCode, byte[] data)
+        {
+            StatusCode = statusCode;
+            this.data = data;
+        }
+
+        public int StatusCode { get; private set; }
+
+        public string DataAsText
+        {
+            get { return text ?? (text = data == null ? null : Encoding.UTF8.GetString(data)); }
+        }
+    }
+}

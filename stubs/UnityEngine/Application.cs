@@ -1,0 +1,167 @@
+// Stand-in for Unity's UnityEngine.Debug, Application, Screen, SystemInfo and Random: logs go to
+// EngineHost.output (and Application.logMessageReceived); device facts come from EngineHost; Random is a seeded
+// System.Random (reseeded by EngineHost.Reset); deviceUniqueIdentifier is a GUID kept in the save folder.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static bool isDebugBuild => false;
+
+        static string Str(object message) => message == null ? "Null" : message.ToString();
+        internal static void Write(string text, string stackTrace, LogType type)
+        {
+            string line = type == LogType.Log ? text
+                : type == LogType.Warning ? "[warning] " + text
+                : type == LogType.Exception ? "[exception] " + text
+                : "[error] " + text;
+            (EngineHost.output ?? Console.WriteLine)(line);
+            Application.RaiseLog(text, stackTrace, type);
+        }
+
+        public static void Log(object message) => Write(Str(message), "", LogType.Log);
+        public static void Log(object message, Object context) => Write(Str(message), "", LogType.Log);
+        public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args), "", LogType.Log);
+        public static void LogWarning(object message) => Write(Str(message), "", LogType.Warning);
+        public static void LogWarning(object message, Object context) => Write(Str(message), "", LogType.Warning);
+        public static void LogWarningFormat(string format, params object[] args) => Write(string.Format(format, args), "", LogType.Warning);
+        public static void LogError(object message) => Write(Str(message), "", LogType.Error);
+        public static void LogError(object message, Object context) => Write(Str(message), "", LogType.Error);
+        public static void LogErrorFormat(string format, params object[] args) => Write(string.Format(format, args), "", LogType.Error);
+        public static void LogException(Exception exception) => LogException(exception, null);
+        public static void LogException(Exception exception, Object context)
+        {
+            string condition = exception == null ? "Null" : exception.GetType().FullName + ": " + exception.Message;
+            string trace = exception?.ToString() ?? "";
+            (EngineHost.output ?? Console.WriteLine)("[exception] " + trace);
+            Application.RaiseLog(condition, trace, LogType.Exception);
+        }
+        public static void Assert(bool condition) { if (!condition) Write("Assertion failed", "", LogType.Assert); }
+        public static void Assert(bool condition, object message) { if (!condition) Write(Str(message), "", LogType.Assert); }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void Break() { }
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        // Unity's log hook: tests may subscribe to see errors and exceptions (cleared by EngineHost.Reset)
+        public static event LogCallback logMessageReceived;
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            LogCallback h = logMessageReceived;
+            if (h == null) return;
+            try { h(condition, stackTrace, type); } catch { }
+        }
+
+        static int s_TargetFrameRate = -1;
+        internal static void ResetState()
+        {
+            s_TargetFrameRate = -1;
+            logMessageReceived = null;
+        }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string p = EngineHost.persistentDataPath;
+                try { Directory.CreateDirectory(p); } catch { }
+                return p;
+            }
+        }
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+        public static string temporaryCachePath => Path.Combine(EngineHost.persistentDataPath, "cache");
+        public static NetworkReachability internetReachability => EngineHost.internetReachability;
+        public static RuntimePlatform platform => EngineHost.platform;
+        public static bool isMobilePlatform => EngineHost.platform == RuntimePlatform.Android || EngineHost.platform == RuntimePlatform.IPhonePlayer;
+        public static bool isEditor => EngineHost.platform == RuntimePlatform.WindowsEditor || EngineHost.platform == RuntimePlatform.OSXEditor || EngineHost.platform == RuntimePlatform.LinuxEditor;
+        public static bool isPlaying => true;
+        public static SystemLanguage systemLanguage => EngineHost.systemLanguage;
+        public static int targetFrameRate { get => s_TargetFrameRate; set => s_TargetFrameRate = value; }
+        public static string version => "1.0.0";
+        public static bool runInBackground { get; set; }
+        public static void OpenURL(string url) => (EngineHost.output ?? Console.WriteLine)("[app] open url " + url);
+        public static void Quit() => (EngineHost.output ?? Console.WriteLine)("[app] quit");
+    }
+
+    public static class Screen
+    {
+        public static int width => EngineHost.screenWidth;
+        public static int height => EngineHost.screenHeight;
+        public static float dpi => 160f;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class SystemInfo
+    {
+        static string s_Id;
+        internal static void ResetState() => s_Id = null;
+
+        // A GUID kept in <persistentDataPath>/device_id.txt: two runs sharing a save folder are the same device.
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                if (s_Id != null) return s_Id;
+                string dir = Application.persistentDataPath;
+                string file = Path.Combine(dir, "device_id.txt");
+                try
+                {
+                    if (File.Exists(file)) s_Id = File.ReadAllText(file).Trim();
+                    if (string.IsNullOrEmpty(s_Id))
+                    {
+                        s_Id = Guid.NewGuid().ToString("N");
+                        File.WriteAllText(file, s_Id);
+                    }
+                }
+                catch (IOException) { s_Id = s_Id ?? Guid.NewGuid().ToString("N"); }
+                return s_Id;
+            }
+        }
+        public static string operatingSystem
+        {
+            get
+            {
+                switch (EngineHost.platform)
+                {
+                    case RuntimePlatform.Android: return "Android OS 9 / API-28 (PPR1.180610.011)";
+                    case RuntimePlatform.IPhonePlayer: return "iOS 12.1";
+                    case RuntimePlatform.OSXEditor: case RuntimePlatform.OSXPlayer: return "Mac OS X 10.14.0";
+                    default: return "Windows 10  (10.0.0) 64bit";
+                }
+            }
+        }
+        public static string deviceModel => EngineHost.platform == RuntimePlatform.IPhonePlayer ? "iPhone10,1" : "PC";
+        public static string deviceName => "stand-in device";
+    }
+
+    public static class Random
+    {
+        static System.Random s_Rng = new System.Random(EngineHost.randomSeed);
+        internal static void ResetState() => s_Rng = new System.Random(EngineHost.randomSeed);
+        public static void InitState(int seed) => s_Rng = new System.Random(seed);
+
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            if (minInclusive == maxExclusive) return minInclusive;
+            if (minInclusive < maxExclusive) return s_Rng.Next(minInclusive, maxExclusive);
+            return s_Rng.Next(maxExclusive + 1, minInclusive + 1);
+        }
+        public static float Range(float minInclusive, float maxInclusive)
+            => minInclusive + (float)s_Rng.NextDouble() * (maxInclusive - minInclusive);
+        public static float value => (float)s_Rng.NextDouble();
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                double a = s_Rng.NextDouble() * Math.PI * 2, r = Math.Sqrt(s_Rng.NextDouble());
+                return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
+            }
+        }
+    }
+}
