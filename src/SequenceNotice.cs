@@ -82,7 +82,7 @@ namespace DorteRia
         private void AddAllList()
         {
             //이전에 미완성된 구매 존재 시 팝업 출력
-            if (PlayerPrefsManager.GetInt("shop_errMarket") != -999)
+            if (PlayerPrefsManager.GetInt("shop_errMarket", -999) != -999)
             {
                 Add(E_Type.REMAIN_TRANSACTION_ERROR_MARKET);
             }

@@ -9,7 +9,14 @@ namespace PathologicalGames
 {
     public static class PoolManager
     {
-        public static SpawnPool PoolOfIngameEffects { get; internal set; }
+        static SpawnPool pool;
+
+        // null once the pool object is destroyed (also when EngineHost.Reset skipped its OnDestroy)
+        public static SpawnPool PoolOfIngameEffects
+        {
+            get { return pool ? pool : null; }
+            internal set { pool = value; }
+        }
 
         public static bool IsEnablePoolOfIngameEffects
         {
@@ -35,7 +42,7 @@ namespace PathologicalGames
 
         void OnDestroy()
         {
-            if (ReferenceEquals(PoolManager.PoolOfIngameEffects, this))
+            if (PoolManager.PoolOfIngameEffects == null || ReferenceEquals(PoolManager.PoolOfIngameEffects, this))
                 PoolManager.PoolOfIngameEffects = null;
         }
 
