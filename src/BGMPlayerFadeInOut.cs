@@ -22,10 +22,10 @@ namespace DorteRia
         /// </summary>
         protected override void PlaySound(AudioClip audioClip_)
         {
-            // While muted, the request is dropped entirely, and _nowAudioClip is not updated
-            // either.
+            // While muted, nothing plays; the clip is kept so unmuting plays it.
             if (audioSource.mute)
             {
+                _nowAudioClip = audioClip_;
                 return;
             }
 

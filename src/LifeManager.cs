@@ -39,7 +39,7 @@ public class LifeManager : SingletonForGameObject<LifeManager>
         _nCurrentLife = PlayerPrefsManager.GetInt("life_count", _nMaxLife);
 		if(_nCurrentLife < _nMaxLife)
         {
-	        float nNextChargeSeconds = this.GetNextChargeSeconds();
+	        float nNextChargeSeconds = _nChargeTotalSeconds;
 	        if(SingletonForGameObject<TimerManager>.Instance.IsUse(TIMER_ID) == false)
 	        {
 	            SingletonForGameObject<TimerManager>.Instance.Regist(TIMER_ID, Convert.ToSingle(nNextChargeSeconds));

@@ -138,7 +138,7 @@ namespace DorteRia
                 // Unity's == is also true for destroyed objects, so destroyed pooled items are
                 // skipped.
                 if( item == null )
-                    return Get();
+                    return Get( item_ );
             }
             else
             if( item_ == null )

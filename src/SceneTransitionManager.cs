@@ -51,6 +51,7 @@ namespace DorteRia
         {
             this.currentScene = SceneManager.GetActiveScene();
             this.currentSceneType = SceneType.E_LOADER;
+            this.sceneComponentsDic.Clear();    // a second start (Reconnect) left the roots of the unloaded scenes here
 
             this._coverManager = SingletonForGameObject<Container>.Instance.loadingUI.GetComponent<CoverManager>();
             this._coverManager.OnTransitionIn += OnFadeInComplete;

@@ -306,6 +306,7 @@ public class TimerManager : SingletonForGameObject<TimerManager>
     private bool StartTimer()
     {
         int nCount = _dicTimerItemUse.Count;
+        this.StopTimer();
         if(nCount > 0)
         {
             _coroutineTimer = this.StartCoroutine(CheckDateCoroutine());

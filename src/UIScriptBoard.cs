@@ -144,6 +144,8 @@ namespace DorteRia
 			}
 
 			DOTween.Kill(group);
+			// A hidden letterbox fades in from transparent.
+			if (isShow_ && !letterBox.activeSelf) group.alpha = 0f;
 			letterBox.SetActive(true);
 			group.DOFade(isShow_ ? 1f : 0f, duration_).OnComplete(() => letterBox.SetActive(isShow_));
 		}

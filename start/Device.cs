@@ -17,8 +17,8 @@ namespace DorteRiaStart
         // ---------------------------------------------------------------- finding objects
 
         /// <summary>
-        /// Active objects of the loaded scenes (and DontDestroyOnLoad), depth first from each root, roots in
-        /// creation order: the order `screen` prints them in.
+        /// Active objects of the loaded scenes (and DontDestroyOnLoad), depth first from each root, scene by
+        /// scene, roots in creation order: the order `screen` prints them in.
         /// </summary>
         public static List<GameObject> ActiveObjects()
         {
@@ -28,10 +28,21 @@ namespace DorteRiaStart
             return list;
         }
 
-        static IEnumerable<GameObject> Roots()
+        // root objects, scene by scene (scenes in the order their first object was made), each in creation order
+        static List<GameObject> Roots()
         {
+            var scenes = new List<string>();
+            var byScene = new Dictionary<string, List<GameObject>>();
             foreach (GameObject go in EngineHost.AllGameObjects())
-                if (go.transform.parent == null) yield return go;
+            {
+                if (go.transform.parent != null) continue;
+                string s = go.scene.name ?? "";
+                if (!byScene.TryGetValue(s, out List<GameObject> l)) { byScene[s] = l = new List<GameObject>(); scenes.Add(s); }
+                l.Add(go);
+            }
+            var roots = new List<GameObject>();
+            foreach (string s in scenes) roots.AddRange(byScene[s]);
+            return roots;
         }
 
         static void AddActive(Transform t, List<GameObject> list)
@@ -46,14 +57,14 @@ namespace DorteRiaStart
 
         /// <summary>
         /// The first active object named so, in `screen` order. "A/B/C" asks for a C that has a B above it, and
-        /// an A above that (any number of levels between); "Container/" at the front is not needed.
+        /// an A above that (any number of levels between); a name also finds its prefab's copy "name(Clone)".
         /// </summary>
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return null;
             foreach (GameObject go in ActiveObjects())
-                if (go.name == parts[parts.Length - 1] && AncestorsMatch(go.transform.parent, parts, parts.Length - 2))
+                if (Named(go.name, parts[parts.Length - 1]) && AncestorsMatch(go.transform.parent, parts, parts.Length - 2))
                     return go;
             return null;
         }
@@ -62,12 +73,15 @@ namespace DorteRiaStart
         {
             for (; i >= 0; i--)
             {
-                while (t != null && t.name != parts[i]) t = t.parent;
+                while (t != null && !Named(t.name, parts[i])) t = t.parent;
                 if (t == null) return false;
                 t = t.parent;
             }
             return true;
         }
+
+        // "X" also names a copy of the prefab X ("X(Clone)")
+        static bool Named(string name, string wanted) => name == wanted || name == wanted + "(Clone)";
 
         static GameObject Need(string path)
         {
@@ -93,16 +107,18 @@ namespace DorteRiaStart
             {
                 if (!button.isActiveAndEnabled || !button.interactable || !GroupsInteractable(button.transform))
                     throw new InvalidOperationException("'" + path + "' is not interactable");
+                string clicked = "clicked " + PathOf(button.gameObject);
                 button.onClick.Invoke();
                 EngineHost.Step(FRAME);
-                return "clicked " + PathOf(button.gameObject);
+                return clicked;
             }
             Collider2D col = go.GetComponent<Collider2D>() ?? go.GetComponentInParent<Collider2D>();
             if (col == null) throw new InvalidOperationException("'" + path + "' has neither a Button nor a Collider2D");
             Vector3 p = ScreenPoint(col);
+            string done = "touched " + PathOf(col.gameObject) + " at " + Fmt(p);
             Press(p);
             Release();
-            return "touched " + PathOf(col.gameObject) + " at " + Fmt(p);
+            return done;
         }
 
         /// <summary>Touch down on the first object, move to the second, release: three frames.</summary>
@@ -110,11 +126,12 @@ namespace DorteRiaStart
         {
             Collider2D a = Collider(from), b = Collider(to);
             Vector3 pa = ScreenPoint(a), pb = ScreenPoint(b);
+            string done = "dragged " + PathOf(a.gameObject) + " " + Fmt(pa) + " to " + PathOf(b.gameObject) + " " + Fmt(pb);
             Press(pa);
             EngineHost.mousePosition = pb;
             EngineHost.Step(FRAME);
             Release();
-            return "dragged " + PathOf(a.gameObject) + " " + Fmt(pa) + " to " + PathOf(b.gameObject) + " " + Fmt(pb);
+            return done;
         }
 
         /// <summary>Touch the screen at a pixel (origin bottom left) for one frame.</summary>
@@ -182,9 +199,10 @@ namespace DorteRiaStart
             if (!field.interactable || !GroupsInteractable(field.transform))
                 throw new InvalidOperationException("'" + path + "' is not interactable");
             field.text = text;
+            string done = "typed '" + field.text + "' into " + PathOf(field.gameObject);
             field.onEndEdit.Invoke(field.text);
             EngineHost.Step(FRAME);
-            return "typed '" + field.text + "' into " + PathOf(field.gameObject);
+            return done;
         }
 
         /// <summary>A key press ("escape" or "back" is the Android back key, else a KeyCode name); one frame runs.</summary>

@@ -181,8 +181,11 @@ namespace DorteRiaStart
             GameObject go = Kit.Go("PoolIngameEffects", null, typeof(SpawnPool));
             var names = (IDictionary)typeof(SpawnStringIngameEffect)
                 .GetField("dicSpawnStringType", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            foreach (string n in Kit.KeysByIndex(names))
-                go.GetComponent<SpawnPool>().prefabs.Add(Get(n).transform);
+            var keys = new List<int>();
+            foreach (int k in names.Keys) keys.Add(k);
+            keys.Sort();
+            foreach (int k in keys)
+                go.GetComponent<SpawnPool>().prefabs.Add(Get((string)names[k]).transform);
             return go;
         }
 
@@ -262,6 +265,12 @@ namespace DorteRiaStart
             {
                 // the buttons of each size sit in that size's frame, which SetPopup shows or hides
                 var p = go.GetComponent<PopupCommon>();
+                // (and each button's label, textX, on its button, buttonX)
+                foreach (Transform t in new List<Transform>(Children(go.transform)))
+                {
+                    Transform button = t.name.StartsWith("text") ? go.transform.Find("button" + t.name.Substring(4)) : null;
+                    if (button != null) t.SetParent(button, false);
+                }
                 foreach (Transform t in new List<Transform>(Children(go.transform)))
                 {
                     if (t.name.Contains("Small")) t.SetParent(p.smallObject.transform, false);

@@ -225,6 +225,7 @@ namespace DorteRiaStart
             p.nameInput = Kit.Input("nameInput", p.namePanel.transform);
             p.confirmBtn = Kit.Button("confirmBtn", p.namePanel.transform);
             Kit.Text("label", p.confirmBtn.transform, "OK");
+            p.namePanel.SetActive(false);       // the question shows once the scene is revealed (OnSceneReady)
             Kit.Fill(root);
         }
     }

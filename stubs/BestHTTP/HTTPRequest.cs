@@ -1,12 +1,15 @@
 // Stand-in for Best HTTP (BestHTTP.HTTPRequest, HTTPResponse, HTTPMethods, HTTPRequestStates), handed on to
-// System.Net.Http. Send() performs the request at once (synchronously, short timeouts) so that runs on simulated
-// time repeat; the request is finished when Send returns. Form fields go as application/x-www-form-urlencoded.
+// System.Net.Http. Send() starts the request on a worker (short timeouts) and returns, as Best HTTP does; a coroutine
+// that yields the request resumes once it is finished. The first poll gives the request up to FirstPollWait of real
+// time, so a prompt server answers within the frame it was asked in (runs repeat); a slower one leaves it pending
+// for later frames. Form fields go as application/x-www-form-urlencoded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace BestHTTP
 {
@@ -33,7 +36,12 @@ namespace BestHTTP
     {
         static readonly TimeSpan ConnectTimeout = TimeSpan.FromSeconds(5);
         static readonly TimeSpan RequestTimeout = TimeSpan.FromSeconds(5);
+        // Host-side (start/tests): how long the first poll of a running request waits for it.
+        public static TimeSpan FirstPollWait = TimeSpan.FromSeconds(0.5);
         static HttpClient client;
+
+        Task running;
+        bool polled;
 
         readonly List<KeyValuePair<string, string>> headers = new List<KeyValuePair<string, string>>();
         readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
@@ -47,9 +55,10 @@ namespace BestHTTP
 
         public Uri Uri { get; set; }
         public HTTPMethods MethodType { get; set; }
-        public HTTPRequestStates State { get; private set; }
+        public HTTPRequestStates State { get { return state; } private set { state = value; } }
         public Exception Exception { get; private set; }
         public HTTPResponse Response { get; private set; }
+        volatile HTTPRequestStates state;
         public bool IsRedirected { get; set; }
         public int RedirectCount { get; set; }
         public int Downloaded { get; set; }
@@ -74,20 +83,28 @@ namespace BestHTTP
             State = HTTPRequestStates.Processing;
             Exception = null;
             Response = null;
+            polled = false;
+            var message = new HttpRequestMessage(MethodType == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, Uri);
+            if (MethodType == HTTPMethods.Post || fields.Count > 0)
+                message.Content = new FormUrlEncodedContent(fields);
+            foreach (var h in headers)
+            {
+                // The form's own Content-Type stands (the body is url-encoded).
+                if (string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase))
+                    continue;
+                if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value) && message.Content != null)
+                    message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+            }
+            running = Task.Run(() => Perform(message));
+            return this;
+        }
+
+        // On the worker: the exchange, then the result and, last, the state.
+        void Perform(HttpRequestMessage message)
+        {
             using var cts = new CancellationTokenSource(RequestTimeout);
             try
             {
-                using var message = new HttpRequestMessage(MethodType == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, Uri);
-                if (MethodType == HTTPMethods.Post || fields.Count > 0)
-                    message.Content = new FormUrlEncodedContent(fields);
-                foreach (var h in headers)
-                {
-                    // The form's own Content-Type stands (the body is url-encoded).
-                    if (string.Equals(h.Key, "Content-Type", StringComparison.OrdinalIgnoreCase))
-                        continue;
-                    if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value) && message.Content != null)
-                        message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                }
                 using HttpResponseMessage res = Client.Send(message, HttpCompletionOption.ResponseContentRead, cts.Token);
                 byte[] data = res.Content.ReadAsByteArrayAsync(cts.Token).GetAwaiter().GetResult();
                 Response = new HTTPResponse((int)res.StatusCode, data);
@@ -109,7 +126,10 @@ namespace BestHTTP
                 Exception = e;
                 State = HTTPRequestStates.Error;
             }
-            return this;
+            finally
+            {
+                message.Dispose();
+            }
         }
 
         static bool IsConnectTimeout(Exception e)
@@ -142,7 +162,13 @@ namespace BestHTTP
         }
 
         object IEnumerator.Current { get { return null; } }
-        bool IEnumerator.MoveNext() { return !IsFinished; }
+        bool IEnumerator.MoveNext()
+        {
+            if (!polled && running != null && !IsFinished)
+                running.Wait(FirstPollWait);
+            polled = true;
+            return !IsFinished;
+        }
         void IEnumerator.Reset() { }
     }
 

@@ -1,0 +1,61 @@
+using System;
+using DorteRia;
+using UnityEngine;
+using Xunit;
+
+namespace DorteRiaTests
+{
+    public class LifeTests : EngineTest
+    {
+        // As a start would: the user's stores, then 5 lives that come back one every 10 s.
+        static LifeManager Lives()
+        {
+            Singleton<LocalDataManager>.Instance.SetUID("u");
+            PlayerPrefsManager.SetUID("u");
+            LifeManager life = LifeManager.Instance;
+            life.Initialize(5, 10f);
+            life.StartTimer();
+            return life;
+        }
+
+        [Fact]
+        public void LivesComeBackWithTimeAndCountTheTimeTheGameWasAway()
+        {
+            LifeManager life = Lives();
+            life.Decrease(1);
+            EngineHost.Run(10.5f, 10);
+            life.SetLifeAndRefreshSeconds();
+            Assert.Equal(5, life.currentLife);
+
+            life.Decrease(3);
+            EngineHost.SendApplicationFocus(false);
+            EngineHost.Step(0.1f);
+            Singleton<LocalDataManager>.Instance.Write(DateTime.UtcNow.AddSeconds(-25));   // away for 25 s
+            EngineHost.Reset();
+
+            life = Lives();
+            EngineHost.Step(0.1f);
+            life.SetLifeAndRefreshSeconds();
+            Assert.Equal(4, life.currentLife);      // lives at 10 s and 20 s; the next at 30 s
+            Assert.Equal(5f, life.GetNextChargeSeconds(), 0);
+            EngineHost.Run(3f, 10);
+            life.SetLifeAndRefreshSeconds();
+            Assert.Equal(4, life.currentLife);      // the timer ticks once a second, not twice
+            EngineHost.Run(2.5f, 10);
+            life.SetLifeAndRefreshSeconds();
+            Assert.Equal(5, life.currentLife);
+        }
+
+        [Fact]
+        public void ARestartWithNoSavedTimerWaitsAFullPeriod()
+        {
+            Lives().Decrease(1);
+            EngineHost.Reset();         // quit without losing focus: the count is kept, no timer
+            LifeManager life = Lives();
+            EngineHost.Step(0.1f);
+            life.SetLifeAndRefreshSeconds();
+            Assert.Equal(4, life.currentLife);
+            Assert.Equal(10f, life.GetNextChargeSeconds(), 0);
+        }
+    }
+}
