@@ -71,7 +71,7 @@ namespace DorteRia
                 if( postString.Current.Value == null )
                     continue;
 
-                request.AddField( postString.Current.Key, postString.Current.Value.ToString() );
+                request.AddField( postString.Current.Key, postString.Current.Value as string ?? JsonWriter.Serialize( postString.Current.Value ) );
             }
 
             request.Send();

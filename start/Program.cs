@@ -1,5 +1,6 @@
 // The start program: boots the game headless and plays the device from standard input, one command a line
-// (wait SECONDS, tap NAME, drag NAME1 NAME2, type NAME TEXT, key escape, screen); the end of the input ends it.
+// (wait SECONDS, tap NAME, drag NAME1 NAME2, type NAME TEXT, key escape, screen, reconnect); the end of the input
+// ends it.
 //   dotnet run --project start -- [--save DIR] [--no-servers] [--size WxH]
 using System;
 using System.IO;

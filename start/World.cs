@@ -35,6 +35,7 @@ namespace DorteRiaStart
             Directory.CreateDirectory(save);
             EngineHost.persistentDataPath = save;
             EngineHost.Reset();
+            DG.Tweening.DOTween.Clear();        // the last run's tweens (DOTween's list outlives EngineHost.Reset)
             ResetGameStatics();
             FB.HostReset();
 
@@ -92,7 +93,8 @@ namespace DorteRiaStart
 
         /// <summary>
         /// One command of the device, as Program reads them: wait SECONDS | tap NAME | drag NAME1 NAME2 |
-        /// type NAME TEXT | key escape | screen. Returns what to print (errors as "error: ...").
+        /// type NAME TEXT | key escape | screen | reconnect (the game's Container.Reconnect, which no screen of this
+        /// source calls). Returns what to print (errors as "error: ...").
         /// </summary>
         public static string Execute(string line)
         {
@@ -123,8 +125,11 @@ namespace DorteRiaStart
                         return Key(w[1]);
                     case "screen":
                         return Screen().TrimEnd('\n');
+                    case "reconnect":
+                        Container.Instance.Reconnect();
+                        return "reconnect: Container.Reconnect";
                     default:
-                        return "error: unknown command '" + w[0] + "' (wait, tap, drag, type, key, screen)";
+                        return "error: unknown command '" + w[0] + "' (wait, tap, drag, type, key, screen, reconnect)";
                 }
             }
             catch (InvalidOperationException e)
@@ -163,6 +168,17 @@ namespace DorteRiaStart
                 for (System.Type b = t; b != null; b = b.BaseType)
                     if (b.IsGenericType && !b.ContainsGenericParameters && b.GetGenericTypeDefinition() == typeof(SingletonForGameObject<>))
                         b.GetField("singletonInstance", BindingFlags.Static | BindingFlags.Public)?.SetValue(null, null);
+                    else if (b.IsGenericType && !b.ContainsGenericParameters && b.GetGenericTypeDefinition() == typeof(Singleton<>) && b.GetGenericArguments()[0] == t)
+                        ResetFields(b.GetProperty("Instance").GetValue(null), Activator.CreateInstance(t, true), t, b);
+        }
+
+        // A plain Singleton<T> lives as long as the process (e.g. LocalPacketManager keeps the last run's
+        // save folder): its fields go back to those of a new instance.
+        static void ResetFields(object live, object fresh, System.Type t, System.Type stop)
+        {
+            for (; t != stop; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(live, f.GetValue(fresh));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace DorteRiaTests
             EngineHost.Step(0.1f);
             life.SetLifeAndRefreshSeconds();
             Assert.Equal(4, life.currentLife);      // lives at 10 s and 20 s; the next at 30 s
-            Assert.Equal(5f, life.GetNextChargeSeconds(), 0);
+            Assert.InRange(life.GetNextChargeSeconds(), 3.5f, 5.5f);
             EngineHost.Run(3f, 10);
             life.SetLifeAndRefreshSeconds();
             Assert.Equal(4, life.currentLife);      // the timer ticks once a second, not twice

@@ -95,7 +95,7 @@ namespace BestHTTP
                 if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value) && message.Content != null)
                     message.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
             }
-            running = Task.Run(() => Perform(message));
+            running = Task.Factory.StartNew(() => Perform(message), TaskCreationOptions.LongRunning);   // its own thread, not the pool
             return this;
         }
 

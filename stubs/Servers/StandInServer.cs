@@ -5,13 +5,14 @@
 //    <LevelFolder>/<gid>.json as {"result":"true","error":0,"game":[...]};
 //  - the Jandi team chat's incoming webhook (AppEventBase): keeps each JSON post;
 //  - GET /ping (or /) answers 200, for a reachability check.
-// What arrives is kept in lists for the tests.
+// What arrives is kept in lists for the tests; a test may hold the game server's answers (HoldApi) to see the game wait.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UnityEngine.Purchasing;
@@ -33,6 +34,7 @@ namespace DorteRiaServers
         readonly List<Dictionary<string, string>> _gamePackets = new List<Dictionary<string, string>>();
         readonly List<string> _jandiPosts = new List<string>();
         readonly List<string> _mapToolRequests = new List<string>();
+        readonly ManualResetEventSlim _apiAnswers = new ManualResetEventSlim(true);
         HttpListener _listener;
 
         public int Port { get; private set; }
@@ -49,6 +51,10 @@ namespace DorteRiaServers
         public List<string> JandiPosts { get { lock (_lock) return new List<string>(_jandiPosts); } }
         /// <summary>Request JSON of every map-tool post.</summary>
         public List<string> MapToolRequests { get { lock (_lock) return new List<string>(_mapToolRequests); } }
+
+        /// <summary>For tests: posts to api.php are taken in but not answered until ReleaseApi (at most 10 s).</summary>
+        public void HoldApi() { _apiAnswers.Reset(); }
+        public void ReleaseApi() { _apiAnswers.Set(); }
 
         public void ClearReceived()
         {
@@ -80,6 +86,7 @@ namespace DorteRiaServers
 
         public void Stop()
         {
+            _apiAnswers.Set();
             HttpListener listener = _listener;
             _listener = null;
             if (listener == null) return;
@@ -95,7 +102,7 @@ namespace DorteRiaServers
                 HttpListenerContext ctx;
                 try { ctx = await listener.GetContextAsync(); }
                 catch (Exception) { return; }
-                _ = Task.Run(() => Handle(ctx));
+                _ = Task.Factory.StartNew(() => Handle(ctx), TaskCreationOptions.LongRunning);   // a held answer keeps no pool thread
             }
         }
 
@@ -113,7 +120,12 @@ namespace DorteRiaServers
                     else Reply(ctx, 404, "");
                     return;
                 }
-                if (path == ApiPath) Reply(ctx, 200, Api(ReadFields(ctx.Request.ContentType, body)));
+                if (path == ApiPath)
+                {
+                    string answer = Api(ReadFields(ctx.Request.ContentType, body));
+                    _apiAnswers.Wait(TimeSpan.FromSeconds(10));
+                    Reply(ctx, 200, answer);
+                }
                 else if (path == MapToolPath) Reply(ctx, 200, MapTool(ReadFields(ctx.Request.ContentType, body)));
                 else if (path == JandiPath)
                 {
