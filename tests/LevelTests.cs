@@ -1,23 +1,23 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DorteRia;
 using DorteRiaStart;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace DorteRiaTests
 {
-    // The match-3 level, played from a new player's start: the prologue, the lobby's play button, then
-    // taps and drags on the cells by name (Cell_<x>x<y>, x right, y up).
-    public class LevelTests : IDisposable
+    // A match-3 level played from a new player's start: the prologue, the lobby's play button, then taps
+    // and drags on the cells by name (Cell_<x>x<y>, x to the right, y up). Levels 2-9 preset the chips
+    // their test moves (data/Resources/LevelJson); the rest of each board comes from the fixed seed.
+    public abstract class LevelTest : IDisposable
     {
         readonly string save = Path.Combine(Path.GetTempPath(), "DorteRiaLevel_" + Guid.NewGuid().ToString("N"));
-        readonly List<string> said = new List<string>();
-        readonly ITestOutputHelper log;
+        protected readonly List<string> said = new List<string>();
 
-        public LevelTests(ITestOutputHelper o) { log = o; EngineHost.output = said.Add; }
+        protected LevelTest() { EngineHost.output = said.Add; }
 
         public void Dispose()
         {
@@ -26,31 +26,24 @@ namespace DorteRiaTests
             try { Directory.Delete(save, true); } catch (IOException) { }
         }
 
-        // ---------------------------------------------------------------- the way in
-
-        // A new player: name, the opening dialogue, then level gid from the lobby's play button.
-        void Enter(int gid, bool closeTutorial = true)
+        // A new player names herself and passes the opening dialogue, then plays level gid (the lobby
+        // plays the player's level, set as the cheat box sets it).
+        protected void Enter(int gid, bool closeTutorial = true)
         {
             World.Boot(save, false);
             World.Wait(10);
-            if (World.Find("nameInput") == null)
-            {
-                var tm = typeof(DG.Tweening.Tween).Assembly.GetType("DG.Tweening.Core.TweenManager");
-                var tw = (System.Collections.IList)tm.GetField("tweens", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
-                throw new Exception("tweens " + tw.Count + " last " + tm.GetField("lastTickFrame", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null) + " frame " + EngineHost.frameCount + " ts " + Time.timeScale);
-            }
             World.Type("nameInput", "Ann");
             World.Tap("confirmBtn");
             World.Wait(10);
             while (World.Find("boardBtn") != null) { World.Tap("boardBtn"); World.Wait(1); }
             World.Wait(2);
-            if (gid != 1) DataManager.Instance.GetUserData().basicUserData.SetGIDForDebugger(gid);
-            Play(closeTutorial);
+            Play(gid, closeTutorial);
         }
 
-        // From the lobby: the play button, the play popup's button, the start slide, the tutorial.
-        static void Play(bool closeTutorial = true)
+        // From the lobby: the play button and the play popup's, then the start slide and the tutorial.
+        protected static void Play(int gid, bool closeTutorial = true)
         {
+            DataManager.Instance.GetUserData().basicUserData.SetGIDForDebugger(gid);
             World.Tap("playBtn");
             World.Wait(1);
             World.Tap("PopupGamePlay/playBtn");
@@ -60,131 +53,263 @@ namespace DorteRiaTests
             if (closeTutorial && World.Find("PopupTutorial") != null) World.Tap("PopupTutorial/btnClose");
         }
 
-        static Cell CellAt(int x, int y) => IngameManager.boardHandler.GetCell(x, y);
-        static string Name(int x, int y) => "Cell_" + x + "x" + y;
-        static BoardIngredient TypeAt(int x, int y)
+        // The option button, then the same level again from the lobby.
+        protected static void Again(int gid)
         {
-            Cell c = CellAt(x, y);
-            return c && c.GetChip() ? c.GetChip().type : BoardIngredient.None;
+            World.Tap("btnOption");
+            Assert.True(World.WaitUntil(() => World.Find("playBtn") != null, 10));
+            World.Wait(1);
+            Play(gid);
         }
-        static int Moves => int.Parse(World.TextOf("TxtMoveCount"));
-        static void Settle() => World.WaitUntil(() => IngameManager.boardHandler.IsStableBoard(), 10);
 
-        // A swap of two plain chips that lines up three, the one that scores best (by the colour lined up
-        // and the place of the first cell); null if none.
-        static string[] FindMove(Func<BoardIngredient, int, int, int> score)
+        protected static Cell CellAt(int x, int y) => IngameManager.boardHandler.GetCell(x, y);
+        protected static Chip ChipAt(int x, int y) => CellAt(x, y) ? CellAt(x, y).GetChip() : null;
+        protected static BoardIngredient TypeAt(int x, int y) => ChipAt(x, y) ? ChipAt(x, y).type : BoardIngredient.None;
+        protected static int Moves => int.Parse(World.TextOf("TxtMoveCount"));
+        protected static void Settle(float s = 3) => World.Wait(s);
+        protected static bool Heard(List<string> said, string sfx) => said.Any(l => l.EndsWith(" " + sfx));
+        protected static Chip[] Chips() => World.ActiveObjects().Select(g => g.GetComponent<Chip>()).Where(c => c && c.curCell && c.curCell.GetChip() == c).ToArray();
+
+        // The goals as shown, in the level file's order (a met goal shows its check icon: 0).
+        protected static int[] Goals() => World.ActiveObjects().Select(g => g.GetComponent<ClearCondition>()).Where(c => c)
+            .Select(c => c.objCheckIcon.activeSelf ? 0 : int.Parse(c.txtClearConditionCount.text)).ToArray();
+
+        // Would swapping these two plain chips line up three or make a square?
+        static bool Matches(int x, int y, int x2, int y2)
+        {
+            Func<int, int, BoardIngredient> t = (i, j) => i == x && j == y ? TypeAt(x2, y2) : i == x2 && j == y2 ? TypeAt(x, y) : TypeAt(i, j);
+            foreach (var (px, py) in new[] { (x, y), (x2, y2) })
+            {
+                BoardIngredient c = t(px, py);
+                int h = 1, v = 1;
+                for (int i = px - 1; t(i, py) == c; i--) h++;
+                for (int i = px + 1; t(i, py) == c; i++) h++;
+                for (int j = py - 1; t(px, j) == c; j--) v++;
+                for (int j = py + 1; t(px, j) == c; j++) v++;
+                if (h >= 3 || v >= 3) return true;
+                foreach (var (dx, dy) in new[] { (1, 1), (1, -1), (-1, 1), (-1, -1) })
+                    if (t(px + dx, py) == c && t(px, py + dy) == c && t(px + dx, py + dy) == c) return true;
+            }
+            return false;
+        }
+
+        // Two neighbouring plain chips whose swap matches (or, with matching false, does not), the best by
+        // score(colour, x, y) of the first; null if none.
+        protected static string[] FindSwap(Func<BoardIngredient, int, int, int> score, bool matching = true)
         {
             string[] best = null;
             int bestScore = int.MinValue;
             for (int x = 0; x < Board.width; x++)
                 for (int y = 0; y < Board.height; y++)
-                    foreach (var (dx, dy) in new[] { (1, 0), (0, 1) })
+                    foreach (var (x2, y2) in new[] { (x + 1, y), (x, y + 1) })
                     {
-                        int x2 = x + dx, y2 = y + dy;
                         BoardIngredient a = TypeAt(x, y), b = TypeAt(x2, y2);
-                        if (!Utils.IsColorChip(a) || !Utils.IsColorChip(b) || a == b) continue;
-                        if (CellAt(x, y).SlotLayered || CellAt(x2, y2).SlotLayered) continue;
-                        Func<int, int, BoardIngredient> t = (i, j) =>
-                            i == x && j == y ? b : i == x2 && j == y2 ? a : TypeAt(i, j);
-                        foreach (var (px, py, c) in new[] { (x, y, b), (x2, y2, a) })
-                        {
-                            if (Line(t, px, py, c) < 3 || score(c, px, py) <= bestScore) continue;
-                            bestScore = score(c, px, py);
-                            best = new[] { Name(x, y), Name(x2, y2) };
-                        }
+                        if (!Utils.IsColorChip(a) || !Utils.IsColorChip(b) || a == b || CellAt(x, y).SlotLayered || CellAt(x2, y2).SlotLayered) continue;
+                        if (Matches(x, y, x2, y2) != matching || score(b, x, y) <= bestScore) continue;
+                        bestScore = score(b, x, y);
+                        best = new[] { "Cell_" + x + "x" + y, "Cell_" + x2 + "x" + y2 };
                     }
             return best;
         }
 
-        // Plays matches chosen by score until a popup ends the turn loop; returns the moves made.
-        int PlayUntilPopup(Func<BoardIngredient, int, int, int> score, int max = 40)
+        // Plays matches chosen by score until the clear or out-of-moves popup shows.
+        protected static void PlayUntilPopup(Func<BoardIngredient, int, int, int> score)
         {
-            int n = 0;
-            while (n < max && World.Find("PopupGameClear") == null && World.Find("PopupOutOfMoves") == null)
+            for (int n = 0; n < 60 && World.Find("PopupGameClear") == null && World.Find("PopupOutOfMoves") == null; n++)
             {
                 World.WaitUntil(() => IngameManager.Instance.isRunning && IngameManager.boardHandler.IsStableBoard()
                                       || World.Find("PopupGameClear") != null || World.Find("PopupOutOfMoves") != null, 30);
-                if (!IngameManager.Instance.isRunning) { World.Wait(1); continue; }
-                string[] m = FindMove(score);
-                if (m == null) { World.Wait(1); continue; }
-                World.Drag(m[0], m[1]);
-                World.Wait(1);
-                n++;
+                string[] m = IngameManager.Instance.isRunning ? FindSwap(score) : null;
+                if (m != null) World.Drag(m[0], m[1]);
+                World.Wait(0.5f);
             }
-            World.Wait(1);
-            return n;
+            World.WaitUntil(() => World.Find("PopupGameClear") != null || World.Find("PopupOutOfMoves") != null, 30);
         }
+    }
 
-        static int Line(Func<int, int, BoardIngredient> t, int x, int y, BoardIngredient c)
+    public class LevelTests : LevelTest
+    {
+        [Fact]
+        public void EnteringALevelShowsTheSlideTheBoardMovesGoalsAndTutorial()
         {
-            int h = 1, v = 1;
-            for (int i = x - 1; t(i, y) == c; i--) h++;
-            for (int i = x + 1; t(i, y) == c; i++) h++;
-            for (int j = y - 1; t(x, j) == c; j--) v++;
-            for (int j = y + 1; t(x, j) == c; j++) v++;
-            return Math.Max(h, v);
-        }
-
-        static string Dump()
-        {
-            var sb = new System.Text.StringBuilder();
-            for (int y = Board.height - 1; y >= 0; y--)
-            {
-                for (int x = 0; x < Board.width; x++)
-                {
-                    Cell c = CellAt(x, y);
-                    if (!c) continue;
-                    string t = TypeAt(x, y).ToString();
-                    sb.Append((t.Length > 6 ? t.Substring(0, 6) : t).PadRight(7));
-                    if (c.SlotBase is Block || c.SlotLayered || c.SlotCarpet) sb.Append("+");
-                }
-                sb.Append('\n');
-            }
-            return sb.ToString();
-        }
-
-        static string Goals()
-        {
-            var sb = new System.Text.StringBuilder();
-            foreach (var kv in IngameManager.levelProperty.listClearCondition)
-                sb.Append(kv.Key + "=" + kv.Value.GetType().GetField("conditionCount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)?.GetValue(kv.Value) + " ");
-            return sb.ToString() + " moves " + World.TextOf("TxtMoveCount");
-        }
-
-        static string Objs(params (int, int)[] cells)
-        {
-            var sb = new System.Text.StringBuilder();
-            foreach (var (x, y) in cells)
-            {
-                Cell c = CellAt(x, y);
-                sb.Append("(" + x + "," + y + ")=" + (c ? c.name + ":" + (c.GetChip() ? c.GetChip().name : "-") + "@" + c.transform.position : "null") + " ");
-            }
-            return sb.ToString();
+            Enter(1, closeTutorial: false);
+            Assert.Equal(49, World.ActiveObjects().Count(g => g.GetComponent<Cell>() && g.name.StartsWith("Cell_")));
+            Assert.Equal(49, Chips().Length);
+            Assert.Equal("15", World.TextOf("TxtMoveCount"));
+            Assert.Equal(new[] { 6, 6 }, Goals());
+            Assert.Null(World.Find("PopupGameStartSlide"));
+            Assert.NotNull(World.Find("PopupTutorial/page_00"));
+            Assert.True(Heard(said, "pt_sfx_ingame_level_start") && Heard(said, "pt_bgm_ingame_normal"));
+            World.Tap("PopupTutorial/btnClose");
+            Assert.Null(World.Find("PopupTutorial"));
         }
 
         [Fact]
-        public void Scratch()
+        public void ASwapMatchesByDragOrTwoTapsSwapsBackOnNoMatchAndABlockedPieceShakes()
         {
-            Enter(7);
-            int n = 0;
-            while (World.Find("PopupOutOfMoves") == null && World.Find("PopupGameClear") == null && n++ < 30)
+            Enter(4);
+            string[] no = FindSwap((c, x, y) => y, matching: false);
+            Chip a = World.Find(no[0]).GetComponent<Cell>().GetChip();
+            World.Drag(no[0], no[1]);
+            Settle(1);
+            Assert.Same(a, World.Find(no[0]).GetComponent<Cell>().GetChip());
+            Assert.True(Heard(said, "pt_sfx_ingame_block_miss"));
+            Assert.Equal(20, Moves);
+
+            Chip jailed = ChipAt(1, 3);
+            World.Drag("Cell_1x3", "Cell_1x4");
+            World.Wait(0.1f);
+            Assert.NotEqual(0f, jailed.sprite.transform.localPosition.y);
+            Settle(1);
+            Assert.Same(jailed, ChipAt(1, 3));
+            Assert.Equal(Vector3.zero, jailed.sprite.transform.localPosition);
+            Assert.Equal(20, Moves);
+
+            World.Tap("Cell_3x3");          // preset: R R jailed, then Y under an R
+            World.Tap("Cell_3x4");
+            Settle();
+            Assert.Equal(19, Moves);
+            Assert.Equal(BoardIngredient.RedChip, TypeAt(1, 3));
+            Assert.Null(CellAt(1, 3).SlotLayered);
+        }
+
+        // Level 9 presets a row of four, a column of four, a square, an L and a row of five, one swap each.
+        [Fact]
+        public void FourInARowMakeALineBombASquareTheToyBallAnLTheRoundBombFiveTheRainbow()
+        {
+            Enter(9);
+            Chip[] top = { ChipAt(0, 7), ChipAt(1, 7), ChipAt(3, 7) };
+            World.Drag("Cell_2x6", "Cell_2x7");
+            Settle();
+            Assert.IsType<VerticalBomb>(ChipAt(2, 7));
+            Assert.All(new[] { 0, 1, 3 }, x => Assert.DoesNotContain(ChipAt(x, 7), top));    // refilled
+            foreach (var (from, to, x, y, type) in new[] {
+                ("Cell_5x2", "Cell_6x2", 6, 1, typeof(HorizontalBomb)),
+                ("Cell_5x5", "Cell_6x5", 5, 5, typeof(ToyBall)),
+                ("Cell_0x4", "Cell_0x3", 0, 1, typeof(RoundBomb)),
+                ("Cell_3x2", "Cell_3x1", 3, 1, typeof(RainbowYarn)) })
             {
-                World.WaitUntil(() => IngameManager.Instance.isRunning && IngameManager.boardHandler.IsStableBoard(), 10);
-                string[] m = FindMove((c, x, y) => c == BoardIngredient.RedChip || c == BoardIngredient.GreenChip ? -100 : y);
-                World.Drag(m[0], m[1]);
-                if (Moves == 0) break;
-                World.Wait(0.2f);
+                Again(9);
+                Chip above = ChipAt(x, 7);
+                World.Drag(from, to);
+                Settle();
+                Assert.IsType(type, ChipAt(x, y));
+                Assert.NotSame(above, ChipAt(x, 7));       // fallen or refilled
             }
-            World.WaitUntil(() => World.Find("PopupOutOfMoves") != null, 10); log.WriteLine(Goals() + " n=" + n); Assert.NotNull(World.Find("PopupOutOfMoves"));
-            said.Clear();
-            log.WriteLine(World.Tap("PopupOutOfMoves/btnGiveUp"));
-            log.WriteLine(World.Tap("PopupGameFail/btnRetry"));
-            World.Wait(8);
-            log.WriteLine(Dump());
-            int cells = 0;
-            foreach (var go in World.ActiveObjects()) if (go.GetComponent<Cell>() != null) { cells++; var c = go.GetComponent<Cell>(); if (go.name != "Cell_" + c.pos.x + "x" + c.pos.y || IngameManager.boardHandler.GetCell(c.pos.x, c.pos.y) != c) log.WriteLine("bad " + go.name + " " + c.pos.x + "," + c.pos.y); }
-            log.WriteLine("cells " + cells + " dict " + IngameManager.boardHandler.board.cells.Count);
-            log.WriteLine(string.Join("\n", said.FindAll(l => !l.Contains("SESSION") && !l.Contains("_strUID"))));
+        }
+
+        // Level 9 presets a horizontal bomb (1,6) over a vertical one (1,5), a rainbow (2,4), a round bomb
+        // (3,4) and a toy ball (4,4).
+        [Fact]
+        public void EachSpecialFires()
+        {
+            Enter(9);
+            Chip[] row6 = Enumerable.Range(0, 7).Select(x => ChipAt(x, 6)).ToArray();
+            World.Tap("Cell_1x6");
+            World.Tap("Cell_1x6");
+            Settle();
+            Assert.Empty(Chips().Intersect(row6));
+            Assert.Equal(19, Moves);
+
+            Again(9);
+            Chip[] col0 = Enumerable.Range(1, 7).Select(y => ChipAt(0, y)).ToArray();
+            World.Drag("Cell_1x5", "Cell_0x5");         // the vertical bomb onto a blue chip
+            Settle();
+            Assert.Empty(Chips().Intersect(col0));
+
+            Again(9);
+            Chip[] cyan = Chips().Where(c => c.type == BoardIngredient.CyanChip).ToArray();
+            World.Drag("Cell_2x4", "Cell_1x4");         // the rainbow onto a cyan chip
+            Settle();
+            Assert.Empty(Chips().Intersect(cyan));
+            Assert.True(Heard(said, "pt_sfx_ingame_block_5x1_use"));
+
+            Again(9);
+            Chip[] right = { ChipAt(5, 4), ChipAt(6, 4) };
+            Chip round = ChipAt(3, 4);
+            World.Drag("Cell_4x4", "Cell_5x4");         // the toy ball rolls right to the edge
+            Settle();
+            Assert.Empty(Chips().Intersect(right));
+            Assert.Same(round, ChipAt(3, 4));
+
+            Again(9);
+            Chip[] both = Enumerable.Range(0, 7).Select(x => ChipAt(x, 6)).Concat(Enumerable.Range(1, 7).Select(y => ChipAt(1, y))).Distinct().ToArray();
+            World.Drag("Cell_1x6", "Cell_1x5");         // horizontal onto vertical: both fire
+            Settle();
+            Assert.Empty(Chips().Intersect(both));
+        }
+
+        [Fact]
+        public void AllGoalsMetPlaysTheFinaleThenTheClearPopupLeadsToTheLobbyWithTheLevelCleared()
+        {
+            Enter(1);
+            PlayUntilPopup((c, x, y) => c == BoardIngredient.RedChip || c == BoardIngredient.CyanChip ? 1 : 0);
+            Assert.NotNull(World.Find("PopupGameClear"));
+            Assert.Equal(new[] { 0, 0 }, Goals());
+            Assert.Equal(0, Moves);             // the moves left went into specials
+            Assert.True(Heard(said, "pt_sfx_ingame_level_clear") && Heard(said, "pt_sfx_ingame_level_cleared"));
+            World.Tap("PopupGameClear/btnOk");
+            Assert.True(World.WaitUntil(() => World.Find("playBtn") != null, 10));
+            World.Wait(2);
+            Assert.Equal("# 2", World.TextOf("levelTxt"));
+            Assert.Equal("90", World.TextOf("coinTxt"));
+            Assert.Contains(said, l => l.Contains("LEVEL_CLEARED") && l.Contains("EXTRA_MOVE_PURCHASE=0"));
+            Assert.Null(World.Find("Board"));
+        }
+
+        // Level 3's goals are the grass in columns 2-3: matches elsewhere run the moves out.
+        static int AwayFromTheGrass(BoardIngredient c, int x, int y) => x == 2 || x == 3 ? -100 : y;
+
+        [Fact]
+        public void OutOfMovesAddingMovesPlaysOnGivingUpFailsAndRetryPlaysTheLevelAgain()
+        {
+            Enter(3);
+            PlayUntilPopup(AwayFromTheGrass);
+            Assert.NotNull(World.Find("PopupOutOfMoves"));
+            World.Tap("PopupOutOfMoves/btnAddMoves");
+            Assert.Equal(5, Moves);
+            Assert.Equal(1, AppEventUtil.OUTOFMOVE_CNT);
+            PlayUntilPopup(AwayFromTheGrass);
+            World.Tap("PopupOutOfMoves/btnGiveUp");
+            Assert.NotNull(World.Find("PopupGameFail"));
+            Assert.True(Heard(said, "pt_sfx_ingame_level_fail"));
+            Assert.Null(World.Find("Board"));
+
+            World.Tap("PopupGameFail/btnRetry");
+            Assert.True(World.WaitUntil(() => World.Find("PopupGameStartSlide") != null, 5));
+            Assert.Equal(new[] { 4, 1 }, Goals());
+            Assert.Equal(20, Moves);
+            Assert.True(World.WaitUntil(() => World.Find("PopupTutorial/page_02") != null, 5));
+            World.Tap("PopupTutorial/btnClose");
+            World.Drag("Cell_1x2", "Cell_2x2");         // the preset grass match
+            Settle();
+            Assert.Equal(19, Moves);
+            Assert.Equal(new[] { 2, 0 }, Goals());
+        }
+
+        [Fact]
+        public void GivingUpAndClosingTheFailPopupReturnsToTheLobbyAsFailed()
+        {
+            Enter(3);
+            PlayUntilPopup(AwayFromTheGrass);
+            World.Tap("PopupOutOfMoves/btnGiveUp");
+            World.Tap("PopupGameFail/btnClose");
+            Assert.True(World.WaitUntil(() => World.Find("playBtn") != null, 10));
+            Assert.Equal("# 3", World.TextOf("levelTxt"));
+            Assert.Contains(said, l => l.Contains("LEVEL_FAILED"));
+            Assert.Equal(0, AppEventUtil.OUTOFMOVE_CNT);
+        }
+
+        [Fact]
+        public void TheOptionButtonLeavesTheLevelAsOut()
+        {
+            Enter(1);
+            World.Tap("btnOption");
+            Assert.True(World.WaitUntil(() => World.Find("playBtn") != null, 10));
+            World.Wait(1);
+            Assert.Equal("# 1", World.TextOf("levelTxt"));
+            Assert.Null(World.Find("Board"));
+            Assert.Contains(said, l => l.Contains("LEVEL_FAILED"));
         }
     }
 }

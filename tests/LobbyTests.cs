@@ -293,5 +293,47 @@ namespace DorteRiaTests
             Assert.False(Shown("PopupCommon"));
             Assert.Equal(new[] { "one", "right", "close", "timeout" }, log);
         }
+
+        // ---------------------------------------------------------------- the rules the jobs rest on
+
+        [Fact]
+        public void ANewRunPicksUpTheEpisodeWhereItStood()
+        {
+            Lobby(0);
+            TrailerUserData trailers = DataManager.Instance.GetUserData().trailerUserData;
+            for (int id = 1; id <= 3; id++) trailers.GetEpisodeTrailer(1).UpdateOnFurnitureOpen(id, 1);
+
+            World.Boot(save, false);        // every piece owned, the end unseen: the end dialogue, no icons
+            Assert.True(World.WaitUntil(() => Text("scriptTxt") == "Mia, your trailer is the nicest in town!", 15));
+            Assert.False(Shown("SelectIcon") || Shown("eff_firework_style"));
+            World.Wait(1);
+            TapDialogue();
+            Assert.True(World.WaitUntil(() => Text("title") == "The Tea Party", 5));
+
+            EpisodeTrailerUser ep2 = trailers.GetEpisodeTrailer(2);
+            for (int id = 1; id <= 3; id++) ep2.UpdateOnFurnitureOpen(id, 2);
+            ep2.FinishScript(true);
+            ep2.FinishScript(false);
+            User.UpdateForEpisodeClear();
+            World.Boot(save, false);        // past the last episode: the finished room, its effect, the guide
+            Assert.True(World.WaitUntil(() => Text("guideTxt") == "New episodes are coming!", 15));
+            Assert.True(Shown("Trailer_002") && Shown("eff_full_trailer_effect") && !Shown("eff_firework_style"));
+            Assert.True(Shown("furniture_03/Furniture_2_3/B"));
+            Assert.False(Shown("boardBtn") || Shown("SelectIcon"));
+        }
+
+        [Fact]
+        public void PastTheLastLevelThePlayButtonShowsMaxAndStartsTheLastLevel()
+        {
+            Lobby(0, gid: 11);      // max_level is 10
+            Assert.Equal("max", Text("levelTxt"));
+            Assert.True(Shown("playBtn/Button/InfiniteLevel"));
+            Assert.Equal("New levels are coming!", Text("guideTxt"));
+            World.Tap("playBtn");
+            World.Wait(1);
+            World.Tap("PopupGamePlay/playBtn");
+            Assert.True(World.WaitUntil(() => IngameManager.Instance.isRunning, 15));
+            Assert.Equal("25", Text("TxtMoveCount"));       // level 10
+        }
     }
 }
