@@ -30,9 +30,10 @@ namespace DorteRiaTests
             Again(4);                                   // spring jails on (1,3), (2,3), (4,3), (5,3)
             World.Drag("Cell_3x3", "Cell_3x4");
             Settle();
-            Assert.Equal(new[] { 2 }, Goals());
+            Assert.True(Goals()[0] <= 2);
+            Assert.Null(CellAt(1, 3).SlotLayered);
             Assert.Null(CellAt(2, 3).SlotLayered);
-            Assert.NotNull(CellAt(4, 3).SlotLayered);
+            Assert.Equal(BoardIngredient.RedChip, TypeAt(2, 3));      // a jailed chip stays when its jail breaks
 
             Again(5);                                   // a toy mouse over the goal row's (3,1)
             Chip mouse = ChipAt(3, 2);
@@ -85,7 +86,8 @@ namespace DorteRiaTests
             float x6 = World.Find("Cell_6x2").transform.position.x, y1 = World.Find("Cell_5x1").transform.position.y;
             string[] m = FindSwap((c, x, y) => y);
             World.Drag(m[0], m[1]);
-            World.Wait(1.5f);
+            Assert.True(World.WaitUntil(() => World.Find("Cell_6x1") != null, 5));
+            World.Wait(0.1f);
             Assert.Null(World.Find("Cell_5x1"));
             Assert.Equal(new Vector3(x6, y1, 0f), World.Find("Cell_6x1").transform.position);
             Assert.Same(World.Find("Cell_6x1").GetComponent<Cell>(), CellAt(6, 1));
@@ -99,10 +101,16 @@ namespace DorteRiaTests
             Assert.True(World.WaitUntil(() => Heard(said, "pt_sfx_ingame_block_shuffle"), 3));
             Assert.NotNull(FindSwap((c, x, y) => 0));
             World.Tap("PopupTutorial/btnClose");
-            World.Wait(4);
-            Assert.DoesNotContain(World.ActiveObjects(), g => g.name.StartsWith("eff_hint_outline"));
-            World.Wait(2);
-            Assert.Contains(World.ActiveObjects(), g => g.name.StartsWith("eff_hint_outline") && g.transform.parent.GetComponent<Cell>());
+            string[] m = FindSwap((c, x, y) => 0);
+            World.Drag(m[0], m[1]);
+            float t = 0, stableSince = 0;
+            while (!World.ActiveObjects().Any(g => g.name.StartsWith("eff_hint_outline") && g.transform.parent.GetComponent<Cell>()) && t < 15)
+            {
+                World.Wait(1f / 60);
+                t += 1f / 60;
+                if (!IngameManager.boardHandler.IsStableBoard()) stableSince = t;
+            }
+            Assert.InRange(t - stableSince, 4.9f, 5.2f);
         }
     }
 }

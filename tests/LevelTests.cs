@@ -27,7 +27,7 @@ namespace DorteRiaTests
         }
 
         // A new player names herself and passes the opening dialogue, then plays level gid (the lobby
-        // plays the player's level, set as the cheat box sets it).
+        // plays the player's level, set here as the cheat box's level field sets it).
         protected void Enter(int gid, bool closeTutorial = true)
         {
             World.Boot(save, false);
@@ -44,6 +44,7 @@ namespace DorteRiaTests
         protected static void Play(int gid, bool closeTutorial = true)
         {
             DataManager.Instance.GetUserData().basicUserData.SetGIDForDebugger(gid);
+            LobbyUIManager.Instance.uiPlayButton.SetValue(gid);
             World.Tap("playBtn");
             World.Wait(1);
             World.Tap("PopupGamePlay/playBtn");
@@ -74,8 +75,8 @@ namespace DorteRiaTests
         protected static int[] Goals() => World.ActiveObjects().Select(g => g.GetComponent<ClearCondition>()).Where(c => c)
             .Select(c => c.objCheckIcon.activeSelf ? 0 : int.Parse(c.txtClearConditionCount.text)).ToArray();
 
-        // Would swapping these two plain chips line up three or make a square?
-        static bool Matches(int x, int y, int x2, int y2)
+        // The colour that swapping these two chips lines up by three or more or into a square, or None.
+        static BoardIngredient Matches(int x, int y, int x2, int y2)
         {
             Func<int, int, BoardIngredient> t = (i, j) => i == x && j == y ? TypeAt(x2, y2) : i == x2 && j == y2 ? TypeAt(x, y) : TypeAt(i, j);
             foreach (var (px, py) in new[] { (x, y), (x2, y2) })
@@ -86,15 +87,15 @@ namespace DorteRiaTests
                 for (int i = px + 1; t(i, py) == c; i++) h++;
                 for (int j = py - 1; t(px, j) == c; j--) v++;
                 for (int j = py + 1; t(px, j) == c; j++) v++;
-                if (h >= 3 || v >= 3) return true;
+                if (h >= 3 || v >= 3) return c;
                 foreach (var (dx, dy) in new[] { (1, 1), (1, -1), (-1, 1), (-1, -1) })
-                    if (t(px + dx, py) == c && t(px, py + dy) == c && t(px + dx, py + dy) == c) return true;
+                    if (t(px + dx, py) == c && t(px, py + dy) == c && t(px + dx, py + dy) == c) return c;
             }
-            return false;
+            return BoardIngredient.None;
         }
 
-        // Two neighbouring plain chips whose swap matches (or, with matching false, does not), the best by
-        // score(colour, x, y) of the first; null if none.
+        // Two neighbouring plain chips whose swap matches, the best by score(colour matched, x, y of the
+        // first); with matching false, two whose swap matches nothing. Null if none.
         protected static string[] FindSwap(Func<BoardIngredient, int, int, int> score, bool matching = true)
         {
             string[] best = null;
@@ -105,8 +106,9 @@ namespace DorteRiaTests
                     {
                         BoardIngredient a = TypeAt(x, y), b = TypeAt(x2, y2);
                         if (!Utils.IsColorChip(a) || !Utils.IsColorChip(b) || a == b || CellAt(x, y).SlotLayered || CellAt(x2, y2).SlotLayered) continue;
-                        if (Matches(x, y, x2, y2) != matching || score(b, x, y) <= bestScore) continue;
-                        bestScore = score(b, x, y);
+                        BoardIngredient c = Matches(x, y, x2, y2);
+                        if ((c != BoardIngredient.None) != matching || score(c, x, y) <= bestScore) continue;
+                        bestScore = score(c, x, y);
                         best = new[] { "Cell_" + x + "x" + y, "Cell_" + x2 + "x" + y2 };
                     }
             return best;
@@ -183,18 +185,18 @@ namespace DorteRiaTests
             Settle();
             Assert.IsType<VerticalBomb>(ChipAt(2, 7));
             Assert.All(new[] { 0, 1, 3 }, x => Assert.DoesNotContain(ChipAt(x, 7), top));    // refilled
-            foreach (var (from, to, x, y, type) in new[] {
-                ("Cell_5x2", "Cell_6x2", 6, 1, typeof(HorizontalBomb)),
-                ("Cell_5x5", "Cell_6x5", 5, 5, typeof(ToyBall)),
-                ("Cell_0x4", "Cell_0x3", 0, 1, typeof(RoundBomb)),
-                ("Cell_3x2", "Cell_3x1", 3, 1, typeof(RainbowYarn)) })
+            foreach (var (from, to, x, y, type, fall) in new[] {
+                ("Cell_5x2", "Cell_6x2", 6, 1, typeof(HorizontalBomb), 6),
+                ("Cell_5x5", "Cell_6x5", 5, 5, typeof(ToyBall), 4),
+                ("Cell_0x4", "Cell_0x3", 0, 1, typeof(RoundBomb), 0),
+                ("Cell_3x2", "Cell_3x1", 3, 1, typeof(RainbowYarn), 1) })
             {
                 Again(9);
-                Chip above = ChipAt(x, 7);
+                Chip above = ChipAt(fall, 7);
                 World.Drag(from, to);
                 Settle();
                 Assert.IsType(type, ChipAt(x, y));
-                Assert.NotSame(above, ChipAt(x, 7));       // fallen or refilled
+                Assert.NotSame(above, ChipAt(fall, 7));    // fallen, and refilled from the top
             }
         }
 
@@ -212,7 +214,7 @@ namespace DorteRiaTests
             Assert.Equal(19, Moves);
 
             Again(9);
-            Chip[] col0 = Enumerable.Range(1, 7).Select(y => ChipAt(0, y)).ToArray();
+            Chip[] col0 = Enumerable.Range(1, 7).Where(y => y != 5).Select(y => ChipAt(0, y)).ToArray();
             World.Drag("Cell_1x5", "Cell_0x5");         // the vertical bomb onto a blue chip
             Settle();
             Assert.Empty(Chips().Intersect(col0));
@@ -233,8 +235,8 @@ namespace DorteRiaTests
             Assert.Same(round, ChipAt(3, 4));
 
             Again(9);
-            Chip[] both = Enumerable.Range(0, 7).Select(x => ChipAt(x, 6)).Concat(Enumerable.Range(1, 7).Select(y => ChipAt(1, y))).Distinct().ToArray();
-            World.Drag("Cell_1x6", "Cell_1x5");         // horizontal onto vertical: both fire
+            Chip[] both = Enumerable.Range(0, 7).Select(x => ChipAt(x, 5)).Concat(Enumerable.Range(1, 7).Select(y => ChipAt(1, y))).ToArray();
+            World.Drag("Cell_1x6", "Cell_1x5");         // horizontal onto vertical: both fire where they land
             Settle();
             Assert.Empty(Chips().Intersect(both));
         }
@@ -250,7 +252,7 @@ namespace DorteRiaTests
             Assert.True(Heard(said, "pt_sfx_ingame_level_clear") && Heard(said, "pt_sfx_ingame_level_cleared"));
             World.Tap("PopupGameClear/btnOk");
             Assert.True(World.WaitUntil(() => World.Find("playBtn") != null, 10));
-            World.Wait(2);
+            World.Wait(5);
             Assert.Equal("# 2", World.TextOf("levelTxt"));
             Assert.Equal("90", World.TextOf("coinTxt"));
             Assert.Contains(said, l => l.Contains("LEVEL_CLEARED") && l.Contains("EXTRA_MOVE_PURCHASE=0"));

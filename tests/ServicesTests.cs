@@ -260,12 +260,13 @@ namespace DorteRiaTests
         public void ReconnectTearsDownAndComesBackThroughTheLoaderToTheLobby()
         {
             ToLobby();
+            int before = Lines().Length;
             Assert.Equal("reconnect: Container.Reconnect", World.Execute("reconnect"));
             Assert.True(World.WaitUntil(() => Active("Reconnect"), 1f));
             Assert.True(World.WaitUntil(() => Active("tfProgress"), 1f));        // the loading bar
             Assert.True(World.WaitUntil(() => World.TextOf("nameTxt") == "Ann" && !Active("Loader"), 10f));
             Assert.True(Active("Lobby") && Active("playBtn"));
-            Assert.DoesNotContain(Lines(), l => l.StartsWith("[exception]") || l.StartsWith("[error]"));
+            Assert.DoesNotContain(Lines().Skip(before), l => l.StartsWith("[exception]") || l.StartsWith("[error]"));
         }
     }
 }

@@ -36,8 +36,7 @@ namespace BestHTTP
     {
         static readonly TimeSpan ConnectTimeout = TimeSpan.FromSeconds(5);
         static readonly TimeSpan RequestTimeout = TimeSpan.FromSeconds(5);
-        // Host-side (start/tests): how long the first poll of a running request waits for it.
-        public static TimeSpan FirstPollWait = TimeSpan.FromSeconds(0.5);
+        static readonly TimeSpan FirstPollWait = TimeSpan.FromSeconds(0.5);   // how long the first poll waits for an answer
         static HttpClient client;
 
         Task running;
