@@ -245,10 +245,19 @@ namespace DorteRiaTests
         public void AllGoalsMetPlaysTheFinaleThenTheClearPopupLeadsToTheLobbyWithTheLevelCleared()
         {
             Enter(1);
-            PlayUntilPopup((c, x, y) => c == BoardIngredient.RedChip || c == BoardIngredient.CyanChip ? 1 : 0);
-            Assert.NotNull(World.Find("PopupGameClear"));
+            Func<bool> finale = () => Heard(said, "pt_sfx_ingame_level_clear");
+            for (int n = 0; n < 15 && !finale(); n++)
+            {
+                World.WaitUntil(() => IngameManager.Instance.isRunning && IngameManager.boardHandler.IsStableBoard() || finale(), 10);
+                string[] m = finale() ? null : FindSwap((c, x, y) => c == BoardIngredient.RedChip || c == BoardIngredient.CyanChip ? 1 : 0);
+                if (m != null) World.Drag(m[0], m[1]);
+            }
+            int left = Moves, start = said.Count;
+            Assert.True(left > 0);
+            Assert.True(World.WaitUntil(() => World.Find("PopupGameClear") != null, 30));
             Assert.Equal(new[] { 0, 0 }, Goals());
-            Assert.Equal(0, Moves);             // the moves left went into specials
+            Assert.Equal(0, Moves);             // each move left became a special
+            Assert.True(said.Skip(start).Count(l => l.EndsWith(" pt_sfx_ingame_block_4x1_or_3x3_appear")) >= left);
             Assert.True(Heard(said, "pt_sfx_ingame_level_clear") && Heard(said, "pt_sfx_ingame_level_cleared"));
             World.Tap("PopupGameClear/btnOk");
             Assert.True(World.WaitUntil(() => World.Find("playBtn") != null, 10));

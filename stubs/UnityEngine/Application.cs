@@ -23,13 +23,10 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(Str(message), "", LogType.Log);
         public static void Log(object message, Object context) => Write(Str(message), "", LogType.Log);
-        public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args), "", LogType.Log);
         public static void LogWarning(object message) => Write(Str(message), "", LogType.Warning);
         public static void LogWarning(object message, Object context) => Write(Str(message), "", LogType.Warning);
-        public static void LogWarningFormat(string format, params object[] args) => Write(string.Format(format, args), "", LogType.Warning);
         public static void LogError(object message) => Write(Str(message), "", LogType.Error);
         public static void LogError(object message, Object context) => Write(Str(message), "", LogType.Error);
-        public static void LogErrorFormat(string format, params object[] args) => Write(string.Format(format, args), "", LogType.Error);
         public static void LogException(Exception exception) => LogException(exception, null);
         public static void LogException(Exception exception, Object context)
         {
@@ -38,11 +35,6 @@ namespace UnityEngine
             (EngineHost.output ?? Console.WriteLine)("[exception] " + trace);
             Application.RaiseLog(condition, trace, LogType.Exception);
         }
-        public static void Assert(bool condition) { if (!condition) Write("Assertion failed", "", LogType.Assert); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(Str(message), "", LogType.Assert); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void Break() { }
     }
 
     public static class Application
@@ -73,28 +65,17 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(EngineHost.persistentDataPath, "cache");
         public static NetworkReachability internetReachability => EngineHost.internetReachability;
         public static RuntimePlatform platform => EngineHost.platform;
         public static bool isMobilePlatform => EngineHost.platform == RuntimePlatform.Android || EngineHost.platform == RuntimePlatform.IPhonePlayer;
-        public static bool isEditor => EngineHost.platform == RuntimePlatform.WindowsEditor || EngineHost.platform == RuntimePlatform.OSXEditor || EngineHost.platform == RuntimePlatform.LinuxEditor;
-        public static bool isPlaying => true;
         public static SystemLanguage systemLanguage => EngineHost.systemLanguage;
         public static int targetFrameRate { get => s_TargetFrameRate; set => s_TargetFrameRate = value; }
-        public static string version => "1.0.0";
-        public static bool runInBackground { get; set; }
-        public static void OpenURL(string url) => (EngineHost.output ?? Console.WriteLine)("[app] open url " + url);
-        public static void Quit() => (EngineHost.output ?? Console.WriteLine)("[app] quit");
     }
 
     public static class Screen
     {
         public static int width => EngineHost.screenWidth;
         public static int height => EngineHost.screenHeight;
-        public static float dpi => 160f;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class SystemInfo
@@ -136,15 +117,12 @@ namespace UnityEngine
                 }
             }
         }
-        public static string deviceModel => EngineHost.platform == RuntimePlatform.IPhonePlayer ? "iPhone10,1" : "PC";
-        public static string deviceName => "stand-in device";
     }
 
     public static class Random
     {
         static System.Random s_Rng = new System.Random(EngineHost.randomSeed);
         internal static void ResetState() => s_Rng = new System.Random(EngineHost.randomSeed);
-        public static void InitState(int seed) => s_Rng = new System.Random(seed);
 
         public static int Range(int minInclusive, int maxExclusive)
         {
@@ -155,13 +133,5 @@ namespace UnityEngine
         public static float Range(float minInclusive, float maxInclusive)
             => minInclusive + (float)s_Rng.NextDouble() * (maxInclusive - minInclusive);
         public static float value => (float)s_Rng.NextDouble();
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                double a = s_Rng.NextDouble() * Math.PI * 2, r = Math.Sqrt(s_Rng.NextDouble());
-                return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r));
-            }
-        }
     }
 }

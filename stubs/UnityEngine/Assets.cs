@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
         string m_Text;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text ?? ""; m_Bytes = Encoding.UTF8.GetBytes(m_Text); }
         internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
         public string text
@@ -28,7 +27,6 @@ namespace UnityEngine
                 return m_Text;
             }
         }
-        public byte[] bytes => m_Bytes;
         public override string ToString() => text;
     }
 
@@ -54,38 +52,13 @@ namespace UnityEngine
             }
             return null;
         }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            var r = new ResourceRequest { m_Asset = Load<T>(path) };
-            AssetBundle.QueueCompletion(r);
-            return r;
-        }
         public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset => m_Asset;
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
         internal Object m_Asset;
         public Object asset => m_Asset;
-        public Object[] allAssets => m_Asset == null ? new Object[0] : new[] { m_Asset };
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        internal AssetBundle m_Bundle;
-        public AssetBundle assetBundle => m_Bundle;
     }
 
     public class AssetBundle : Object
@@ -134,18 +107,6 @@ namespace UnityEngine
             if (binary == null) { Debug.LogError("AssetBundle.LoadFromMemory: data is null"); return null; }
             return FromZip(binary);
         }
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
-        {
-            var r = new AssetBundleCreateRequest { m_Bundle = LoadFromMemory(binary) };
-            QueueCompletion(r);
-            return r;
-        }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            var r = new AssetBundleCreateRequest { m_Bundle = LoadFromFile(path) };
-            QueueCompletion(r);
-            return r;
-        }
 
         static AssetBundle FromZip(byte[] data)
         {
@@ -190,10 +151,7 @@ namespace UnityEngine
             return null;
         }
 
-        public bool Contains(string name) => Find(name, out _) != null;
-        public string[] GetAllAssetNames() => new List<string>(m_Entries.Keys).ToArray();
 
-        public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public Object LoadAsset(string name, Type type)
         {
             if (m_Destroyed) return null;
@@ -208,12 +166,6 @@ namespace UnityEngine
             QueueCompletion(r);
             return r;
         }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type)
-        {
-            var r = new AssetBundleRequest { m_Asset = LoadAsset(name, type) };
-            QueueCompletion(r);
-            return r;
-        }
         public void Unload(bool unloadAllLoadedObjects)
         {
             m_Destroyed = true;
@@ -223,14 +175,11 @@ namespace UnityEngine
 
     public sealed class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
         public int fontSize { get; internal set; }
         public string[] fontNames { get; set; }
         public static Font CreateDynamicFontFromOSFont(string fontname, int size)
             => new Font(fontname) { fontSize = size, fontNames = new[] { fontname } };
-        public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size)
-            => new Font(fontnames != null && fontnames.Length > 0 ? fontnames[0] : "") { fontSize = size, fontNames = fontnames };
         public static string[] GetOSInstalledFontNames() => new[] { "Arial" };
     }
 
@@ -242,7 +191,6 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public sealed class Sprite : Object
@@ -251,19 +199,15 @@ namespace UnityEngine
         public Sprite(string name) { this.name = name; }
         public Texture2D texture { get; set; }
         public Rect rect { get; set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
     }
 
     public class Material : Object
     {
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source?.shader; color = source?.color ?? Color.white; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
     }
 
     public sealed class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         float m_Length = 1f;
-        public AudioClip() { }
         // host-side: a named clip of the given length in seconds
         public AudioClip(string name, float length = 1f) { this.name = name; m_Length = length; }
         public float length { get => m_Length; set => m_Length = value; }
@@ -26,7 +25,6 @@ namespace UnityEngine
         public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
-        public float pitch { get; set; } = 1f;
         public bool isPlaying
         {
             get
@@ -35,7 +33,6 @@ namespace UnityEngine
                 return m_Loop || Engine.unscaledTime - m_PlayedAt < m_Playing.length;
             }
         }
-        public float time => m_PlayedAt < 0 ? 0f : (float)(Engine.unscaledTime - m_PlayedAt);
 
         static void Say(string text) => (EngineHost.output ?? Console.WriteLine)(text);
 
@@ -61,7 +58,6 @@ namespace UnityEngine
             m_Playing = null;
             Say("[sound] stop " + n);
         }
-        public void Pause() => Stop();
 
         internal override void EngineOnEnable()
         {
@@ -71,11 +67,5 @@ namespace UnityEngine
         {
             if (m_PlayedAt >= 0) { m_PlayedAt = -1; m_Playing = null; }
         }
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

@@ -297,7 +297,7 @@ namespace UnityEngine
                 if (e.cancelled) continue;
                 if (e.owner.m_Destroyed) { e.cancelled = true; continue; }
                 if (e.due > time) continue;
-                if (e.repeat > 0f) e.due += e.repeat; else e.cancelled = true;
+                e.cancelled = true;
                 Lifecycle.Call(e.owner, e.method);
             }
         }

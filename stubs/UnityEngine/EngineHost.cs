@@ -109,8 +109,7 @@ namespace UnityEngine
         // every live object in loaded scenes and DontDestroyOnLoad, in creation order
         public static IEnumerable<GameObject> AllGameObjects() => Engine.LiveGameObjects();
 
-        // OnApplicationPause(bool) / OnApplicationFocus(bool) / OnApplicationQuit() on every awake script
-        public static void SendApplicationPause(bool paused) => Engine.Broadcast(l => l.pause, new object[] { paused });
+        // OnApplicationFocus(bool) / OnApplicationQuit() on every awake script
         public static void SendApplicationFocus(bool focused) => Engine.Broadcast(l => l.focus, new object[] { focused });
         public static void SendApplicationQuit() => Engine.Broadcast(l => l.quit, null);
     }

@@ -96,7 +96,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -150,22 +149,12 @@ namespace UnityEngine
             }
             // [RequireComponent] adds the required components first, as in Unity
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (Type req in new[] { rc.m_Type0 })
                     if (req != null && GetComponent(req) == null) AddComponent(req);
             var comp = (Component)Activator.CreateInstance(componentType, true);
             Engine.AttachComponent(this, comp);
             if (IsRunning) Engine.StartComponent(comp);
             return comp;
-        }
-
-        public void SendMessage(string methodName) => Engine.SendMessage(this, methodName, null, false);
-        public void SendMessage(string methodName, object value) => Engine.SendMessage(this, methodName, value, true);
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.LiveGameObjects())
-                if (go.activeInHierarchy && go.m_GoName == name) return go;
-            return null;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace UnityEngine
     {
         static HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
-        static bool s_PrevMouse, s_MouseDown, s_MouseUp;
+        static bool s_PrevMouse, s_MouseDown;
         static List<Touch> s_Touches = new List<Touch>();
         static Dictionary<int, Vector2> s_PrevTouches = new Dictionary<int, Vector2>();
 
@@ -28,7 +28,7 @@ namespace UnityEngine
         {
             s_PendingKeys.Clear();
             s_KeysDown.Clear();
-            s_PrevMouse = s_MouseDown = s_MouseUp = false;
+            s_PrevMouse = s_MouseDown = false;
             s_Touches.Clear();
             s_PrevTouches.Clear();
         }
@@ -39,7 +39,6 @@ namespace UnityEngine
             s_PendingKeys = new HashSet<KeyCode>();
             bool m = EngineHost.mouseButton;
             s_MouseDown = m && !s_PrevMouse;
-            s_MouseUp = !m && s_PrevMouse;
             s_PrevMouse = m;
 
             var now = new List<Touch>();
@@ -67,17 +66,10 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool anyKeyDown => s_KeysDown.Count > 0 || s_MouseDown;
         public static bool GetMouseButton(int button) => button == 0 && EngineHost.mouseButton;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_MouseDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_MouseUp;
         public static Vector3 mousePosition => EngineHost.mousePosition;
         public static int touchCount => s_Touches.Count;
         public static Touch GetTouch(int index) => s_Touches[index];
-        public static Touch[] touches => s_Touches.ToArray();
-        public static bool touchSupported => Application.isMobilePlatform;
-        public static bool multiTouchEnabled { get; set; } = true;
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.MonoBehaviour: the game's script base. Lifecycle messages (Awake, OnEnable, Start,
-// Update, LateUpdate, OnDisable, OnDestroy, OnApplicationPause/Focus/Quit) are found by reflection on the runtime
+// Update, LateUpdate, OnDisable, OnDestroy, OnApplicationFocus/Quit) are found by reflection on the runtime
 // type (any visibility, most derived declaration wins); coroutines and Invoke by method name.
 using System;
 using System.Collections;
@@ -14,10 +14,6 @@ namespace UnityEngine
         internal Action m_UpdateDelegate, m_LateUpdateDelegate;
         internal bool m_DelegatesMade;
         internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
-
-        public bool useGUILayout { get; set; }
-
-        public static void print(object message) => Debug.Log(message);
 
         // ---- coroutines ----
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -47,7 +43,6 @@ namespace UnityEngine
             try { routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e, this); return null; }
             Coroutine co = StartCoroutine(routine);
-            if (co != null) co.m_MethodName = methodName;
             return co;
         }
         public void StopCoroutine(Coroutine routine)
@@ -55,25 +50,13 @@ namespace UnityEngine
             if (routine == null) return;
             Engine.StopCoroutine(routine);
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (routine == null) return;
-            foreach (Coroutine co in m_Coroutines.ToArray())
-                if (ReferenceEquals(co.m_Routine, routine)) Engine.StopCoroutine(co);
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in m_Coroutines.ToArray())
-                if (co.m_MethodName == methodName) Engine.StopCoroutine(co);
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in m_Coroutines.ToArray()) Engine.StopCoroutine(co);
         }
 
         // ---- Invoke (scaled time, by method name) ----
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        public void Invoke(string methodName, float time)
         {
             MethodInfo m = Lifecycle.FindMethod(GetType(), methodName, 0);
             if (m == null)
@@ -81,7 +64,7 @@ namespace UnityEngine
                 Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
                 return;
             }
-            Engine.invokes.Add(new InvokeEntry { owner = this, name = methodName, method = m, due = Engine.time + Math.Max(0f, time), repeat = repeatRate });
+            Engine.invokes.Add(new InvokeEntry { owner = this, name = methodName, method = m, due = Engine.time + Math.Max(0f, time) });
         }
         public void CancelInvoke()
         {
@@ -91,8 +74,6 @@ namespace UnityEngine
         {
             foreach (InvokeEntry e in Engine.invokes) if (ReferenceEquals(e.owner, this) && e.name == methodName) e.cancelled = true;
         }
-        public bool IsInvoking() => Engine.invokes.Exists(e => ReferenceEquals(e.owner, this) && !e.cancelled);
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(e => ReferenceEquals(e.owner, this) && !e.cancelled && e.name == methodName);
 
         // ---- lifecycle dispatch ----
         internal override void EngineAwake() => Lifecycle.Call(this, Lifecycle.Get(GetType()).awake);
@@ -132,7 +113,7 @@ namespace UnityEngine
     // Per-type cache of the lifecycle methods a script declares.
     internal sealed class Lifecycle
     {
-        internal MethodInfo awake, start, update, lateUpdate, onEnable, onDisable, onDestroy, pause, focus, quit;
+        internal MethodInfo awake, start, update, lateUpdate, onEnable, onDisable, onDestroy, focus, quit;
         static readonly Dictionary<Type, Lifecycle> cache = new Dictionary<Type, Lifecycle>();
 
         internal static Lifecycle Get(Type t)
@@ -149,7 +130,6 @@ namespace UnityEngine
                     onEnable = FindMethod(t, "OnEnable", 0, true),
                     onDisable = FindMethod(t, "OnDisable", 0, true),
                     onDestroy = FindMethod(t, "OnDestroy", 0, true),
-                    pause = FindMethod(t, "OnApplicationPause", 1, true),
                     focus = FindMethod(t, "OnApplicationFocus", 1, true),
                     quit = FindMethod(t, "OnApplicationQuit", 0, true),
                 };
