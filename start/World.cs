@@ -22,6 +22,7 @@ namespace DorteRiaStart
         /// <summary>The stand-in servers (game API, map tool, team-chat webhook, reachability ping), or null.</summary>
         public static StandInServer Server { get; private set; }
         public static bool IsBooted { get; private set; }
+        static bool _bootedBefore;
 
         /// <summary>
         /// Starts the game from scratch with its save folder (Application.persistentDataPath: PlayerPrefs file,
@@ -36,7 +37,8 @@ namespace DorteRiaStart
             EngineHost.persistentDataPath = save;
             EngineHost.Reset();
             DG.Tweening.DOTween.Clear();        // the last run's tweens (DOTween's list outlives EngineHost.Reset)
-            ResetGameStatics();
+            if (_bootedBefore) ResetGameStatics();  // a first boot has nothing to reset (and must not build them early)
+            _bootedBefore = true;
             FB.HostReset();
 
             EngineHost.sceneBuilder = Scenes.Build;

@@ -18,7 +18,6 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
-        internal static readonly List<KeyValuePair<Object, double>> delayedDestroys = new List<KeyValuePair<Object, double>>();
         internal static int deferDepth;
         internal static readonly List<Component> deferredComponents = new List<Component>();
 
@@ -42,7 +41,6 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             destroyQueue.Clear();
-            delayedDestroys.Clear();
             deferDepth = 0;
             deferredComponents.Clear();
             frameCount = 0;
@@ -195,11 +193,6 @@ namespace UnityEngine
             obj.m_DestroyQueued = true;
             destroyQueue.Add(obj);
         }
-        internal static void QueueDelayedDestroy(Object obj, float t)
-        {
-            if (Object.IsNull(obj)) return;
-            delayedDestroys.Add(new KeyValuePair<Object, double>(obj, time + t));
-        }
 
         internal static void DestroyNow(Object obj)
         {
@@ -248,12 +241,6 @@ namespace UnityEngine
 
         internal static void EndOfFrame()
         {
-            for (int i = delayedDestroys.Count - 1; i >= 0; i--)
-                if (delayedDestroys[i].Value <= time)
-                {
-                    QueueDestroy(delayedDestroys[i].Key);
-                    delayedDestroys.RemoveAt(i);
-                }
             int guard = 0;
             while (destroyQueue.Count > 0 && guard++ < 1000)
             {

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation, Transform parent = null)
+        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.m_GameObject;
@@ -28,18 +28,14 @@ namespace UnityEngine
 
             // placement: a root of the active scene (or the scene being built, or an asset)
             Transform rt = rootClone.m_Transform, st = srcGo.m_Transform;
-            if (Object.IsNull(parent))
-            {
-                rt.m_LocalPosition = position ?? st.position;
-                rt.m_LocalRotation = rotation ?? st.rotation;
-            }
+            rt.m_LocalPosition = position ?? st.position;
+            rt.m_LocalRotation = rotation ?? st.rotation;
             if (!EngineHost.creatingAssets)
             {
                 var s = SceneManagement.SceneManager.SceneForNewObject();
                 rootClone.m_Scene = s;
                 s.roots.Add(rootClone);
             }
-            if (!Object.IsNull(parent)) rt.SetParent(parent, false);
             if (rootClone.IsRunning && Engine.deferDepth == 0) Engine.ActivateTree(rootClone);
 
             return (Object)map[original];

@@ -22,7 +22,6 @@ namespace UnityEngine
         internal virtual string GetNameInternal() => m_Name;
         internal virtual void SetNameInternal(string value) => m_Name = value ?? "";
 
-        public int GetInstanceID() => m_InstanceID;
 
         internal static bool IsNull(Object o) => ReferenceEquals(o, null) || o.m_Destroyed;
 
@@ -45,13 +44,7 @@ namespace UnityEngine
 
         // Destroy takes effect at the end of the current frame (EngineHost.Step).
         public static void Destroy(Object obj) => Engine.QueueDestroy(obj);
-        public static void Destroy(Object obj, float t)
-        {
-            if (t <= 0f) { Engine.QueueDestroy(obj); return; }
-            Engine.QueueDelayedDestroy(obj, t);
-        }
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -62,12 +55,8 @@ namespace UnityEngine
             SceneManager.MoveToDontDestroyOnLoad(root.m_GameObject);
         }
 
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, position, rotation);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Clone(original, null, null, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, position, rotation);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, null, null, parent);
 
         // Active objects in loaded scenes (and DontDestroyOnLoad), never assets.
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -82,16 +71,6 @@ namespace UnityEngine
             }
             return result.ToArray();
         }
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-    }
-
-    public class MissingReferenceException : Exception
-    {
-        public MissingReferenceException(string message) : base(message) { }
     }
 
     public class UnityException : Exception

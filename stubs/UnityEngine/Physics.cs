@@ -8,12 +8,8 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         [SerializeField] Vector2 m_Offset;
-        [SerializeField] bool m_IsTrigger;
         public Vector2 offset { get => m_Offset; set => m_Offset = value; }
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         internal virtual bool WorldBox(out Vector2 min, out Vector2 max) { min = max = Vector2.zero; return false; }
-        public bool OverlapPoint(Vector2 point)
-            => WorldBox(out Vector2 min, out Vector2 max) && point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
     }
 
     public sealed class BoxCollider2D : Collider2D
@@ -35,20 +31,14 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         internal Collider2D m_Collider;
-        internal Vector2 m_Point;
-        internal float m_Distance;
         public Collider2D collider => m_Collider;
         public Transform transform => Object.IsNull(m_Collider) ? null : m_Collider.transform;
-        public Vector2 point => m_Point;
-        public float distance => m_Distance;
-        public static implicit operator bool(RaycastHit2D hit) => !Object.IsNull(hit.m_Collider);
     }
 
     public static class Physics2D
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
@@ -69,17 +59,11 @@ namespace UnityEngine
                     if (t < bestT || (t == bestT && z < bestZ))
                     {
                         bestT = t; bestZ = z;
-                        best = new RaycastHit2D { m_Collider = col, m_Point = origin + dir * t, m_Distance = t };
+                        best = new RaycastHit2D { m_Collider = col };
                     }
                 }
             }
             return best;
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            RaycastHit2D h = Raycast(point, Vector2.zero, 0f);
-            return h.collider;
         }
 
         static bool RayBox(Vector2 o, Vector2 d, Vector2 min, Vector2 max, out float t)
@@ -110,23 +94,11 @@ namespace UnityEngine
 
     public struct LayerMask
     {
-        int m_Mask;
-        public int value { get => m_Mask; set => m_Mask = value; }
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Highlight" };
         public static int NameToLayer(string layerName)
         {
             for (int i = 0; i < s_Names.Length; i++) if (s_Names[i] != null && s_Names[i] == layerName) return i;
             return -1;
-        }
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
         }
     }
 }
