@@ -70,11 +70,6 @@ namespace UnityEngine
         {
             if (key != null && Values.Remove(key)) Write();
         }
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Write();
-        }
         public static void Save() => Write();
     }
 }

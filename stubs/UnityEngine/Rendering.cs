@@ -9,25 +9,17 @@ namespace UnityEngine
     {
         [SerializeField] int m_SortingOrder;
         [SerializeField] string m_SortingLayerName = "Default";
-        [SerializeField] bool m_Enabled = true;
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
         public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value; }
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isVisible => m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
         public Material material { get; set; }
-        public Material sharedMaterial { get => material; set => material = value; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_FlipX, m_FlipY;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Color color { get => m_Color; set => m_Color = value; }
-        public bool flipX { get => m_FlipX; set => m_FlipX = value; }
-        public bool flipY { get => m_FlipY; set => m_FlipY = value; }
     }
 
     public sealed class MeshRenderer : Renderer { }
@@ -36,15 +28,8 @@ namespace UnityEngine
     {
         [SerializeField] float m_OrthographicSize = 360f;
         [SerializeField] bool m_Orthographic = true;
-        [SerializeField] float m_Depth;
-        [SerializeField] Color m_BackgroundColor = Color.black;
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
-        public float depth { get => m_Depth; set => m_Depth = value; }
-        public Color backgroundColor { get => m_BackgroundColor; set => m_BackgroundColor = value; }
-        public float aspect => EngineHost.screenHeight == 0 ? 1f : (float)EngineHost.screenWidth / EngineHost.screenHeight;
-        public int pixelWidth => EngineHost.screenWidth;
-        public int pixelHeight => EngineHost.screenHeight;
 
         // world units per screen pixel: one orthographicSize per half screen height
         float UnitsPerPixel => EngineHost.screenHeight == 0 ? 1f : m_OrthographicSize / (EngineHost.screenHeight * 0.5f);
@@ -61,52 +46,20 @@ namespace UnityEngine
             Vector3 p = ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0f));
             return new Ray(p, transform.rotation * Vector3.forward);
         }
-        // host convenience: the screen pixel over a world point (inverse of ScreenToWorldPoint)
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 c = transform.position;
-            float k = UnitsPerPixel;
-            return new Vector3((position.x - c.x) / k + EngineHost.screenWidth * 0.5f,
-                               (position.y - c.y) / k + EngineHost.screenHeight * 0.5f, position.z - c.z);
-        }
-
-        // the first enabled camera tagged "MainCamera" in loaded scenes
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject go in Engine.LiveGameObjects())
-                    if (go.m_Tag == "MainCamera" && go.activeInHierarchy)
-                    {
-                        Camera cam = go.GetComponent<Camera>();
-                        if (cam != null && cam.enabled) return cam;
-                    }
-                return null;
-            }
-        }
     }
-
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
     public sealed class Canvas : Behaviour
     {
         [SerializeField] Camera m_Camera;
-        [SerializeField] int m_SortingOrder;
-        [SerializeField] RenderMode m_RenderMode;
         public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool overrideSorting { get; set; }
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField] float m_Alpha = 1f;
-        [SerializeField] bool m_Interactable = true, m_BlocksRaycasts = true;
+        [SerializeField] bool m_Interactable = true;
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
     }
 
     public sealed class ParticleSystem : Component
@@ -116,12 +69,8 @@ namespace UnityEngine
         bool m_Playing;
         float m_Time;
 
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public bool enableEmission { get => m_EnableEmission; set => m_EnableEmission = value; }
         public bool isPlaying => m_Playing;
-        public bool isStopped => !m_Playing;
-        public bool isEmitting => m_Playing && m_EnableEmission;
-        public float time { get => m_Time; set => m_Time = value; }
 
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 
@@ -129,11 +78,6 @@ namespace UnityEngine
         public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.m_Playing = true; }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.m_Playing = false; }
-        public void Pause() => Stop(true);
-        public void Clear() { }
-        public void Clear(bool withChildren) { }
-        public void Simulate(float t) => Simulate(t, true, true);
-        public void Simulate(float t, bool withChildren) => Simulate(t, withChildren, true);
         public void Simulate(float t, bool withChildren, bool restart)
         {
             foreach (ParticleSystem p in Systems(withChildren))
@@ -142,7 +86,6 @@ namespace UnityEngine
                 p.m_Playing = false;   // Simulate leaves the system paused, as in Unity
             }
         }
-        public bool IsAlive() => m_Playing;
 
         internal override void EngineOnEnable() { if (m_PlayOnAwake) { m_Playing = true; m_Time = 0f; } }
         internal override void EngineOnDisable() { m_Playing = false; }
@@ -151,13 +94,9 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string m_Name;
-        internal float m_NormalizedTime, m_Length;
+        internal float m_NormalizedTime;
         public bool IsName(string name) => m_Name != null && (m_Name == name || m_Name.EndsWith("." + name) || name.EndsWith("." + m_Name));
         public float normalizedTime => m_NormalizedTime;
-        public float length => m_Length;
-        public int shortNameHash => m_Name == null ? 0 : Animator.StringToHash(m_Name);
-        public int fullPathHash => m_Name == null ? 0 : Animator.StringToHash("Base Layer." + m_Name);
-        public bool loop => false;
     }
 
     // Plays nothing: a state started by Play reaches normalizedTime 1 after EngineHost.animatorStateSeconds of scaled
@@ -168,12 +107,10 @@ namespace UnityEngine
         float m_NormalizedTime;
         float m_Length;
         public float speed { get; set; } = 1f;
-        public bool isActiveAndPlaying => m_State != null;
 
         internal static void ResetState() => s_All.Clear();
 
         public void Play(string stateName) => Play(stateName, -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(stateName, layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime)
         {
             if (float.IsNegativeInfinity(normalizedTime))
@@ -185,13 +122,8 @@ namespace UnityEngine
             m_NormalizedTime = normalizedTime;
             m_Length = Math.Max(1e-4f, EngineHost.animatorStateSeconds);
         }
-        public void SetTrigger(string name) { }
-        public void ResetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
-        public void SetInteger(string name, int value) { }
-        public void SetFloat(string name, float value) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-            => new AnimatorStateInfo { m_Name = m_State, m_NormalizedTime = m_NormalizedTime, m_Length = m_Length };
+            => new AnimatorStateInfo { m_Name = m_State, m_NormalizedTime = m_NormalizedTime };
         public static int StringToHash(string name)
         {
             unchecked
