@@ -9,10 +9,9 @@ namespace DorteRia
     public class AssetBundleManager : SingletonForGameObject<AssetBundleManager>
     {
         /// <summary>
-        /// Folder that holds the bundle files, e.g. the JSON-data bundle "jsondata". The host may
-        /// change it before Initialize.
+        /// Folder that holds the bundle files, e.g. the JSON-data bundle "jsondata".
         /// </summary>
-        public static string LOCAL_ASSETBUNDLE_PATH = Path.Combine( AppContext.BaseDirectory, "AssetBundles" );
+        private static readonly string LOCAL_ASSETBUNDLE_PATH = Path.Combine( AppContext.BaseDirectory, "AssetBundles" );
 
         public AssetBundleLoaderBase assetBundleLoaderJsonData;
 

@@ -141,7 +141,7 @@ public class TimerManager : SingletonForGameObject<TimerManager>
     }
 
     /// <summary>
-    /// An unregistered id reads as 0. LifeManager therefore treats a missing timer as already due.
+    /// An unregistered id reads as 0.
     /// </summary>
     public float GetRemainSeconds(int nID_)
     {

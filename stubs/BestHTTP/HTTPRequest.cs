@@ -22,7 +22,6 @@ namespace BestHTTP
     public enum HTTPRequestStates
     {
         Initial,
-        Queued,
         Processing,
         Finished,
         Error,
@@ -106,7 +105,7 @@ namespace BestHTTP
             {
                 using HttpResponseMessage res = Client.Send(message, HttpCompletionOption.ResponseContentRead, cts.Token);
                 byte[] data = res.Content.ReadAsByteArrayAsync(cts.Token).GetAwaiter().GetResult();
-                Response = new HTTPResponse((int)res.StatusCode, data);
+                Response = new HTTPResponse(data);
                 Downloaded = DownloadLength = data.Length;
                 State = HTTPRequestStates.Finished;
             }
@@ -176,13 +175,10 @@ namespace BestHTTP
         readonly byte[] data;
         string text;
 
-        internal HTTPResponse(int statusCode, byte[] data)
+        internal HTTPResponse(byte[] data)
         {
-            StatusCode = statusCode;
             this.data = data;
         }
-
-        public int StatusCode { get; private set; }
 
         public string DataAsText
         {

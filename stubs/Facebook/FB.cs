@@ -36,7 +36,7 @@ namespace Facebook.Unity
             if (!IsInitialized)
                 throw new InvalidOperationException("FB.Init() has not been called");
             var copy = parameters != null ? new Dictionary<string, object>(parameters) : new Dictionary<string, object>();
-            events.Add(new LoggedAppEvent(logEvent, valueToSum, copy));
+            events.Add(new LoggedAppEvent(logEvent));
 
             var sb = new StringBuilder("[FB] LogAppEvent ").Append(logEvent);
             if (valueToSum.HasValue)
@@ -68,14 +68,10 @@ namespace Facebook.Unity
     public sealed class LoggedAppEvent
     {
         public readonly string name;
-        public readonly float? valueToSum;
-        public readonly IReadOnlyDictionary<string, object> parameters;
 
-        internal LoggedAppEvent(string name, float? valueToSum, Dictionary<string, object> parameters)
+        internal LoggedAppEvent(string name)
         {
             this.name = name;
-            this.valueToSum = valueToSum;
-            this.parameters = parameters;
         }
     }
 }

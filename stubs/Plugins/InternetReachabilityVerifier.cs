@@ -11,9 +11,6 @@ public class InternetReachabilityVerifier : MonoBehaviour
     public enum Status
     {
         Offline,
-        PendingVerification,
-        Error,
-        Mismatch,
         NetVerified
     }
 

@@ -13,7 +13,7 @@ namespace Assets.SimpleAndroidNotifications
         // Schedules a notification delay from now, replacing any with the same id; returns the id.
         public static int Send(int id, TimeSpan delay, string title, string message, Color smallIconColor)
         {
-            scheduled[id] = new ScheduledNotification(id, delay, DateTime.UtcNow + delay, title, message, smallIconColor);
+            scheduled[id] = new ScheduledNotification(delay, title, message, smallIconColor);
             return id;
         }
 
@@ -38,18 +38,14 @@ namespace Assets.SimpleAndroidNotifications
     // Host-side (tests): one scheduled notification.
     public sealed class ScheduledNotification
     {
-        public readonly int id;
         public readonly TimeSpan delay;
-        public readonly DateTime dueUtc;     // wall-clock time when it would show
         public readonly string title;
         public readonly string message;
         public readonly Color smallIconColor;
 
-        internal ScheduledNotification(int id, TimeSpan delay, DateTime dueUtc, string title, string message, Color color)
+        internal ScheduledNotification(TimeSpan delay, string title, string message, Color color)
         {
-            this.id = id;
             this.delay = delay;
-            this.dueUtc = dueUtc;
             this.title = title;
             this.message = message;
             smallIconColor = color;

@@ -28,9 +28,6 @@ public static class PlatformDialog
     public static void Show(string title, string message, Type type, Action onLeft, Action onRight)
     {
         isOpen = true;
-        openTitle = title;
-        openMessage = message;
-        openType = type;
         openLeftLabel = leftLabel;
         openRightLabel = type == Type.SubmitOnly ? null : rightLabel;
         openLeft = onLeft;
@@ -41,9 +38,6 @@ public static class PlatformDialog
 
     // Host-side (start/tests): the open dialog, if any.
     public static bool isOpen { get; private set; }
-    public static string openTitle { get; private set; }
-    public static string openMessage { get; private set; }
-    public static Type openType { get; private set; }
     public static string openLeftLabel { get; private set; }
     public static string openRightLabel { get; private set; }
 
@@ -75,7 +69,7 @@ public static class PlatformDialog
     {
         isOpen = false;
         openLeft = openRight = null;
-        openTitle = openMessage = openLeftLabel = openRightLabel = null;
+        openLeftLabel = openRightLabel = null;
         leftLabel = "Cancel";
         rightLabel = "OK";
     }

@@ -21,7 +21,6 @@ namespace DorteRiaServers
 {
     public class StandInServer : IDisposable
     {
-        public const int DefaultPort = 18080;
         public const string ApiPath = "/ppr_server/api.php";
         public const string MapToolPath = "/maptool";
         public const string JandiPath = "/jandi";
@@ -55,11 +54,6 @@ namespace DorteRiaServers
         /// <summary>For tests: posts to api.php are taken in but not answered until ReleaseApi (at most 10 s).</summary>
         public void HoldApi() { _apiAnswers.Reset(); }
         public void ReleaseApi() { _apiAnswers.Set(); }
-
-        public void ClearReceived()
-        {
-            lock (_lock) { _gamePackets.Clear(); _jandiPosts.Clear(); _mapToolRequests.Clear(); }
-        }
 
         /// <summary>A port nobody listens on now.</summary>
         public static int FreePort()

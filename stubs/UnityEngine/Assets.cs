@@ -1,5 +1,5 @@
-// Stand-in for Unity's asset types (UnityEngine.TextAsset, Resources, AssetBundle, AssetBundleRequest, Font, Sprite,
-// Texture/Texture2D, Material, Shader): Resources.Load reads text files under EngineHost.resourcesPath; an AssetBundle is
+// Stand-in for Unity's asset types (UnityEngine.TextAsset, Resources, AssetBundle, AssetBundleRequest, Font,
+// Sprite): Resources.Load reads text files under EngineHost.resourcesPath; an AssetBundle is
 // a plain zip archive (or a folder) whose entries "<name>.json"/".txt"/"<name>" load as TextAssets.
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         readonly byte[] m_Bytes;
         string m_Text;
-        public TextAsset(string text) { m_Text = text ?? ""; m_Bytes = Encoding.UTF8.GetBytes(m_Text); }
         internal TextAsset(string name, byte[] bytes) { this.name = name; m_Bytes = bytes; }
         public string text
         {
@@ -176,38 +175,13 @@ namespace UnityEngine
     public sealed class Font : Object
     {
         public Font(string name) { this.name = name; }
-        public int fontSize { get; internal set; }
-        public string[] fontNames { get; set; }
         public static Font CreateDynamicFontFromOSFont(string fontname, int size)
-            => new Font(fontname) { fontSize = size, fontNames = new[] { fontname } };
+            => new Font(fontname);
         public static string[] GetOSInstalledFontNames() => new[] { "Arial" };
-    }
-
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public sealed class Texture2D : Texture
-    {
     }
 
     public sealed class Sprite : Object
     {
-        public Sprite() { }
         public Sprite(string name) { this.name = name; }
-        public Texture2D texture { get; set; }
-        public Rect rect { get; set; }
-    }
-
-    public class Material : Object
-    {
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
-    }
-
-    public sealed class Shader : Object
-    {
     }
 }

@@ -31,7 +31,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         internal Collider2D m_Collider;
-        public Collider2D collider => m_Collider;
         public Transform transform => Object.IsNull(m_Collider) ? null : m_Collider.transform;
     }
 
@@ -41,7 +40,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => Raycast(origin, direction, distance, DefaultRaycastLayers);
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             RaycastHit2D best = default(RaycastHit2D);

@@ -11,7 +11,6 @@ namespace UnityEngine
         [SerializeField] string m_SortingLayerName = "Default";
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
         public string sortingLayerName { get => m_SortingLayerName; set => m_SortingLayerName = value; }
-        public Material material { get; set; }
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -106,7 +105,6 @@ namespace UnityEngine
         string m_State;
         float m_NormalizedTime;
         float m_Length;
-        public float speed { get; set; } = 1f;
 
         internal static void ResetState() => s_All.Clear();
 
@@ -124,20 +122,11 @@ namespace UnityEngine
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
             => new AnimatorStateInfo { m_Name = m_State, m_NormalizedTime = m_NormalizedTime };
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                int h = (int)2166136261;
-                foreach (char c in name ?? "") h = (h ^ c) * 16777619;
-                return h;
-            }
-        }
 
         internal void Advance(float dt)
         {
             if (m_State == null || !isActiveAndEnabled) return;
-            m_NormalizedTime += dt * speed / m_Length;
+            m_NormalizedTime += dt / m_Length;
         }
         static readonly System.Collections.Generic.List<Animator> s_All = new System.Collections.Generic.List<Animator>();
         internal override void EngineAwake() { s_All.Add(this); }

@@ -27,23 +27,14 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { m_Data = data; }
 
         public string name => m_Data?.name;
-        public string path => m_Data == null ? "" : "Assets/Scenes/" + m_Data.name + ".unity";
         public int handle => m_Data?.handle ?? 0;
         public bool isLoaded => m_Data != null && m_Data.isLoaded;
-        public int rootCount => m_Data == null ? 0 : m_Data.roots.Count;
         public bool IsValid() => m_Data != null;
         public GameObject[] GetRootGameObjects()
         {
             if (m_Data == null || !m_Data.isLoaded) return new GameObject[0];
             return m_Data.roots.FindAll(g => !g.m_Destroyed).ToArray();
         }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            rootGameObjects.AddRange(GetRootGameObjects());
-        }
-        public static bool operator ==(Scene a, Scene b) => ReferenceEquals(a.m_Data, b.m_Data);
-        public static bool operator !=(Scene a, Scene b) => !ReferenceEquals(a.m_Data, b.m_Data);
         public bool Equals(Scene other) => ReferenceEquals(m_Data, other.m_Data);
         public override bool Equals(object other) => other is Scene s && Equals(s);
         public override int GetHashCode() => handle;
@@ -71,8 +62,6 @@ namespace UnityEngine.SceneManagement
             sceneUnloaded = null;
         }
 
-        public static int sceneCount => loaded.Count;
-        public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
         public static Scene GetActiveScene() => new Scene(active);
         public static Scene GetSceneByName(string name)
         {
@@ -80,9 +69,7 @@ namespace UnityEngine.SceneManagement
             return default(Scene);
         }
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Request(sceneName, mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Request(sceneName, mode);
         static AsyncOperation Request(string sceneName, LoadSceneMode mode)
         {
@@ -102,21 +89,12 @@ namespace UnityEngine.SceneManagement
             pending.Add(p);
             return p.op;
         }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.IsValid() || !scene.isLoaded || scene.m_Data.isDontDestroyOnLoad) return false;
             SetActive(scene.m_Data);
             return true;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go == null || go.m_Transform.m_Parent != null || !scene.isLoaded) return;
-            go.m_Scene?.roots.Remove(go);
-            go.m_Scene = scene.m_Data;
-            scene.m_Data.roots.Add(go);
         }
 
         // ---- engine side ----

@@ -4,12 +4,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => Engine.deltaTime;
-        public static float unscaledDeltaTime => Engine.unscaledDeltaTime;
-        public static float time => (float)Engine.time;
-        public static float unscaledTime => (float)Engine.unscaledTime;
         public static float realtimeSinceStartup => (float)Engine.realtime;
-        public static float timeSinceLevelLoad => (float)Engine.time;
-        public static int frameCount => Engine.frameCount;
         public static float timeScale
         {
             get => Engine.timeScale;

@@ -20,7 +20,6 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value.Normalized(); }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 
         // ---- world pose (translation * rotation * scale chain) ----
         public Vector3 position
@@ -33,15 +32,7 @@ namespace UnityEngine
             get => m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
             set => m_LocalRotation = (m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value).Normalized();
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
-        public Matrix4x4 localToWorldMatrix => m_Parent == null
-            ? Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale)
-            : m_Parent.localToWorldMatrix * Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -50,10 +41,6 @@ namespace UnityEngine
             Vector3 s = lossyScale;
             return new Vector3(s.x != 0f ? v.x / s.x : 0f, s.y != 0f ? v.y / s.y : 0f, s.z != 0f ? v.z / s.z : 0f);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public void Translate(Vector3 translation) => position = position + rotation * translation;
-        public void Rotate(Vector3 eulers) => localRotation = m_LocalRotation * Quaternion.Euler(eulers);
-        public void SetPositionAndRotation(Vector3 p, Quaternion q) { position = p; rotation = q; }
 
         // ---- hierarchy ----
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
@@ -69,7 +56,6 @@ namespace UnityEngine
             for (Transform t = this; t != null; t = t.m_Parent) if (ReferenceEquals(t, p)) return true;
             return false;
         }
-        public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.SetParent(null); }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -103,11 +89,6 @@ namespace UnityEngine
             else if (wasRunning && !nowRunning) Engine.DeactivateTree(go);
         }
 
-        internal List<Transform> SiblingList()
-        {
-            if (m_Parent != null) return m_Parent.m_Children;
-            return null;
-        }
         public int GetSiblingIndex()
         {
             if (m_Parent != null) return m_Parent.m_Children.IndexOf(this);
@@ -163,20 +144,9 @@ namespace UnityEngine
     {
         [SerializeField] internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
         [SerializeField] internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-        [SerializeField] internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        [SerializeField] internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
 
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
-        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
-        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
         // anchors are taken as a point, so the rect size is sizeDelta
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Rect rect => new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y);
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) m_SizeDelta.x = size; else m_SizeDelta.y = size;
-        }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
     }
 }
