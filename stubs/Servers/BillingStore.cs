@@ -11,7 +11,6 @@ namespace UnityEngine.Purchasing
         class Purchase
         {
             public string transactionId;
-            public string productId;
             public bool paid;
             public bool consumed;
             public string receipt;
@@ -38,7 +37,7 @@ namespace UnityEngine.Purchasing
                     purchaseToken = "token." + id,
                 });
                 string receipt = JsonConvert.SerializeObject(new { Store = "GooglePlay", TransactionID = id, Payload = payload });
-                _purchases.Add(new Purchase { transactionId = id, productId = productId, paid = paid, receipt = receipt });
+                _purchases.Add(new Purchase { transactionId = id, paid = paid, receipt = receipt });
                 return receipt;
             }
         }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Debug, Application, Screen, SystemInfo and Random: logs go to
-// EngineHost.output (and Application.logMessageReceived); device facts come from EngineHost; Random is a seeded
+// EngineHost.output; device facts come from EngineHost; Random is a seeded
 // System.Random (reseeded by EngineHost.Reset); deviceUniqueIdentifier is a GUID kept in the save folder.
 using System;
 using System.IO;
@@ -11,49 +11,35 @@ namespace UnityEngine
         public static bool isDebugBuild => false;
 
         static string Str(object message) => message == null ? "Null" : message.ToString();
-        internal static void Write(string text, string stackTrace, LogType type)
+        internal static void Write(string text, LogType type)
         {
             string line = type == LogType.Log ? text
                 : type == LogType.Warning ? "[warning] " + text
                 : type == LogType.Exception ? "[exception] " + text
                 : "[error] " + text;
             (EngineHost.output ?? Console.WriteLine)(line);
-            Application.RaiseLog(text, stackTrace, type);
         }
 
-        public static void Log(object message) => Write(Str(message), "", LogType.Log);
-        public static void Log(object message, Object context) => Write(Str(message), "", LogType.Log);
-        public static void LogWarning(object message) => Write(Str(message), "", LogType.Warning);
-        public static void LogWarning(object message, Object context) => Write(Str(message), "", LogType.Warning);
-        public static void LogError(object message) => Write(Str(message), "", LogType.Error);
-        public static void LogError(object message, Object context) => Write(Str(message), "", LogType.Error);
+        public static void Log(object message) => Write(Str(message), LogType.Log);
+        public static void Log(object message, Object context) => Write(Str(message), LogType.Log);
+        public static void LogWarning(object message) => Write(Str(message), LogType.Warning);
+        public static void LogWarning(object message, Object context) => Write(Str(message), LogType.Warning);
+        public static void LogError(object message) => Write(Str(message), LogType.Error);
+        public static void LogError(object message, Object context) => Write(Str(message), LogType.Error);
         public static void LogException(Exception exception) => LogException(exception, null);
         public static void LogException(Exception exception, Object context)
         {
-            string condition = exception == null ? "Null" : exception.GetType().FullName + ": " + exception.Message;
             string trace = exception?.ToString() ?? "";
             (EngineHost.output ?? Console.WriteLine)("[exception] " + trace);
-            Application.RaiseLog(condition, trace, LogType.Exception);
         }
     }
 
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        // Unity's log hook: tests may subscribe to see errors and exceptions (cleared by EngineHost.Reset)
-        public static event LogCallback logMessageReceived;
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            LogCallback h = logMessageReceived;
-            if (h == null) return;
-            try { h(condition, stackTrace, type); } catch { }
-        }
-
         static int s_TargetFrameRate = -1;
         internal static void ResetState()
         {
             s_TargetFrameRate = -1;
-            logMessageReceived = null;
         }
 
         public static string persistentDataPath

@@ -85,7 +85,7 @@ namespace UnityEngine
         }
 
         // The engine as new: every object and scene gone (no OnDisable/OnDestroy calls), clocks at 0, input and
-        // subscribers (onFrame, SceneManager events, Application.logMessageReceived) cleared, Random reseeded,
+        // subscribers (onFrame, SceneManager events) cleared, Random reseeded,
         // PlayerPrefs reloaded. Configuration fields above are kept.
         public static void Reset()
         {

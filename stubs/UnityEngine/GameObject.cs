@@ -47,7 +47,6 @@ namespace UnityEngine
         }
         public int layer { get => m_Layer; set => m_Layer = value; }
         public string tag { get => m_Tag; set => m_Tag = value; }
-        public bool CompareTag(string tag) => m_Tag == tag;
 
         internal SceneData SceneOf()
         {
@@ -95,12 +94,6 @@ namespace UnityEngine
                     if (t.Name == type || t.FullName == type) return c;
             }
             return null;
-        }
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in m_Components) if (!c.m_Destroyed && c is T t) list.Add(t);
-            return list.ToArray();
         }
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)

@@ -11,7 +11,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -53,14 +52,13 @@ namespace UnityEngine
                     c.phase = c.deltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
                 }
                 else { c.phase = TouchPhase.Began; c.deltaPosition = Vector2.zero; }
-                if (c.tapCount == 0) c.tapCount = 1;
                 now.Add(c);
                 seen[t.fingerId] = t.position;
             }
             // fingers the host lifted end for one frame
             foreach (KeyValuePair<int, Vector2> kv in s_PrevTouches)
                 if (!seen.ContainsKey(kv.Key) && !now.Exists(t => t.fingerId == kv.Key))
-                    now.Add(new Touch { fingerId = kv.Key, position = kv.Value, phase = TouchPhase.Ended, tapCount = 1 });
+                    now.Add(new Touch { fingerId = kv.Key, position = kv.Value, phase = TouchPhase.Ended });
             s_Touches = now;
             s_PrevTouches = seen;
         }

@@ -49,8 +49,6 @@ namespace UnityEngine.SceneManagement
         static readonly List<PendingOp> pending = new List<PendingOp>();
 
         public static event UnityAction<Scene, Scene> activeSceneChanged;
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
 
         internal static void ResetState()
         {
@@ -58,8 +56,6 @@ namespace UnityEngine.SceneManagement
             active = dontDestroyOnLoad = building = null;
             pending.Clear();
             activeSceneChanged = null;
-            sceneLoaded = null;
-            sceneUnloaded = null;
         }
 
         public static Scene GetActiveScene() => new Scene(active);
@@ -183,11 +179,6 @@ namespace UnityEngine.SceneManagement
             Engine.RunDeferred(from);
             if (makeActive) RaiseActiveChanged(old, new Scene(sd));
             p.op.Complete();
-            UnityAction<Scene, LoadSceneMode> h = sceneLoaded;
-            if (h != null)
-            {
-                try { h(new Scene(sd), p.mode); } catch (Exception e) { Debug.LogException(e); }
-            }
         }
 
         static void UnloadNow(SceneData s, bool raiseActiveChange)
@@ -201,11 +192,6 @@ namespace UnityEngine.SceneManagement
             {
                 if (raiseActiveChange && loaded.Count > 0) SetActive(loaded[0]);
                 else active = null;
-            }
-            UnityAction<Scene> h = sceneUnloaded;
-            if (h != null)
-            {
-                try { h(new Scene(s)); } catch (Exception e) { Debug.LogException(e); }
             }
         }
     }
