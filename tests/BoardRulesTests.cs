@@ -1,8 +1,5 @@
-using System.Linq;
 using DorteRia;
-using DorteRiaStart;
 using UnityEngine;
-using Xunit;
 
 namespace DorteRiaTests
 {

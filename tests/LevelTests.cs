@@ -1,42 +1,21 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using DorteRia;
-using DorteRiaStart;
 using UnityEngine;
-using Xunit;
 
 namespace DorteRiaTests
 {
     // A match-3 level played from a new player's start: the prologue, the lobby's play button, then taps
     // and drags on the cells by name (Cell_<x>x<y>, x to the right, y up). Levels 2-9 preset the chips
     // their test moves (data/Resources/LevelJson); the rest of each board comes from the fixed seed.
-    public abstract class LevelTest : IDisposable
+    public abstract class LevelTest : EngineTest
     {
-        readonly string save = Path.Combine(Path.GetTempPath(), "DorteRiaLevel_" + Guid.NewGuid().ToString("N"));
-        protected readonly List<string> said = new List<string>();
-
-        protected LevelTest() { EngineHost.output = said.Add; }
-
-        public void Dispose()
-        {
-            World.Shutdown();
-            EngineHost.output = Console.WriteLine;
-            try { Directory.Delete(save, true); } catch (IOException) { }
-        }
+        protected List<string> said => output;
 
         // A new player names herself and passes the opening dialogue, then plays level gid (the lobby
         // plays the player's level, set here as the cheat box's level field sets it).
         protected void Enter(int gid, bool closeTutorial = true)
         {
-            World.Boot(save, false);
-            World.Wait(10);
-            World.Type("nameInput", "Ann");
-            World.Tap("confirmBtn");
-            World.Wait(10);
-            while (World.Find("boardBtn") != null) { World.Tap("boardBtn"); World.Wait(1); }
-            World.Wait(2);
+            EnterLobby();
             Play(gid, closeTutorial);
         }
 
@@ -45,9 +24,7 @@ namespace DorteRiaTests
         {
             DataManager.Instance.GetUserData().basicUserData.SetGIDForDebugger(gid);
             LobbyUIManager.Instance.uiPlayButton.SetValue(gid);
-            World.Tap("playBtn");
-            World.Wait(1);
-            World.Tap("PopupGamePlay/playBtn");
+            PressPlay();
             Assert.True(World.WaitUntil(() => World.Find("PopupGameStartSlide") != null, 10));
             Assert.True(World.WaitUntil(() => IngameManager.Instance.isRunning, 10));
             World.Wait(0.5f);

@@ -1,7 +1,6 @@
 using System;
 using DorteRia;
 using UnityEngine;
-using Xunit;
 
 namespace DorteRiaTests
 {

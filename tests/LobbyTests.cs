@@ -1,28 +1,12 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
 using DorteRia;
-using DorteRiaStart;
 using UnityEngine;
-using Xunit;
 
 namespace DorteRiaTests
 {
     // The lobby's jobs, each from a new player's start (the prologue), through taps on the objects by name.
-    public class LobbyTests : IDisposable
+    public class LobbyTests : EngineTest
     {
-        protected readonly string save = Path.Combine(Path.GetTempPath(), "DorteRiaLobby_" + Guid.NewGuid().ToString("N"));
-        protected readonly List<string> said = new List<string>();
-
-        public LobbyTests() { EngineHost.output = said.Add; }
-
-        public void Dispose()
-        {
-            World.Shutdown();
-            EngineHost.output = Console.WriteLine;
-            try { Directory.Delete(save, true); } catch (IOException) { }
-        }
+        protected List<string> said => output;
 
         // ---------------------------------------------------------------- the way in
 
@@ -36,17 +20,9 @@ namespace DorteRiaTests
             World.Boot(save, false);
             World.Wait(10);
             if (gid != 1) User.SetGIDForDebugger(gid);
-            World.Type("nameInput", "Mia");
-            World.Tap("confirmBtn");
+            GiveName("Mia");
             Assert.True(World.WaitUntil(() => Shown("boardBtn"), 10));
             World.Wait(1);
-        }
-
-        // Taps the dialogue board until it has slid away.
-        protected static void TapDialogue()
-        {
-            for (int i = 0; i < 10 && Shown("boardBtn"); i++) { World.Tap("boardBtn"); World.Wait(1); }
-            Assert.False(Shown("boardBtn"));
         }
 
         // The room of episode 1 with its icons, and that many coins.
@@ -216,9 +192,7 @@ namespace DorteRiaTests
         public void ThePlayButtonStartsTheUsersLevelAndAClearedLevelPaysAndMovesOn()
         {
             Lobby(0);
-            World.Tap("playBtn");
-            World.Wait(1);
-            World.Tap("PopupGamePlay/playBtn");
+            PressPlay();
             Assert.True(World.WaitUntil(() => IngameManager.Instance.isRunning, 15));
             Assert.Equal("Lv.1", Text("TxtLevel"));
 
@@ -329,9 +303,7 @@ namespace DorteRiaTests
             Assert.Equal("max", Text("levelTxt"));
             Assert.True(Shown("playBtn/Button/InfiniteLevel"));
             Assert.Equal("New levels are coming!", Text("guideTxt"));
-            World.Tap("playBtn");
-            World.Wait(1);
-            World.Tap("PopupGamePlay/playBtn");
+            PressPlay();
             Assert.True(World.WaitUntil(() => IngameManager.Instance.isRunning, 15));
             Assert.Equal("25", Text("TxtMoveCount"));       // level 10
         }

@@ -1,6 +1,5 @@
 using DorteRia;
 using UnityEngine;
-using Xunit;
 
 namespace DorteRiaTests
 {

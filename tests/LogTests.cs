@@ -1,7 +1,5 @@
 #define DORTERIA_MOBILE_DEV
-using System.IO;
 using System.Reflection;
-using Xunit;
 
 namespace DorteRiaTests
 {

@@ -1,12 +1,8 @@
 using System.Collections;
-using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using DorteRia;
-using DorteRiaStart;
 using UnityEngine;
 using UnityEngine.UI;
-using Xunit;
 
 namespace DorteRiaTests
 {

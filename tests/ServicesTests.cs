@@ -1,26 +1,18 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using System.Threading;
 using Assets.SimpleAndroidNotifications;
 using DorteRia;
-using DorteRiaStart;
 using Facebook.Unity;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
-using Xunit;
 
 namespace DorteRiaTests
 {
     // The jobs that reach outside services, each through the game's own classes against the stand-ins in stubs/.
-    public class ServicesTests : IDisposable
+    public class ServicesTests : EngineTest
     {
-        readonly string save = Path.Combine(Path.GetTempPath(), "DorteRiaSvc_" + Guid.NewGuid().ToString("N"));
-        readonly List<string> output = new List<string>();
-
         public ServicesTests()
         {
             EngineHost.output = s => { lock (output) output.Add(s); };     // failed posts log from a worker
@@ -28,12 +20,10 @@ namespace DorteRiaTests
             NotificationManager.CancelAll();
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            World.Shutdown();
-            EngineHost.output = Console.WriteLine;
+            base.Dispose();
             BillingStore.Reset();
-            try { Directory.Delete(save, true); } catch (IOException) { }
         }
 
         string[] Lines() { lock (output) return output.ToArray(); }
@@ -57,8 +47,7 @@ namespace DorteRiaTests
         {
             World.Boot(save);
             World.Wait(3f);
-            World.Type("nameInput", "Ann");
-            World.Tap("confirmBtn");
+            GiveName("Ann");
             World.Wait(8f);
         }
 
@@ -69,8 +58,7 @@ namespace DorteRiaTests
         {
             World.Boot(save);
             World.Wait(3f);
-            World.Type("nameInput", "Ann");
-            World.Tap("confirmBtn");
+            GiveName("Ann");
             World.Wait(3f);
             string[] names = FB.loggedEvents.Select(e => e.name).ToArray();
             Assert.Equal(new[] { "INITIAL_LOADING_TIME", "PR_USER_NAME_ASKED", "PR_USER_NAME_INPUTTED", "FIRST_SESSION_TIME" }, names.Distinct());
@@ -91,8 +79,7 @@ namespace DorteRiaTests
             AppEventBase.JANDI_WEBHOOK_URL = "http://127.0.0.1:" + DorteRiaServers.StandInServer.FreePort() + "/jandi";   // nobody there
             World.Wait(3f);
             Thread.Sleep(300);          // the refused posts come back
-            World.Type("nameInput", "Ann");
-            World.Tap("confirmBtn");
+            GiveName("Ann");
             World.Wait(8f);
             Assert.True(Active("playBtn"));
             Assert.Contains("PR_USER_NAME_INPUTTED", FB.loggedEvents.Select(e => e.name));

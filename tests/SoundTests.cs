@@ -1,9 +1,5 @@
-using System.Collections.Generic;
-using System.Linq;
 using DorteRia;
-using DorteRiaStart;
 using UnityEngine;
-using Xunit;
 
 namespace DorteRiaTests
 {
@@ -24,26 +20,12 @@ namespace DorteRiaTests
 
         List<string> Heard() => output.Where(l => l.StartsWith("[sound]")).ToList();
 
-        public override void Dispose()
-        {
-            World.Shutdown();
-            base.Dispose();
-        }
-
         [Fact]
         public void TheLobbyAndALevelPlayTheirSoundsFromTheStart()
         {
-            World.Boot(save, false);
-            World.Wait(10);
-            World.Type("nameInput", "Ann");
-            World.Tap("confirmBtn");
-            World.Wait(10);
-            while (World.Find("boardBtn") != null) { World.Tap("boardBtn"); World.Wait(1); }
-            World.Wait(2);
+            EnterLobby();
             Assert.Equal("[sound] play pt_bgm_lobby_normal", Heard().Last(l => l.Contains("bgm")));
-            World.Tap("playBtn");
-            World.Wait(1);
-            World.Tap("PopupGamePlay/playBtn");
+            PressPlay();
             Assert.True(World.WaitUntil(() => IngameManager.Instance.isRunning, 15));
             List<string> heard = Heard();
             Assert.Equal(new[] { "[sound] stop pt_bgm_lobby_normal", "[sound] play pt_bgm_ingame_normal" }, heard.Where(l => l.Contains("bgm")).TakeLast(2));

@@ -1,27 +1,19 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
 using DorteRia;
-using DorteRiaStart;
 using UnityEngine;
-using Xunit;
 using Xunit.Abstractions;
 
 namespace DorteRiaTests
 {
     // The start as a player meets it: the loading bar, the prologue's name, the curtain and the episode title
     // into the lobby's first dialogue, a second start on the same save folder, the back key, the command loop.
-    public class StartTests : IDisposable
+    public class StartTests : EngineTest
     {
-        readonly string save = Path.Combine(Path.GetTempPath(), "DorteRiaStart_" + Guid.NewGuid().ToString("N"));
-
         public StartTests(ITestOutputHelper o) { EngineHost.output = o.WriteLine; }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            World.Shutdown();
-            EngineHost.output = Console.WriteLine;
-            foreach (string d in new[] { save, save + "a", save + "b" })
+            base.Dispose();
+            foreach (string d in new[] { save + "a", save + "b" })
                 try { if (Directory.Exists(d)) Directory.Delete(d, true); } catch (IOException) { }
         }
 
@@ -42,10 +34,9 @@ namespace DorteRiaTests
         // The name, then the start dialogue line by line into the lobby.
         void NameAndDialogue(string name)
         {
-            World.Type("nameInput", name);
-            World.Tap("confirmBtn");
+            GiveName(name);
             Assert.True(World.WaitUntil(() => World.Find("boardBtn") != null, 15));
-            while (World.Find("boardBtn") != null) { World.Tap("boardBtn"); World.Wait(1); }
+            TapDialogue();
         }
 
         [Fact]
@@ -70,8 +61,7 @@ namespace DorteRiaTests
         public void NameLeadsThroughCurtainAndTitleToTheStartDialogue()
         {
             BootToPrologue();
-            World.Type("nameInput", " Alice ");
-            World.Tap("confirmBtn");
+            GiveName(" Alice ");
 
             Assert.True(World.WaitUntil(() => World.Find("loading_curtain") != null, 3));
             Assert.True(World.WaitUntil(() => World.TextOf("chapterTitle/title") == "A New Home", 10));
@@ -87,8 +77,7 @@ namespace DorteRiaTests
         public void EmptyNameKeepsTheDefaultName()
         {
             BootToPrologue();
-            World.Type("nameInput", "   ");
-            World.Tap("confirmBtn");
+            GiveName("   ");
             Assert.True(World.WaitUntil(() => World.Find("boardBtn") != null, 15));
             Assert.Equal("Jennifer", World.TextOf("nameTxt"));
             Assert.True(DataManager.Instance.GetUserData().basicUserData.hasSetName);   // not asked again
