@@ -193,6 +193,7 @@ namespace DorteRiaStart
         static GameObject Furniture(string name)
         {
             GameObject go = Kit.Go(name, null, typeof(RectTransform), typeof(Animator));
+            Kit.Go("ICON_CHECKER", go.transform, typeof(RectTransform));  // child 0: the room hides each variant's icon
             foreach (string v in new[] { "A", "B", "C" })
             {
                 Image look = Kit.Image(v, go.transform);
