@@ -565,7 +565,8 @@ namespace DorteRia
         public void RemoveBoard()
         {
             // Pooled effects, including colour chips taken from the pool, are returned before the
-            // board object is destroyed.
+            // board object is destroyed. The board goes at once, so its generators and drops stop
+            // before the pool is deleted.
             if (SpawnStringIngameEffect.IsEnablePool())
             {
                 SpawnStringIngameEffect.DespawnAll();
@@ -573,7 +574,7 @@ namespace DorteRia
 
             if (boardObj)
             {
-                Destroy(boardObj);
+                DestroyImmediate(boardObj);
             }
 
             // This assumes a board already exists. It is null before the first successful

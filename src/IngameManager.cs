@@ -244,10 +244,10 @@ namespace DorteRia
 
         public void ProcessAfterGameEnd()
         {
-            // Stops both loops before the board and pool are torn down, so no coroutine touches
-            // removed cells.
-            if(coroutineMainLoop != null) StopCoroutine(coroutineMainLoop);
-            if(coroutineHintLoop != null) StopCoroutine(coroutineHintLoop);
+            // Stops the level's loops and turns, and the goal items still in flight, before the
+            // board and pool are torn down, so no coroutine touches removed cells or pooled items.
+            StopAllCoroutines();
+            SingletonForGameObject<IngameUIManager>.Instance.StopAllCoroutines();
 
             levelProperty.ClearDatas();
             boardHandler.RemoveBoard();

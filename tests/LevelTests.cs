@@ -42,6 +42,8 @@ namespace DorteRiaTests
 
         protected static Cell CellAt(int x, int y) => IngameManager.boardHandler.GetCell(x, y);
         protected static Chip ChipAt(int x, int y) => CellAt(x, y) ? CellAt(x, y).GetChip() : null;
+        // Nothing the level left behind faulted on the way out (exceptions and errors are logged, not thrown).
+        protected void LeftCleanly() => Assert.DoesNotContain(said, l => l.StartsWith("[exception]") || l.StartsWith("[error]"));
         protected static BoardIngredient TypeAt(int x, int y) => ChipAt(x, y) ? ChipAt(x, y).type : BoardIngredient.None;
         protected static int Moves => int.Parse(World.TextOf("TxtMoveCount"));
         protected static void Settle(float s = 3) => World.Wait(s);
@@ -243,6 +245,7 @@ namespace DorteRiaTests
             Assert.Equal("90", World.TextOf("coinTxt"));
             Assert.Contains(said, l => l.Contains("LEVEL_CLEARED") && l.Contains("EXTRA_MOVE_PURCHASE=0"));
             Assert.Null(World.Find("Board"));
+            LeftCleanly();
         }
 
         // Level 3's goals are the grass in columns 2-3: matches elsewhere run the moves out.
@@ -273,6 +276,7 @@ namespace DorteRiaTests
             Settle();
             Assert.Equal(19, Moves);
             Assert.Equal(new[] { 2, 0 }, Goals());
+            LeftCleanly();
         }
 
         [Fact]
@@ -286,6 +290,7 @@ namespace DorteRiaTests
             Assert.Equal("# 3", World.TextOf("levelTxt"));
             Assert.Contains(said, l => l.Contains("LEVEL_FAILED"));
             Assert.Equal(0, AppEventUtil.OUTOFMOVE_CNT);
+            LeftCleanly();
         }
 
         [Fact]
@@ -298,6 +303,7 @@ namespace DorteRiaTests
             Assert.Equal("# 1", World.TextOf("levelTxt"));
             Assert.Null(World.Find("Board"));
             Assert.Contains(said, l => l.Contains("LEVEL_FAILED"));
+            LeftCleanly();
         }
     }
 }
