@@ -18,7 +18,7 @@ namespace DorteRia
         public delegate void DelegateOnFail();
         private delegate void DelegateOnReceive( string strData_, DelegateOnSuccess onSuccess_, DelegateOnFail onFail_ );
         #endregion delegate on receive
-        public static string NETWORK_URL = "http://127.0.0.1:18080/ppr_server/api.php"; // setting: the host points it at the game server
+        public static string NETWORK_URL = "https://dev1.server.example/ppr_server/api.php"; // setting: the host points it at the game server
         private const float TIME_DELAY = 0.5f;
         private const int STRING_ID_NETWORK_ERROR = 130000;
         private List<HTTPRequest> _listAvailableRequest = new List<HTTPRequest>();

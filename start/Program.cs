@@ -1,7 +1,7 @@
 // The start program: boots the game headless and plays the device from standard input, one command a line
 // (wait SECONDS, tap NAME, drag NAME1 NAME2, type NAME TEXT, key escape, screen, reconnect); the end of the input
 // ends it.
-//   dotnet run --project start -- [--save DIR] [--no-servers] [--size WxH]
+//   dotnet run --project start -- [--save DIR] [--no-servers] [--size WxH] [--language NAME]
 using System;
 using System.IO;
 using UnityEngine;
@@ -25,8 +25,12 @@ namespace DorteRiaStart
                         EngineHost.screenWidth = int.Parse(wh[0]);
                         EngineHost.screenHeight = int.Parse(wh[1]);
                         break;
+                    case "--language" when i + 1 < args.Length && Enum.TryParse(args[i + 1], out SystemLanguage language):
+                        EngineHost.systemLanguage = language;
+                        i++;
+                        break;
                     default:
-                        Console.Error.WriteLine("usage: Start [--save DIR] [--no-servers] [--size WxH] < commands");
+                        Console.Error.WriteLine("usage: Start [--save DIR] [--no-servers] [--size WxH] [--language NAME] < commands");
                         return 2;
                 }
             }

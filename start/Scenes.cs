@@ -37,13 +37,13 @@ namespace DorteRiaStart
             Container c = root.GetComponent<Container>();
             Transform t = root.transform;
 
-            c.uiCamera = Kit.Add<Camera>("UICamera", t);
-            c.lobbyCamera = Kit.Add<Camera>("LobbyCamera", t);
-            c.gameCamera = Kit.Add<Camera>("GameCamera", t);
+            // Each camera's DynamicScreen sets its orthographic size from the screen in its Awake.
+            c.uiCamera = Kit.Go("UICamera", t, typeof(Camera), typeof(DynamicScreen)).GetComponent<Camera>();
+            c.lobbyCamera = Kit.Go("LobbyCamera", t, typeof(Camera), typeof(DynamicScreen)).GetComponent<Camera>();
+            c.gameCamera = Kit.Go("GameCamera", t, typeof(Camera), typeof(DynamicScreen)).GetComponent<Camera>();
             foreach (Camera cam in new[] { c.uiCamera, c.lobbyCamera, c.gameCamera })
             {
                 cam.orthographic = true;
-                cam.orthographicSize = EngineHost.screenHeight * 0.5f;   // one unit per pixel, as DynamicScreen sets it
                 cam.transform.localPosition = new Vector3(0f, 0f, -10f);
             }
 
@@ -224,7 +224,7 @@ namespace DorteRiaStart
             Kit.Text("question", p.namePanel.transform, "What's your name?");
             p.nameInput = Kit.Input("nameInput", p.namePanel.transform);
             p.confirmBtn = Kit.Button("confirmBtn", p.namePanel.transform);
-            Kit.Text("label", p.confirmBtn.transform, "OK");
+            Kit.Add<LocalizationText>("label", p.confirmBtn.transform).stringTableID = 1;   // the table's "OK"
             p.namePanel.SetActive(false);       // the question shows once the scene is revealed (OnSceneReady)
             Kit.Fill(root);
         }

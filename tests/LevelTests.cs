@@ -293,6 +293,26 @@ namespace DorteRiaTests
             LeftCleanly();
         }
 
+        // A screen narrower than 16:9: the game camera's DynamicScreen keeps the 1280 width, and a drag still lands on its cells.
+        [Fact]
+        public void OnANarrowScreenTheCameraKeepsThe1280WidthAndTheCellsStillTakeASwap()
+        {
+            try
+            {
+                EngineHost.screenWidth = 1440;
+                EngineHost.screenHeight = 1080;
+                Enter(1);
+                Camera cam = Container.Instance.gameCamera;
+                Assert.Equal(480f, cam.orthographicSize, 3);
+                Assert.True(cam.enabled);
+                string[] m = FindSwap((c, x, y) => y);
+                World.Drag(m[0], m[1]);
+                Settle();
+                Assert.Equal(14, Moves);
+            }
+            finally { EngineHost.screenWidth = 1280; EngineHost.screenHeight = 720; }
+        }
+
         [Fact]
         public void TheOptionButtonLeavesTheLevelAsOut()
         {

@@ -1,38 +1,32 @@
 using DorteRia;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace DorteRiaTests
 {
     public class LocalizationTests : EngineTest
     {
+        // The prologue's OK button reads string-table row 1 in the language of the first start, in the current font.
+        static void PrologueSays(string folder, string label)
+        {
+            World.Boot(folder, false);
+            World.Wait(10);
+            Assert.Equal(label, World.TextOf("confirmBtn/label"));
+            Assert.Same(FontManager.Instance.currentFont, World.Find("confirmBtn/label").GetComponent<Text>().font);
+        }
+
         [Fact]
-        public void TheFirstStartKeepsTheSystemLanguageAndTextsShowTheirRowInItsFont()
+        public void TheFirstStartKeepsTheSystemLanguageAndThePrologueButtonReadsItsRow()
         {
             try
             {
                 EngineHost.systemLanguage = SystemLanguage.Korean;
-                Singleton<LocalizationManager>.Instance.Initialize();
+                PrologueSays(save, "확인");
                 EngineHost.systemLanguage = SystemLanguage.English;
-                Singleton<LocalizationManager>.Instance.Initialize();      // a later start keeps the first
+                PrologueSays(save, "확인");                             // a later start keeps the first
+                PrologueSays(Path.Combine(save, "new"), "OK");
             }
             finally { EngineHost.systemLanguage = SystemLanguage.English; }
-            AssetBundleManager.Instance.Initialize(null);
-            TableManager.Instance.LoadAllData(() => { });
-
-            var go = new GameObject("ok");
-            go.SetActive(false);
-            LocalizationText text = go.AddComponent<LocalizationText>();
-            text.stringTableID = Table_stringtableRow.OK;
-            go.SetActive(true);
-            Assert.Equal("확인", text.text);
-
-            var fonts = new GameObject("FontManager");
-            fonts.SetActive(false);
-            var font = new Font("Nanum");
-            fonts.AddComponent<FontManager>().arrFont = new[] { font };
-            fonts.SetActive(true);
-            FontManager.Instance.Initialize();
-            Assert.Same(font, text.font);
         }
     }
 }

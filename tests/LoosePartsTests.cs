@@ -174,22 +174,6 @@ namespace DorteRiaTests
         }
 
         [Fact]
-        public void DynamicScreenKeepsThe1280WidthOnANarrowScreen()
-        {
-            try
-            {
-                EngineHost.screenWidth = 1440;
-                EngineHost.screenHeight = 1080;
-                Camera cam = Go("camera", null, typeof(Camera), typeof(DynamicScreen)).GetComponent<Camera>();
-                Assert.Equal(480f, cam.orthographicSize, 3);
-                Assert.False(cam.enabled);
-                EngineHost.Step(0.02f);
-                Assert.True(cam.enabled);
-            }
-            finally { EngineHost.screenWidth = 1280; EngineHost.screenHeight = 720; }
-        }
-
-        [Fact]
         public void GradientColoursTheTopAndBottomOfEachQuad()
         {
             global::Gradient g = Kit.Add<global::Gradient>("title", null);
