@@ -37,13 +37,13 @@ namespace DorteRiaStart
             Container c = root.GetComponent<Container>();
             Transform t = root.transform;
 
-            // Each camera's DynamicScreen sets its orthographic size from the screen in its Awake.
-            c.uiCamera = Kit.Go("UICamera", t, typeof(Camera), typeof(DynamicScreen)).GetComponent<Camera>();
-            c.lobbyCamera = Kit.Go("LobbyCamera", t, typeof(Camera), typeof(DynamicScreen)).GetComponent<Camera>();
-            c.gameCamera = Kit.Go("GameCamera", t, typeof(Camera), typeof(DynamicScreen)).GetComponent<Camera>();
+            c.uiCamera = Kit.Add<Camera>("UICamera", t);
+            c.lobbyCamera = Kit.Add<Camera>("LobbyCamera", t);
+            c.gameCamera = Kit.Add<Camera>("GameCamera", t);
             foreach (Camera cam in new[] { c.uiCamera, c.lobbyCamera, c.gameCamera })
             {
                 cam.orthographic = true;
+                cam.gameObject.AddComponent<DynamicScreen>();   // sets the orthographic size from the screen in its Awake
                 cam.transform.localPosition = new Vector3(0f, 0f, -10f);
             }
 
