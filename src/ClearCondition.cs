@@ -19,7 +19,7 @@ namespace DorteRia
 
 
         /// <summary>
-        /// Resets the check mark and redraws the count for the new goal.
+        /// Resets the check mark, shows the count again and redraws it for the new goal.
         /// </summary>
         public void SetData(BoardIngredient type, int count)
         {
@@ -27,6 +27,7 @@ namespace DorteRia
             conditionCount = count;
             imgClearConditionIcon.sprite = SingletonForGameObject<CommonResource>.Instance.GetClearCondtiions(type);
             objCheckIcon.SetActive(false);
+            txtClearConditionCount.gameObject.SetActive(true);
             UpdateCount();
         }
 

@@ -33,8 +33,8 @@ namespace DorteRia
             {
                 pressed2ndCell = pressedObj.GetComponent<Cell>();
                 // Touching the selected cell a second time tries to burst it as a special chip
-                // rather than swap it.
-                if (Utils.IsTheSameCell(pressed1stCell.pos, pressed2ndCell.pos))
+                // rather than swap it; a touch on anything but a cell swaps nothing.
+                if (pressed2ndCell && Utils.IsTheSameCell(pressed1stCell.pos, pressed2ndCell.pos))
                 {
                     CheckToBurstTheSpecialChip();
                 }

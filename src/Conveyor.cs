@@ -228,7 +228,7 @@ namespace DorteRia
 
             // Only a neighbour in a straight line slides in; any other source is treated as a
             // portal jump.
-            var isAdjoining = newBase && Utils.IsAdjoiningCellOnStraight(curCell.pos, newBase.curCell.pos);
+            var isAdjoining = (newBase || newLayered) && Utils.IsAdjoiningCellOnStraight(curCell.pos, (newBase ? newBase : newLayered).curCell.pos);
 
             // The current contents must be read before SetBase/SetLayered overwrite them, or they
             // would be lost instead of forwarded.

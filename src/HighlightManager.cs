@@ -25,7 +25,7 @@ namespace DorteRia
             }
 
             HighlightObject highlightObject = new HighlightObject(go_);
-            if (!_listHighlightObject.Contains(highlightObject))
+            if (!_listHighlightObject.Exists(h => h.gameObject == go_))
             {
                 _listHighlightObject.Add(highlightObject);
             }

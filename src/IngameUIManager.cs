@@ -78,10 +78,9 @@ namespace DorteRia
 
         IEnumerator PlayThrowingTheCollectItem(GameObject objThrowingItem, BoardIngredient type, bool isPoolingObj)
         {
-            // The flight aims at 0.75 × the counter's world position, and the collect effect is
-            // placed back at the full position. For example, a counter at (4, 8) gives a target of
-            // (3, 6).
-            Vector3 targetPos = IngameManager.levelProperty.listClearCondition[type].transform.position * 0.75f;
+            // The flight aims at the counter's world position, where the collect effect is then
+            // placed.
+            Vector3 targetPos = IngameManager.levelProperty.listClearCondition[type].transform.position;
 
             if(objThrowingItem)
             {
@@ -107,7 +106,7 @@ namespace DorteRia
 
             GameObject effCollecting = SpawnStringIngameEffect.GetSpawnedObject(IngameEffectType.EffCollect);
             effCollecting.transform.SetParent(IngameManager.levelProperty.listClearCondition[type].transform);
-            effCollecting.transform.position = targetPos / 0.75f;
+            effCollecting.transform.position = targetPos;
             SpawnStringIngameEffect.Despawn(effCollecting.transform, 1f);
 
             // The counter display updates only here, after the item lands, which is after the

@@ -70,7 +70,7 @@ namespace DorteRia
             for (int i = 0; i < Board.maxColorOfChip; i++) int.TryParse(split[i], out dropChipProb[i]);
             int.TryParse(split[Board.maxColorOfChip], out maxCountToyMouseOnBoard);
             int.TryParse(split[Board.maxColorOfChip + 1], out dropToyMouseProb);
-            generatedToyMouseOnBoard = 0; totalGeneratedToyMouse = 0;
+            generatedToyMouseOnBoard = 0; totalGeneratedToyMouse = 0; maxCountOfGeneratingToyMouse = 0;
 
 			MaxValuePowerUpGauge = info.powerup;
 			MoveCount = info.move_cnt;

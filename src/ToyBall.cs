@@ -107,6 +107,7 @@ namespace DorteRia
                 {
                     targetCell.GetChipTypeSpecifically<ToyBall>().BurstSpecialChip(dir);
                     dir = Utils.MirrorSide(dir);
+                    effRoll.transform.localScale = new Vector3(-effRoll.transform.localScale.x, 1, 1);
                     offX = Utils.SideOffsetX(dir);
                     offY = Utils.SideOffsetY(dir);
                     // If the mirrored neighbour is off the board, targetCell becomes null and the
@@ -130,6 +131,7 @@ namespace DorteRia
 
             SingletonForGameObject<SoundManager>.Instance.sfx.StopLoop("pt_sfx_ingame_block_2x2_loop");
 
+            DOTween.Kill(effRoll.transform);
             SpawnStringIngameEffect.Despawn(effRoll.transform);
 
             // The last cell is held again so nothing falls into it during the 0.3 s end effect.

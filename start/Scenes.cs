@@ -156,6 +156,7 @@ namespace DorteRiaStart
             m.TxtLevel = Kit.Text("TxtLevel", ui.transform);
             m.TxtMoveCount = Kit.Text("TxtMoveCount", ui.transform);
             m.TrfmClearCondition = Kit.Go("TrfmClearCondition", ui.transform).transform;
+            m.TrfmClearCondition.localPosition = new Vector3(-520f, 260f, 0f);     // the goals at the top left, beside the board
             m.prefabClearCondition = Prefabs.Get("ClearCondition");
             m.prefabToastMsgLevelClear = Prefabs.Get("ToastMessageLevelClear");
             ui.SetActive(false);

@@ -51,14 +51,20 @@ namespace DorteRiaTests
             Assert.Equal(14, Moves);
             Assert.Equal(new[] { 6, 6 }, Goals());      // the items are still flying
             Transform flying = World.ActiveObjects().First(g => g.name.StartsWith("ChipRed") && g.GetComponent<Chip>() != g.GetComponentInParent<Cell>().GetChip()).transform;
-            Vector3 target = World.Find("ClearCondition").transform.position * 0.75f;
+            Vector3 target = World.Find("ClearCondition").transform.position;
             float before = Vector3.Distance(flying.position, target);
             World.Wait(0.2f);
             Assert.True(Vector3.Distance(flying.position, target) < before);
             Settle(1);
+            Assert.True(Vector3.Distance(flying.position, target) < 1);    // landed on the counter
             Assert.True(Goals()[0] <= 3);                // three or more red chips
             Assert.Equal(6, Goals()[1]);
             Assert.True(Heard(said, "pt_sfx_ingame_get_clear_obj"));
+
+            ClearCondition goal = World.Find("ClearCondition").GetComponent<ClearCondition>();
+            goal.SetData(BoardIngredient.RedChip, 0);
+            goal.SetData(BoardIngredient.RedChip, 2);    // a goal set anew after it was met shows its count
+            Assert.True(goal.txtClearConditionCount.gameObject.activeSelf);
         }
 
         [Fact]

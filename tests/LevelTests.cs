@@ -147,6 +147,7 @@ namespace DorteRiaTests
             Assert.Equal(20, Moves);
 
             World.Tap("Cell_3x3");          // preset: R R jailed, then Y under an R
+            ControlManager.Instance.TouchBegin(World.Find("Board"));    // a touch on no cell keeps the selection
             World.Tap("Cell_3x4");
             Settle();
             Assert.Equal(19, Moves);
