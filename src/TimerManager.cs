@@ -185,8 +185,8 @@ public class TimerManager : SingletonForGameObject<TimerManager>
     }
 
     /// <summary>
-    /// Applies the wall-clock time spent out of focus to every unfinished timer. That can leave
-    /// remainSeconds strongly negative for LifeManager to consume.
+    /// Applies the wall-clock time spent out of focus to every unfinished saved timer. That can
+    /// leave remainSeconds strongly negative for LifeManager to consume.
     /// </summary>
     private IEnumerator OnFocusInCoroutine()
     {
@@ -209,9 +209,12 @@ public class TimerManager : SingletonForGameObject<TimerManager>
 
                 int nCount = listTimerItemSaved.Count;
 
-                // The saved list replaces the in-memory timers entirely. Duplicate ids in the
-                // saved data keep only the first entry.
-                _dicTimerItemUse.Clear();
+                // The saved timers replace the in-memory ones of the same id; a timer registered
+                // since then stays. Duplicate ids in the saved data keep only the first entry.
+                for(int i = 0; i < nCount; i++)
+                {
+                    _dicTimerItemUse.Remove(listTimerItemSaved[i].id);
+                }
                 for(int i = 0; i < nCount; i++)
                 {
                     if(_dicTimerItemUse.ContainsKey(listTimerItemSaved[i].id) == false)
@@ -220,14 +223,14 @@ public class TimerManager : SingletonForGameObject<TimerManager>
                     }
                 }
 
-                // The elapsed time is applied only when at least one timer was restored, and the
-                // tick coroutine restarts first.
+                // The elapsed time is applied only to the restored timers, when at least one timer
+                // is registered, and the tick coroutine restarts first.
                 if(this.StartTimer() == true)
                 {
-                    var enumDic = _dicTimerItemUse.GetEnumerator();
-                    while(enumDic.MoveNext())
+                    var enumList = listTimerItemSaved.GetEnumerator();
+                    while(enumList.MoveNext())
                     {
-                        var timerItem = enumDic.Current.Value;
+                        var timerItem = enumList.Current;
                         if(null != timerItem)
                         {
                             if(false == timerItem.IsComplete())

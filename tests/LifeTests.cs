@@ -21,7 +21,9 @@ namespace DorteRiaTests
         public void LivesComeBackWithTimeAndCountTheTimeTheGameWasAway()
         {
             LifeManager life = Lives();
+            foreach (var f in Directory.GetFiles(save, "*", SearchOption.AllDirectories)) Console.Error.WriteLine("DBG " + f);
             life.Decrease(1);
+            Console.Error.WriteLine("DBG rem " + TimerManager.Instance.GetRemainSeconds(1999999997));
             EngineHost.Run(10.5f, 10);
             life.SetLifeAndRefreshSeconds();
             Assert.Equal(5, life.currentLife);
@@ -55,6 +57,28 @@ namespace DorteRiaTests
             life.SetLifeAndRefreshSeconds();
             Assert.Equal(4, life.currentLife);
             Assert.Equal(10f, life.GetNextChargeSeconds(), 0);
+        }
+
+        [Fact]
+        public void ALifeLostBeforeTheSavedTimersAreReadBackKeepsAFullPeriod()
+        {
+            LifeManager life = Lives();
+            life.Decrease(1);
+            EngineHost.Run(10.5f, 10);
+            life.SetLifeAndRefreshSeconds();            // full again: no timer
+            EngineHost.SendApplicationFocus(false);     // an empty timer list is saved
+            EngineHost.Step(0.1f);
+            Singleton<LocalDataManager>.Instance.Write(DateTime.UtcNow.AddSeconds(-25));   // away for 25 s
+            EngineHost.Reset();                         // closed while away
+            Singleton<LocalDataManager>.Instance.Reset();
+            TimerManager.Instance.SetInterval(1f);      // the timers wake before the user's storage is set
+
+            life = Lives();
+            life.Decrease(1);
+            EngineHost.Run(0.5f, 10);
+            life.SetLifeAndRefreshSeconds();
+            Assert.Equal(4, life.currentLife);
+            Assert.InRange(life.GetNextChargeSeconds(), 9f, 10f);
         }
     }
 }
