@@ -124,8 +124,8 @@ namespace DorteRia
             uint flag;
             int index = 0;
             // temp is refreshed before testing, so the loop stops one step after the highest set
-            // bit; zero flags give an empty list.
-            while(temp > 0)
+            // bit, or after the 32nd; zero flags give an empty list.
+            while(temp > 0 && index < 32)
             {
                 temp = initNum >> index;
                 flag = temp % 2;
@@ -145,7 +145,7 @@ namespace DorteRia
             uint flag;
             int index = 0;
             int totalOpened = 0;
-            while (temp > 0)
+            while (temp > 0 && index < 32)
             {
                 temp = initNum >> index;
                 flag = temp % 2;
@@ -247,15 +247,19 @@ namespace DorteRia
         }
 
         /// <summary>
-        /// Unknown episodes get a fresh record that is also saved, overwriting nothing since no
-        /// entry was cached.
+        /// An episode not yet cached is read from its saved record; one never saved gets a fresh
+        /// record that is also saved.
         /// </summary>
         public EpisodeTrailerUser GetEpisodeTrailer(int episodeID_)
         {
-            // Only the in-memory cache is checked, so a saved record for an episode not yet loaded
-            // is replaced by a fresh one.
             if (_episodeDic.ContainsKey(episodeID_))
             {
+                return _episodeDic[episodeID_];
+            }
+
+            if (PlayerPrefsManager.HasKey("Trailer_" + episodeID_))
+            {
+                _episodeDic[episodeID_] = JsonUtility.FromJson<EpisodeTrailerUser>(PlayerPrefsManager.GetString("Trailer_" + episodeID_));
                 return _episodeDic[episodeID_];
             }
 
@@ -271,8 +275,8 @@ namespace DorteRia
 
         public void UpdateOnFurnitureOpen(int episodeID_, int furnitureID_, int furnitureType_)
         {
-            // An episode never loaded throws KeyNotFoundException rather than returning here.
-            if (_episodeDic[episodeID_] == null) return;
+            // An episode not loaded into the cache is left alone.
+            if (!_episodeDic.ContainsKey(episodeID_) || _episodeDic[episodeID_] == null) return;
 
             _episodeDic[episodeID_].UpdateOnFurnitureOpen(furnitureID_, furnitureType_);
             string jsonString = JsonUtility.ToJson(_episodeDic[episodeID_]);
@@ -282,7 +286,7 @@ namespace DorteRia
 
         public bool isOpenedFurniture(int episodeID_, int furnitureID_)
         {
-            if (_episodeDic[episodeID_] == null) return false;
+            if (!_episodeDic.ContainsKey(episodeID_) || _episodeDic[episodeID_] == null) return false;
             return _episodeDic[episodeID_].isOpenedFurniture(furnitureID_);
         }
 

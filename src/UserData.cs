@@ -23,8 +23,10 @@ namespace DorteRia
 		{
             this._onLoadComplete = onLoadComplete_;
             ParseBasicUserData();
+            OnLoadDoubleCheck();
             // Must run after the basic data, since trailer parsing reads lobbyEpisode from it.
             ParseTrailerUserData();
+            OnLoadDoubleCheck();
         }
 
         private void ParseTrailerUserData()

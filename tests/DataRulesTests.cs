@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using DorteRia;
 using UnityEngine;
 using Xunit;
@@ -70,6 +71,9 @@ namespace DorteRiaTests
             Assert.Equal((60, 11, 3, "Mia", true), (user.coin, user.gid, user.episodeID, user.name, user.hasSetName));
             Assert.Equal(2, user.lobbyEpisode);
             Assert.Equal("Best tea party ever!", data.GetSpecData().scriptSpecData.GetEpisodeScript(2).endScriptList[0].script);
+            bool told = false;
+            new UserData().ParseData(() => told = true);
+            Assert.True(told);
         }
 
         [Fact]
@@ -91,6 +95,18 @@ namespace DorteRiaTests
             Assert.Equal(new[] { 3 }, ep.GetPossessionList(2));
             Assert.True(ep.hasPassedStart);
             Assert.False(ep.hasPassedEnd);
+
+            Restart().GetUserData().basicUserData.UpdateForEpisodeClear();      // on to episode 2
+            DataManager data = Restart();
+            TrailerUserData trailers = data.GetUserData().trailerUserData;
+            trailers.UpdateOnFurnitureOpen(1, 1, 1);                            // episode 1 is not loaded: left alone
+            Assert.False(trailers.isOpenedFurniture(1, 1));
+            Assert.Equal(new[] { 2, 3 }, trailers.GetEpisodeTrailer(1).GetOpenedFurnitureList());
+
+            data.GetSpecData().optionSpecData.max_furniture = 32;
+            ep = trailers.GetEpisodeTrailer(3);
+            ep.UpdateOnFurnitureOpen(32, 1);                                    // the top bit
+            Assert.True(Task.Run(() => ep.GetOpenedFurnitureNum() == 1 && ep.GetOpenedFurnitureList().SequenceEqual(new[] { 32 })).Wait(5000));
         }
 
         [Fact]
