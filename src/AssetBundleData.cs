@@ -93,9 +93,9 @@ namespace DorteRia
                     string              strDependencyAssetBundleName    = dependencyNames[ i ];
                     AssetBundleData     dependencyAssetBundleData       = _assetBundleLoaderBase.GetAssetBundleData( strDependencyAssetBundleName );
                     
-                    // The dependency is given its own name as the referrer rather than this
-                    // bundle's name.
-                    dependencyAssetBundleData.LoadAssetBundle( bLoadWithDependencies_, strDependencyAssetBundleName );
+                    // This bundle's name is given as the referrer, so the dependency is kept
+                    // loaded until this bundle releases it.
+                    dependencyAssetBundleData.LoadAssetBundle( bLoadWithDependencies_, assetBundleName );
                 }
             }
         }

@@ -138,6 +138,25 @@ namespace DorteRiaTests
             Assert.NotNull(World.Find("PopupGameFail"));
         }
 
+        // A bundle read with the one it depends on releases that one too when its asset is let go.
+        [Fact]
+        public void ABundleLoadedWithItsDependencyReleasesBoth()
+        {
+            foreach (string b in new[] { "room", "shared" })
+            {
+                Directory.CreateDirectory(Path.Combine(save, b));
+                File.WriteAllText(Path.Combine(save, b, b + ".txt"), b);
+            }
+            var loader = new AssetBundleLoaderBase(AssetBundleLoaderBase.E_AssetBundleType.RESOURCE, save);
+            AssetBundleData room = loader.GetAssetBundleData("room"), shared = loader.GetAssetBundleData("shared");
+            room.dependencyNames = new[] { "shared" };
+            Assert.Equal("room", loader.GetAssetFromAssetBundle<TextAsset>("room", true, true).text);
+            Assert.NotNull(shared.assetbundle);
+            Assert.True(room.UnloadAsset("room"));
+            Assert.Null(room.assetbundle);
+            Assert.Null(shared.assetbundle);
+        }
+
         [Fact]
         public void CommandLoopRunsEachFormAndRepeats()
         {
