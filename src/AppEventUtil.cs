@@ -118,7 +118,7 @@ namespace DorteRia
         {
 
             // A missing "WDate" key falls back to the current time, which gives 0.
-            DateTime savedDate = DateTime.Parse(PlayerPrefs.GetString("WDate", DateTime.UtcNow.ToString()));
+            DateTime savedDate = DateTime.Parse(PlayerPrefs.GetString("WDate", DateTime.Now.ToString()));
 
 
 

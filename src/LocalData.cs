@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace DorteRia
@@ -51,9 +52,11 @@ namespace DorteRia
         {
             try
             {
-                FileStream fileStream = File.Open(strPath_, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-                _binaryFormatter.Serialize(fileStream, t_);
-                fileStream.Close();
+                using (FileStream fileStream = File.Open(strPath_, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+                {
+                    _binaryFormatter.Serialize(fileStream, t_);
+                    fileStream.Close();
+                }
             }
             catch (IOException)
             {
@@ -77,9 +80,11 @@ namespace DorteRia
             }
 
 
-            FileStream fileStream = File.Open(strFilePath_, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-            t_ = (T) _binaryFormatter.Deserialize(fileStream);
-            fileStream.Close();
+            using (FileStream fileStream = File.Open(strFilePath_, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+            {
+                t_ = (T) _binaryFormatter.Deserialize(fileStream);
+                fileStream.Close();
+            }
 
             return true;
         }
@@ -163,13 +168,19 @@ namespace DorteRia
                 try
                 {
                     // not checking exist
-                    FileStream fileStream = new FileStream(strFilePath, FileMode.Open);
-                    object packet = _binaryFormatter.Deserialize(fileStream);
-                    fileStream.Close();
+                    object packet;
+                    using (FileStream fileStream = new FileStream(strFilePath, FileMode.Open))
+                    {
+                        packet = _binaryFormatter.Deserialize(fileStream);
+                        fileStream.Close();
+                    }
 
                     Singleton<NetworkManager>.instance.SendLocalPacket(strFilePath, packet);
                 }
                 catch(IOException)
+                {
+                }
+                catch(SerializationException)
                 {
                 }
             }

@@ -138,6 +138,11 @@ namespace DorteRia
         {
             yield return request_;
 
+            if( _listUseRequest.Contains( request_ ) )
+                _listUseRequest.Remove( request_ );
+            if( !_listAvailableRequest.Contains( request_ ) )
+                _listAvailableRequest.Add( request_ );
+
             if( request_.State == HTTPRequestStates.ConnectionTimedOut ||
                 request_.State == HTTPRequestStates.TimedOut ||
                 request_.State == HTTPRequestStates.Aborted ||

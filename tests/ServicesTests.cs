@@ -140,11 +140,15 @@ namespace DorteRiaTests
 
             NetworkManager.Instance.SendSample();
             string file = Directory.GetFiles(save, "ReqSample.dat", SearchOption.AllDirectories).Single();
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(file), "Broken.dat"), "not a packet");
             World.Server.Start();
             World.Wait(6f);
             Assert.Equal(InternetReachabilityVerifier.Status.NetVerified, IRVManager.Instance.currentNetStatus);
             Assert.True(Until(() => !File.Exists(file)));
             Assert.Equal("gameInfo", World.Server.GamePackets.Single()["cmd"]);
+            Assert.DoesNotContain(Lines(), l => l.StartsWith("[exception]"));
+            var inUse = (List<BestHTTP.HTTPRequest>)typeof(NetworkManager).GetField("_listUseRequest", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(NetworkManager.Instance);
+            Assert.Empty(inUse);        // the sent request is back in the pool
         }
 
         // ---------------------------------------------------------------- 4. level data from the map tool
