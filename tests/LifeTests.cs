@@ -21,9 +21,7 @@ namespace DorteRiaTests
         public void LivesComeBackWithTimeAndCountTheTimeTheGameWasAway()
         {
             LifeManager life = Lives();
-            foreach (var f in Directory.GetFiles(save, "*", SearchOption.AllDirectories)) Console.Error.WriteLine("DBG " + f);
             life.Decrease(1);
-            Console.Error.WriteLine("DBG rem " + TimerManager.Instance.GetRemainSeconds(1999999997));
             EngineHost.Run(10.5f, 10);
             life.SetLifeAndRefreshSeconds();
             Assert.Equal(5, life.currentLife);
