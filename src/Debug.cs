@@ -134,9 +134,9 @@ public static class Debug
 			}
 
 			System.Type type = contexts[i].GetType();
-			// Only non-public instance fields are listed. A type with only public fields falls
-			// through to the array, generic, or ToString branches.
-			FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic);
+			// Only non-public instance fields are listed. A type with only public fields, a primitive,
+			// a string, a List or a Dictionary falls through to the array, generic, or ToString branches.
+			FieldInfo[] fields = GetMemberFields(type);
 
 			// Enums are checked first and printed by name instead of by their internal fields.
 			if (type.IsEnum)
@@ -219,7 +219,7 @@ public static class Debug
 			FieldInfo field = fields[j] as FieldInfo;
 			System.Type type = field.FieldType;
 
-			FieldInfo[] subFields = field.FieldType.GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo[] subFields = GetMemberFields(field.FieldType);
 
 			if (type.IsEnum)
 			{
@@ -229,7 +229,7 @@ public static class Debug
 
 
 			}
-			else if (0 < subFields.Length)	// 내부에 멤버가 있는 경우
+			else if (0 < subFields.Length && null != field.GetValue(context))	// 내부에 멤버가 있는 경우
 			{
 				outputString.Append(MakeSpaceByIndent(indent));
 				outputString.AppendFormat("({0}){1}\n", field.FieldType.Name, field.Name);
@@ -267,6 +267,10 @@ public static class Debug
 	private static void MakeFieldByArray(int indent, FieldInfo field, System.Type type, object context)
 	{
 		System.Array array = field.GetValue(context) as System.Array;
+
+		// A null array field prints nothing at all, like a null list field.
+		if (array == null)
+			return;
 
 		outputString.Append(MakeSpaceByIndent(indent));
 		outputString.AppendFormat("({0}){1}\n", field.FieldType.Name, field.Name);
@@ -319,9 +323,9 @@ public static class Debug
 		for(int i = 0; i < List.Count; i++)
 		{
 			object ListContext = List[i];
-			System.Type ListContextType = ListContext.GetType();
+			System.Type ListContextType = (null == ListContext) ? typeof(object) : ListContext.GetType();
 
-			FieldInfo[] ListFields = ListContextType.GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo[] ListFields = GetMemberFields(ListContextType);
 
 			if (0 < ListFields.Length)	// 내부에 멤버가 있는 경우	
 			{
@@ -340,7 +344,7 @@ public static class Debug
 			else
 			{
 				outputString.Append(MakeSpaceByIndent(indent+1));
-				outputString.AppendFormat("({0})[{1}]={2}\n", ListContextType.Name, i, ListContext.ToString());
+				outputString.AppendFormat("({0})[{1}]={2}\n", ListContextType.Name, i, ListContext);
 			}
 		}
 		
@@ -373,9 +377,9 @@ public static class Debug
 		foreach(object Key in Dictionary.Keys)
 		{
 			object DictionaryContext = Dictionary[Key];
-			System.Type DictionaryContextType = DictionaryContext.GetType();
+			System.Type DictionaryContextType = (null == DictionaryContext) ? typeof(object) : DictionaryContext.GetType();
 
-			FieldInfo[] DictionaryFields = DictionaryContextType.GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo[] DictionaryFields = GetMemberFields(DictionaryContextType);
 
 			if (0 < DictionaryFields.Length)	// 내부에 멤버가 있는 경우	
 			{
@@ -394,7 +398,7 @@ public static class Debug
 			else
 			{
 				outputString.Append(MakeSpaceByIndent(indent+1));
-				outputString.AppendFormat("({0})[{1}]={2}\n", DictionaryContextType.Name, Key.ToString(), DictionaryContext.ToString());
+				outputString.AppendFormat("({0})[{1}]={2}\n", DictionaryContextType.Name, Key.ToString(), DictionaryContext);
 			}
 		}
 		
@@ -428,9 +432,9 @@ public static class Debug
 		for(int i = 0; i < List.Count; i++)
 		{
 			object ListContext = List[i];
-			System.Type ListContextType = ListContext.GetType();
+			System.Type ListContextType = (null == ListContext) ? typeof(object) : ListContext.GetType();
 
-			FieldInfo[] ListFields = ListContextType.GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo[] ListFields = GetMemberFields(ListContextType);
 
 			if (0 < ListFields.Length)	// 내부에 멤버가 있는 경우	
 			{
@@ -449,7 +453,7 @@ public static class Debug
 			else
 			{
 				outputString.Append(MakeSpaceByIndent(indent+1));
-				outputString.AppendFormat("({0})[{1}]={2}\n", ListContextType.Name, i, ListContext.ToString());
+				outputString.AppendFormat("({0})[{1}]={2}\n", ListContextType.Name, i, ListContext);
 			}
 		}
 		
@@ -462,6 +466,10 @@ public static class Debug
 	private static void MakeFieldByGenericDictionary(int indent, FieldInfo field, object context)
 	{
 		object value = field.GetValue(context);
+
+		// A null dictionary field prints nothing at all, like a null list field.
+		if (value == null)
+			return;
 
 		Dictionary<object, object> Dictionary = new Dictionary<object, object>();
 
@@ -481,9 +489,9 @@ public static class Debug
 		foreach(object Key in Dictionary.Keys)
 		{
 			object DictionaryContext = Dictionary[Key];
-			System.Type DictionaryContextType = DictionaryContext.GetType();
+			System.Type DictionaryContextType = (null == DictionaryContext) ? typeof(object) : DictionaryContext.GetType();
 
-			FieldInfo[] DictionaryFields = DictionaryContextType.GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo[] DictionaryFields = GetMemberFields(DictionaryContextType);
 
 			if (0 < DictionaryFields.Length)	// 내부에 멤버가 있는 경우	
 			{
@@ -502,7 +510,7 @@ public static class Debug
 			else
 			{
 				outputString.Append(MakeSpaceByIndent(indent+1));
-				outputString.AppendFormat("({0})[{1}]={2}\n", DictionaryContextType.Name, Key.ToString(), DictionaryContext.ToString());
+				outputString.AppendFormat("({0})[{1}]={2}\n", DictionaryContextType.Name, Key.ToString(), DictionaryContext);
 			}
 		}
 		
@@ -516,9 +524,9 @@ public static class Debug
 		for (int j=0; j< arContext.Length; j++)
 		{
 			var list = arContext.GetValue(j);
-			System.Type type = list.GetType();
+			System.Type type = (null == list) ? typeof(object) : list.GetType();
 
-			FieldInfo[] fields = type.GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
+			FieldInfo[] fields = GetMemberFields(type);
 
 			if (0 < fields.Length)	// 내부에 멤버가 있는 경우	
 			{
@@ -538,11 +546,20 @@ public static class Debug
 				// Leaf elements use this indent level while nested objects use one more. The two
 				// therefore do not line up.
 				outputString.Append(MakeSpaceByIndent(indent));
-				outputString.AppendFormat("({0})[{1}]={2}\n", arContext.GetValue(j).GetType().Name, j, arContext.GetValue(j).ToString());
+				outputString.AppendFormat("({0})[{1}]={2}\n", type.Name, j, list);
 			}
 
 
 		}
+	}
+
+	// The non-public fields a value is expanded by. A primitive or a string prints its value and a
+	// List or Dictionary its items, so these get none.
+	private static FieldInfo[] GetMemberFields(System.Type type)
+	{
+		if (type.IsPrimitive || type == typeof(string) || (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(List<>) || type.GetGenericTypeDefinition() == typeof(Dictionary<,>))))
+			return new FieldInfo[0];
+		return type.GetFields(BindingFlags.NonPublic | BindingFlags.Instance);
 	}
 
 	/// <summary>
@@ -583,7 +600,7 @@ public static class Debug
 		if(false == bWrite) return;
 
 		WriteLog(string.Empty, message);
-		UnityEngine.Debug.Log(message.ToString());
+		UnityEngine.Debug.Log(string.Join(", ", message));
 	}
 
 	//current object context info
@@ -624,7 +641,7 @@ public static class Debug
 		if(false == bWrite) return;
 
 		WriteLog(string.Empty, message);
-		UnityEngine.Debug.LogWarning(message.ToString());
+		UnityEngine.Debug.LogWarning(string.Join(", ", message));
 	}
 
 	//Error는 set 스타일
@@ -655,21 +672,21 @@ public static class Debug
 			messageAll = string.Format("{0}, {1}",messageAll, message[i]);
 		}
 		RecordCustomException(messageAll);
-		UnityEngine.Debug.LogError(message.ToString());
+		UnityEngine.Debug.LogError(string.Join(", ", message));
     }
 
     public static void LogException(Exception exception)
     {   
 		// The exception text is passed as a context, so it appears quoted after an empty message.
 		WriteLog(string.Empty, exception.ToString());
-		RecordCustomException(exception.StackTrace.ToString());
+		RecordCustomException(exception.StackTrace ?? string.Empty);
 		UnityEngine.Debug.LogException(exception);    	
     }
 
     public static void LogException(Exception exception, UnityEngine.Object context)
     {
 		WriteLog(string.Empty, exception.ToString());
-		RecordCustomException(exception.StackTrace.ToString());
+		RecordCustomException(exception.StackTrace ?? string.Empty);
 		UnityEngine.Debug.LogException(exception, context);    	
     }
 
