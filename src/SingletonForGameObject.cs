@@ -62,12 +62,12 @@ namespace DorteRia
 		}
 
 		/// <summary>
-		/// Any destroyed copy calls Release, which destroys the registered instance too, even when
-		/// the copy was a duplicate.
+		/// Only the registered instance calls Release; a destroyed duplicate leaves it alone.
 		/// </summary>
 		private void OnDestroy()
 		{
-			Release();
+			if (singletonInstance == this)
+				Release();
 		}
 	}
 }

@@ -309,7 +309,7 @@ namespace DorteRia
             int length = array_.Length;
             for (int i = 0; i < length; i++)
             {
-                if (array_[i].Equals(obj_))
+                if (object.Equals(array_[i], obj_))
                     isFound = true;
 
                 if (i + 1 < array_.Length && isFound)
@@ -406,7 +406,7 @@ namespace DorteRia
                 if (totalByte > nLimitByte_)
                 {
                     // For example, "abcdef" with limit 4 exceeds at index 4 and gives "abc..".
-                    result = result.Substring(0, i - 1) + "..";
+                    result = result.Substring(0, Math.Max(0, i - 1)) + "..";
                     break;
                 }
             }

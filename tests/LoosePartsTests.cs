@@ -207,13 +207,26 @@ namespace DorteRiaTests
         }
 
         [Fact]
+        public void DestroyingADuplicateManagerKeepsTheRegisteredOne()
+        {
+            HighlightManager hm = Kit.Add<HighlightManager>("HighlightManager", null);
+            Object.Destroy(Kit.Add<HighlightManager>("HighlightManager", null).gameObject);
+            EngineHost.Step(0.02f);
+            Assert.True(hm != null);
+            Assert.Same(hm, HighlightManager.Instance);
+        }
+
+        [Fact]
         public void UtilityArrayListAndTextHelpers()
         {
             int[] arr = { 1, 2, 3, 2 };
             Utility.ArrayRemove(ref arr, 2);
+            string[] names = { "a", null, "b" };
+            Utility.ArrayRemove(ref names, "b");
             var list = new List<int> { 1, 2, 2, 3 };
             Utility.ExceptList(list, new List<int> { 2 });
             Assert.Equal(new[] { 1, 3, 2 }, arr);
+            Assert.Equal(new[] { "a", null }, names);
             Assert.Equal(new[] { 1, 3 }, list);
             Assert.Equal(new[] { 4, 5 }, Utility.FromJson<int>(Utility.ToJson(new[] { 4, 5 })));
             Assert.Equal("abcd...", Utility.LimitLengthString("abcdefgh", 5));
