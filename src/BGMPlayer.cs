@@ -47,7 +47,7 @@ namespace DorteRia
             AudioClip audioClip = Get(strKey_);
 
             // Requesting the clip that is already current does nothing, so the music does not
-            // restart. PlaySound itself never sets _nowAudioClip.
+            // restart. PlaySound sets _nowAudioClip.
             if (_nowAudioClip == audioClip)
             {
                 return;
@@ -70,6 +70,7 @@ namespace DorteRia
                 return;
             }
 
+            _nowAudioClip = audioClip_;
             audioSource.Stop();
             audioSource.clip = audioClip_;
 

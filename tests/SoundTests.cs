@@ -84,6 +84,16 @@ namespace DorteRiaTests
             sm.bgm.mute = sm.sfx.mute = false;
             Assert.Equal(new[] { "[sound] play pt_bgm_lobby_normal", "[sound] stop pt_bgm_lobby_normal" }, muted);
             Assert.Equal("[sound] play pt_bgm_ingame_normal", Heard().Last());
+
+            // the base player, without fades: the same key does not restart, unmuting plays it again
+            BGMPlayer basic = new GameObject("BGM").AddComponent<BGMPlayer>();
+            basic.SetAudioClipList(Prefabs.bgm);
+            output.Clear();
+            basic.Play("pt_bgm_lobby_normal");
+            basic.Play("pt_bgm_lobby_normal");
+            basic.mute = true;
+            basic.mute = false;
+            Assert.Equal(new[] { "[sound] play pt_bgm_lobby_normal", "[sound] stop pt_bgm_lobby_normal", "[sound] play pt_bgm_lobby_normal" }, Heard());
         }
     }
 }
