@@ -278,22 +278,23 @@ namespace DorteRia
 		void OnOneButton()
 		{
 			// The pop-up is hidden before the callback runs, so the callback can show another
-			// pop-up, including this one again. The callback is cleared after it runs, so it fires
-			// only once per Set.
+			// pop-up, including this one again. The callback is cleared before it runs, so it fires
+			// only once per Set and a callback it sets stays.
 			SingletonForGameObject<SoundManager>.Instance.sfx.Play("button");
 
 			PopupManager.Instance.HideImmediately<PopupCommon>();
 
 			if (_onOneButton != null)
 			{
-				_onOneButton();
+				Action onOneButton = _onOneButton;
 				_onOneButton = null;
+				onOneButton();
 			}
 		}
 
 		/// <summary>
-		/// This is used by both X buttons and the auto-close timer. The close callback runs once
-		/// and is then cleared.
+		/// This is used by both X buttons and the auto-close timer. The close callback is cleared
+		/// and then runs once.
 		/// </summary>
 		public override void Hide()
 		{			
@@ -303,8 +304,9 @@ namespace DorteRia
 
 			if (_onClose != null)
 			{
-				_onClose();
+				Action onClose = _onClose;
 				_onClose = null;
+				onClose();
 			}
 		}
 
@@ -316,8 +318,9 @@ namespace DorteRia
 
 			if (_onLeftButton != null)
 			{
-				_onLeftButton();
+				Action onLeftButton = _onLeftButton;
 				_onLeftButton = null;
+				onLeftButton();
 			}
 		}
 
@@ -329,8 +332,9 @@ namespace DorteRia
 
 			if (_onRightButton != null)
 			{
-				_onRightButton();
+				Action onRightButton = _onRightButton;
 				_onRightButton = null;
+				onRightButton();
 			}
 		}
 

@@ -266,6 +266,19 @@ namespace DorteRiaTests
             World.Wait(0.4f);
             Assert.False(Shown("PopupCommon"));
             Assert.Equal(new[] { "one", "right", "close", "timeout" }, log);
+
+            // a callback that shows the pop-up again with new callbacks keeps them for the next press
+            log.Clear();
+            Show().Set(PopupCommon.E_Size.SMALL, PopupCommon.E_Button.OK, () => Show().Set(PopupCommon.E_Size.SMALL, PopupCommon.E_Button.OK, () => log.Add("one"), null), null);
+            World.Tap("buttonSmallOne");
+            World.Tap("buttonSmallOne");
+            Show().Set(PopupCommon.E_Size.SMALL, PopupCommon.E_Button.OK, null, () => Show().Set(PopupCommon.E_Size.SMALL, PopupCommon.E_Button.OK, null, () => log.Add("close")));
+            World.Tap("buttonSmallX");
+            World.Tap("buttonSmallX");
+            Show().Set(PopupCommon.E_Size.SMALL, PopupCommon.E_Button.CANCEL_OK, null, () => Show().Set(PopupCommon.E_Size.SMALL, PopupCommon.E_Button.CANCEL_OK, null, () => log.Add("right"), null), null);
+            World.Tap("buttonSmallApply");
+            World.Tap("buttonSmallApply");
+            Assert.Equal(new[] { "one", "close", "right" }, log);
         }
 
         // ---------------------------------------------------------------- the rules the jobs rest on
