@@ -52,6 +52,9 @@ namespace DorteRia
             this.currentScene = SceneManager.GetActiveScene();
             this.currentSceneType = SceneType.E_LOADER;
             this.sceneComponentsDic.Clear();    // a second start (Reconnect) left the roots of the unloaded scenes here
+            this._isSceneReady = false;         // and the ready flags of a change it cut short
+            this._isCoverReady = false;
+            this._isForceReady = false;
 
             this._coverManager = SingletonForGameObject<Container>.Instance.loadingUI.GetComponent<CoverManager>();
             this._coverManager.OnTransitionIn += OnFadeInComplete;
@@ -105,7 +108,10 @@ namespace DorteRia
                 case SceneTransitionType.E_LOADER_TO_PROLOGUE:
                     // Blocker is shown inverted here: hidden when starting, shown when finishing.
                     this._coverManager.ShowBlockerForTransition(!isShow_);
-                    SwitchActiveScene();
+                    if (isShow_)
+                    {
+                        SwitchActiveScene();
+                    }
                     break;
 
                 case SceneTransitionType.E_DEFAULT:

@@ -259,5 +259,21 @@ namespace DorteRiaTests
             Assert.True(Active("Lobby") && Active("playBtn"));
             Assert.DoesNotContain(Lines().Skip(before), l => l.StartsWith("[exception]") || l.StartsWith("[error]"));
         }
+
+        [Fact]
+        public void ReconnectWhileTheCurtainOpensComesBackToTheLobby()
+        {
+            World.Boot(save, false);
+            World.Wait(3f);
+            GiveName("Ann");
+            Assert.True(World.WaitUntil(() => World.TextOf("chapterTitle/title") == "A New Home", 10f));
+            World.Wait(1.2f);       // the title fades out and the curtain opens
+            DataManager.Instance.GetUserData().trailerUserData.GetEpisodeTrailer(1).FinishScript(true);
+            World.Execute("reconnect");     // the start dialogue counts as seen: the loader goes straight to the lobby
+            Assert.True(World.WaitUntil(() => Active("playBtn") && !Active("Loader"), 10f));
+            World.Wait(2f);
+            Assert.True(Active("Lobby") && Active("playBtn"));
+            Assert.DoesNotContain(Lines(), l => l.StartsWith("[exception]"));
+        }
     }
 }
