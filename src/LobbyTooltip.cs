@@ -54,7 +54,7 @@ namespace DorteRia
         // Kills any running fade on the container so a new fade does not fight an old one.
         DOTween.Kill(container);
 
-        DOTween.To(() => canvasGroup.alpha, x => canvasGroup.alpha = x, 1f, playTime).OnComplete(() => {
+        DOTween.To(() => canvasGroup.alpha, x => canvasGroup.alpha = x, 1f, playTime).SetTarget(container).OnComplete(() => {
           
           // With autoHide set, the tooltip fades out after delay seconds, counted in unscaled
           // time.
@@ -62,7 +62,7 @@ namespace DorteRia
           {
             DOVirtual.DelayedCall(delay, () => {
               DisAppear();
-            }, true);
+            }, true).SetTarget(container);
           }         
         });
       }
@@ -81,7 +81,7 @@ namespace DorteRia
       {
         DOTween.Kill(container);
 
-        DOTween.To(() => canvasGroup.alpha, x => canvasGroup.alpha = x, 0f, playTime).OnComplete(() => {
+        DOTween.To(() => canvasGroup.alpha, x => canvasGroup.alpha = x, 0f, playTime).SetTarget(container).OnComplete(() => {
           container.SetActive(false);
           canvasGroup.alpha = 0;
         });

@@ -191,14 +191,14 @@ namespace DorteRia
 				playGuide.SetActive(true);
 				_canvasGroup.alpha = 0;
 				DOTween.Kill(playGuide);
-				DOTween.To(()=> _canvasGroup.alpha, x=> _canvasGroup.alpha = x, 1, playTime).OnComplete(
+				DOTween.To(()=> _canvasGroup.alpha, x=> _canvasGroup.alpha = x, 1, playTime).SetTarget(playGuide).OnComplete(
 					() =>
 					{ 
 						if(guideAutoHide)
 						{
 							// The delay ignores Time.timeScale (last argument true), so the
 							// auto-hide still fires while the game is paused.
-							DOVirtual.DelayedCall(delay, ()=> GuideDisAppear(),true);
+							DOVirtual.DelayedCall(delay, ()=> GuideDisAppear(),true).SetTarget(playGuide);
 						}
 					});
 			}
@@ -216,7 +216,7 @@ namespace DorteRia
 			if(ani && _canvasGroup != null)
 			{
 				DOTween.Kill(playGuide);
-				DOTween.To(()=> _canvasGroup.alpha, x=> _canvasGroup.alpha = x, 0, playTime).OnComplete(
+				DOTween.To(()=> _canvasGroup.alpha, x=> _canvasGroup.alpha = x, 0, playTime).SetTarget(playGuide).OnComplete(
 					() =>
 					{
 						playGuide.SetActive(false);

@@ -91,6 +91,15 @@ namespace DorteRiaTests
             Assert.Equal("Tap a piece|to buy it", tip.txt1.text + "|" + tip.txt3.text);
             EngineHost.Run(1.5f);
             Assert.False(box.activeSelf);
+
+            tip.Show(true);                 // shown again while its fade-out runs: it stays
+            EngineHost.Run(0.3f);
+            tip.Show(false);
+            EngineHost.Run(0.1f);
+            tip.Show(true);
+            EngineHost.Run(0.3f);
+            Assert.True(box.activeSelf);
+            Assert.Equal(1f, box.GetComponent<CanvasGroup>().alpha);
         }
 
         [Fact]

@@ -28,6 +28,13 @@ namespace DG.Tweening
             return SetLoops(t, loops);
         }
 
+        // The object DOTween.Kill(target) finds the tween by.
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null) t.target = target;
+            return t;
+        }
+
         public static T SetAutoKill<T>(this T t) where T : Tween
         {
             if (t != null) t.autoKill = true;
