@@ -141,7 +141,8 @@ namespace DorteRia
             }
 
             // The handler removes itself when it completes. If this runs again before completion,
-            // the handler is subscribed twice and fires twice.
+            // the earlier subscription is dropped first, so the handler fires once.
+            _episodeTransitionGra.AnimationState.Complete -= OnCurtainAniComplete;
             _episodeTransitionGra.AnimationState.Complete += OnCurtainAniComplete;
             var trackEntry = _episodeTransitionGra.AnimationState.SetAnimation( 0, isShow_ ? "IN" : "OUT", false );
 

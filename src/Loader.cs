@@ -239,7 +239,7 @@ namespace DorteRia
             }
             else
             {
-                currentScale = targetScale;
+                currentScale = target_;
                 barTrans.sizeDelta = Utils.v2Right * BAR_WIDTH * currentScale + Utils.v2Up * BAR_HEIGHT;
                 tfProgress.text = ((int)(currentScale * 100)).ToString() + "%";
                 onTween = false;
@@ -253,6 +253,7 @@ namespace DorteRia
             if (hasFinished && currentScale > 0.98)
             {
                 // New members are held at 99%, and all others are shown at 100%.
+                onTween = false;
                 SetGauge(SingletonForGameObject<AppEventManager>.Instance.isNewMember ? 0.99f : 1f, false);
                 LoadAllComplete();
             }

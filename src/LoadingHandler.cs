@@ -17,6 +17,7 @@ namespace DorteRia{
 
 		public void ShowLoading(bool bUseFadeEffect_ = true)
 		{
+			StopAllCoroutines();
 			if(bUseFadeEffect_ == true)
 			{
 				canvasLoading.gameObject.SetActive(true);
@@ -31,6 +32,7 @@ namespace DorteRia{
 
 		public void HideLoading(bool bUseFadeEffect_ = true)
 		{
+			StopAllCoroutines();
 			if(bUseFadeEffect_ == true)
 			{
 				// The canvas is activated first so the fade-out shows even if it was hidden.

@@ -47,6 +47,7 @@ namespace DorteRia
     public void Slide(string direction = "tb")
     {
       int gap = 20;
+      DOTween.Kill(current.transform, true);
       Vector3 pos = new Vector3();
       Vector3 prev = current.transform.localPosition;
 
@@ -94,7 +95,7 @@ namespace DorteRia
       current.transform.Find("charLove").gameObject.SetActive(true);
 
       DOVirtual.DelayedCall(1, () => {
-        Normal();
+        if(current) Normal();
       }, true);
     }
 

@@ -40,7 +40,7 @@ namespace DorteRiaTests
         }
 
         [Fact]
-        public void FirstStartFillsTheBarTo100AndAsksTheName()
+        public void FirstStartFillsTheBarTo99AndAsksTheName()
         {
             List<string> shown = BootToPrologue();
 
@@ -52,7 +52,7 @@ namespace DorteRiaTests
                 last = v;
             }
             Assert.True(int.Parse(shown[0].TrimEnd('%')) < 35);
-            Assert.Equal("100%", shown[shown.Count - 1]);
+            Assert.Equal("99%", shown[shown.Count - 1]);     // a new member is held at 99%
             Assert.Equal("", World.TextOf("nameInput"));
             Assert.NotNull(World.Find("Prologue/confirmBtn"));
         }
