@@ -23,10 +23,10 @@ namespace DorteRia
 
         public void ParseData()
         {
-            max_level = SingletonForGameObject<TableManager>.Instance.GetconfigRow(3).value;
-            max_episode = SingletonForGameObject<TableManager>.Instance.GetconfigRow(4).value;
-            max_furniture = SingletonForGameObject<TableManager>.Instance.GetconfigRow(5).value;
-            max_furniture_icon_exposure = SingletonForGameObject<TableManager>.Instance.GetconfigRow(6).value;
+            max_level = SingletonForGameObject<TableManager>.Instance.GetconfigRow(Table_configRow.MAX_LEVEL).value;
+            max_episode = SingletonForGameObject<TableManager>.Instance.GetconfigRow(Table_configRow.MAX_EPISODE).value;
+            max_furniture = SingletonForGameObject<TableManager>.Instance.GetconfigRow(Table_configRow.MAX_FURNITURE).value;
+            max_furniture_icon_exposure = SingletonForGameObject<TableManager>.Instance.GetconfigRow(Table_configRow.MAX_FUR_ICON).value;
         }
     }
 }
