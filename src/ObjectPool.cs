@@ -125,12 +125,12 @@ namespace DorteRia
         #region public method
         public T Get()
         {
-            return Get( ( T )( object )null );
+            return Get( null );
         }
 
         public T Get( T item_ )
         {
-            T item = ( T )( object )null;
+            T item = null;
             if( _available.Count > 0 )
             {
                 item = _available[ 0 ];
