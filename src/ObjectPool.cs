@@ -19,7 +19,7 @@ namespace DorteRia
         {
             get { return _available; }
         }
-        public List<T> use
+        public List<T> inUse
         {
             get { return _inUse; }
         }
@@ -116,7 +116,7 @@ namespace DorteRia
         {
             get { return _available; }
         }
-        public List<T> use
+        public List<T> inUse
         {
             get { return _inUse; }
         }
