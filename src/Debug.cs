@@ -216,7 +216,7 @@ public static class Debug
 	{
 		for (int j=0; j<fields.Length; j++)
 		{
-			FieldInfo field = fields[j] as FieldInfo;
+			FieldInfo field = fields[j];
 			System.Type type = field.FieldType;
 
 			FieldInfo[] subFields = GetMemberFields(field.FieldType);
