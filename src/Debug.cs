@@ -78,15 +78,15 @@ public static class Debug
 
 		// Skipping 3 frames (this method, the WriteLog overload, and the public Log method) names
 		// the method that called Log. A new wrapper layer would shift this to the wrong caller.
-		StackFrame stackTrace	= new StackFrame( nStackFrame);
+		StackFrame stackFrame	= new StackFrame( nStackFrame);
 		//filting 할필요 없음.
 
 		System.DateTime CurrentTime = System.DateTime.Now;
 		outputString.Append( CurrentTime.ToString( "yyyy/MM/dd,HH:mm:ss.fff,"));
 		outputString.AppendFormat( "{0}.{1}()",
 
-			stackTrace.GetMethod().DeclaringType.Name,
-			stackTrace.GetMethod().Name);			
+			stackFrame.GetMethod().DeclaringType.Name,
+			stackFrame.GetMethod().Name);			
 		outputString.Append( ",");
 
 		if (0 < lastMsg.Length)
