@@ -523,8 +523,8 @@ public static class Debug
 		System.Array arContext = context as System.Array;
 		for (int j=0; j< arContext.Length; j++)
 		{
-			var list = arContext.GetValue(j);
-			System.Type type = (null == list) ? typeof(object) : list.GetType();
+			var element = arContext.GetValue(j);
+			System.Type type = (null == element) ? typeof(object) : element.GetType();
 
 			FieldInfo[] fields = GetMemberFields(type);
 
@@ -536,7 +536,7 @@ public static class Debug
 				outputString.Append(MakeSpaceByIndent(indent+1));
 				outputString.Append("{\n");
 							
-				MakeByField(indent+2, fields, list);
+				MakeByField(indent+2, fields, element);
 
 				outputString.Append(MakeSpaceByIndent(indent+1));
 				outputString.Append("}\n");
@@ -546,7 +546,7 @@ public static class Debug
 				// Leaf elements use this indent level while nested objects use one more. The two
 				// therefore do not line up.
 				outputString.Append(MakeSpaceByIndent(indent));
-				outputString.AppendFormat("({0})[{1}]={2}\n", type.Name, j, list);
+				outputString.AppendFormat("({0})[{1}]={2}\n", type.Name, j, element);
 			}
 
 
