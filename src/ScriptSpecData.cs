@@ -130,10 +130,10 @@ namespace DorteRia
                 return _scriptDic[episodeID_];
             }
             // The entry is cached before parsing, so it is never parsed twice.
-            EpisodeScript temp = new EpisodeScript();
-            _scriptDic[episodeID_] = temp;
-            temp.ParseData(episodeID_);
-            return temp;
+            EpisodeScript episodeScript = new EpisodeScript();
+            _scriptDic[episodeID_] = episodeScript;
+            episodeScript.ParseData(episodeID_);
+            return episodeScript;
         }
 
         public EpisodeScript GetEpisodeScript(int episodeID_)
