@@ -306,23 +306,23 @@ public static class Debug
 	private static void MakeByGenericList(int indent, object context)
 	{
 		// The items are copied out first, so the count can be printed before the elements.
-		List<object> List = new List<object>();
+		List<object> items = new List<object>();
 
 		System.Collections.IEnumerator iEnum = (context as System.Collections.IEnumerable).GetEnumerator();
 		while(iEnum.MoveNext() == true)
 		{
-			List.Add(iEnum.Current);
+			items.Add(iEnum.Current);
 		}
 
 		outputString.Append(MakeSpaceByIndent(indent));
-		outputString.AppendFormat("{0} (Count:{1})\n", context.GetType().Name, List.Count); //context.GetType():Generic type 명 추출용. 예) List`1
+		outputString.AppendFormat("{0} (Count:{1})\n", context.GetType().Name, items.Count); //context.GetType():Generic type 명 추출용. 예) List`1
 
 		outputString.Append(MakeSpaceByIndent(indent));
 		outputString.Append("{\n");
 
-		for(int i = 0; i < List.Count; i++)
+		for(int i = 0; i < items.Count; i++)
 		{
-			object ListContext = List[i];
+			object ListContext = items[i];
 			System.Type ListContextType = (null == ListContext) ? typeof(object) : ListContext.GetType();
 
 			FieldInfo[] ListFields = GetMemberFields(ListContextType);
@@ -357,7 +357,7 @@ public static class Debug
 	{
 		// The entries are copied into an object-keyed dictionary so they can be printed without
 		// the original type parameters.
-		Dictionary<object, object> Dictionary = new Dictionary<object, object>();
+		Dictionary<object, object> entries = new Dictionary<object, object>();
 
 		System.Collections.IEnumerator iEnum = (context as System.Collections.IEnumerable).GetEnumerator();
 		while(iEnum.MoveNext() == true)
@@ -365,18 +365,18 @@ public static class Debug
 			System.Type KeyValuePairType = iEnum.Current.GetType();
 			// Key and Value are read by reflection, so any KeyValuePair type works without knowing
 			// its generic arguments.
-			Dictionary.Add(KeyValuePairType.GetProperty("Key").GetValue(iEnum.Current,null), KeyValuePairType.GetProperty("Value").GetValue(iEnum.Current,null));
+			entries.Add(KeyValuePairType.GetProperty("Key").GetValue(iEnum.Current,null), KeyValuePairType.GetProperty("Value").GetValue(iEnum.Current,null));
 		}
 
 		outputString.Append(MakeSpaceByIndent(indent));
-		outputString.AppendFormat("{0} (Count:{1})\n", context.GetType().Name, Dictionary.Count); //context.GetType():Generic type 명 추출용. 예) Dictionary`2
+		outputString.AppendFormat("{0} (Count:{1})\n", context.GetType().Name, entries.Count); //context.GetType():Generic type 명 추출용. 예) Dictionary`2
 
 		outputString.Append(MakeSpaceByIndent(indent));
 		outputString.Append("{\n");
 
-		foreach(object Key in Dictionary.Keys)
+		foreach(object Key in entries.Keys)
 		{
-			object DictionaryContext = Dictionary[Key];
+			object DictionaryContext = entries[Key];
 			System.Type DictionaryContextType = (null == DictionaryContext) ? typeof(object) : DictionaryContext.GetType();
 
 			FieldInfo[] DictionaryFields = GetMemberFields(DictionaryContextType);
@@ -415,23 +415,23 @@ public static class Debug
 		if (value == null)
 			return;
 
-		List<object> List = new List<object>();
+		List<object> items = new List<object>();
 
 		System.Collections.IEnumerator iEnum = (value as System.Collections.IEnumerable).GetEnumerator();
 		while(iEnum.MoveNext() == true)
 		{
-			List.Add(iEnum.Current);
+			items.Add(iEnum.Current);
 		}
 
 		outputString.Append(MakeSpaceByIndent(indent));
-		outputString.AppendFormat("({0}){1} (Count:{2})\n", field.FieldType.Name, field.Name, List.Count); //field.FieldType.Name:Generic type 명 추출용. 예) List`1
+		outputString.AppendFormat("({0}){1} (Count:{2})\n", field.FieldType.Name, field.Name, items.Count); //field.FieldType.Name:Generic type 명 추출용. 예) List`1
 
 		outputString.Append(MakeSpaceByIndent(indent));
 		outputString.Append("{\n");
 
-		for(int i = 0; i < List.Count; i++)
+		for(int i = 0; i < items.Count; i++)
 		{
-			object ListContext = List[i];
+			object ListContext = items[i];
 			System.Type ListContextType = (null == ListContext) ? typeof(object) : ListContext.GetType();
 
 			FieldInfo[] ListFields = GetMemberFields(ListContextType);
@@ -471,24 +471,24 @@ public static class Debug
 		if (value == null)
 			return;
 
-		Dictionary<object, object> Dictionary = new Dictionary<object, object>();
+		Dictionary<object, object> entries = new Dictionary<object, object>();
 
 		System.Collections.IEnumerator iEnum = (value as System.Collections.IEnumerable).GetEnumerator();
 		while(iEnum.MoveNext() == true)
 		{
 			System.Type KeyValuePairType = iEnum.Current.GetType();
-			Dictionary.Add(KeyValuePairType.GetProperty("Key").GetValue(iEnum.Current,null), KeyValuePairType.GetProperty("Value").GetValue(iEnum.Current,null));
+			entries.Add(KeyValuePairType.GetProperty("Key").GetValue(iEnum.Current,null), KeyValuePairType.GetProperty("Value").GetValue(iEnum.Current,null));
 		}
 
 		outputString.Append(MakeSpaceByIndent(indent));
-		outputString.AppendFormat("({0}){1} (Count:{2})\n", field.FieldType.Name, field.Name, Dictionary.Count); //field.FieldType.Name:Generic type 명 추출용. 예) Dictionary`2
+		outputString.AppendFormat("({0}){1} (Count:{2})\n", field.FieldType.Name, field.Name, entries.Count); //field.FieldType.Name:Generic type 명 추출용. 예) Dictionary`2
 
 		outputString.Append(MakeSpaceByIndent(indent));
 		outputString.Append("{\n");
 
-		foreach(object Key in Dictionary.Keys)
+		foreach(object Key in entries.Keys)
 		{
-			object DictionaryContext = Dictionary[Key];
+			object DictionaryContext = entries[Key];
 			System.Type DictionaryContextType = (null == DictionaryContext) ? typeof(object) : DictionaryContext.GetType();
 
 			FieldInfo[] DictionaryFields = GetMemberFields(DictionaryContextType);
