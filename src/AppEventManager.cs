@@ -44,12 +44,12 @@ namespace DorteRia
 				PlayerPrefs.SetString("WDate", DateTime.Now.ToString());
 				PlayerPrefs.SetInt("hasVisited", 1);
 				// Aligns the first tick to the next 5-second mark since startup. At 12.3 s,
-				// multiplyer is 3 and time is (int)2.7 = 2, then a tick follows every 5 s.
-				int multiplyer = Mathf.CeilToInt(Time.realtimeSinceStartup / 5.0f);
-				int time = (int)(multiplyer * 5 - Time.realtimeSinceStartup);
+				// multiplier is 3 and time is (int)2.7 = 2, then a tick follows every 5 s.
+				int multiplier = Mathf.CeilToInt(Time.realtimeSinceStartup / 5.0f);
+				int time = (int)(multiplier * 5 - Time.realtimeSinceStartup);
 
 				_fsAppevent = new FirstSessionTimeAppEvent();
-				_fsAppevent.multiplyer = multiplyer;
+				_fsAppevent.multiplier = multiplier;
 				// The last argument ignores time scale, so ticks continue while timeScale is
 				// changed.
 				DG.Tweening.DOVirtual.DelayedCall(time,OnTick ,true);

@@ -16,7 +16,7 @@ namespace DorteRia
         /// <summary>
         /// Starts at 0, so the first event reports 0 seconds, then 5, 10 and so on.
         /// </summary>
-        public int multiplyer;
+        public int multiplier;
 
 
         private string APPEVENT_NAME = "FIRST_SESSION_TIME";
@@ -45,18 +45,18 @@ namespace DorteRia
 
             // * 5초 단위로 보냄.
 
-            _params["SESSION_TIME_SO_FAR"] = EVERY_CERTAIN_SECONDS*multiplyer;
+            _params["SESSION_TIME_SO_FAR"] = EVERY_CERTAIN_SECONDS*multiplier;
 
 
 
 // * the Time indicates how many seconds elapsed since the session start
 
-            FB.LogAppEvent(APPEVENT_NAME, (float)(EVERY_CERTAIN_SECONDS*multiplyer), _params);
-            SendAppEventToJandi(APPEVENT_NAME, (float)(EVERY_CERTAIN_SECONDS*multiplyer), _params);
+            FB.LogAppEvent(APPEVENT_NAME, EVERY_CERTAIN_SECONDS*multiplier, _params);
+            SendAppEventToJandi(APPEVENT_NAME, EVERY_CERTAIN_SECONDS*multiplier, _params);
 
             // Advances only after a send. Calls made before the Facebook SDK is ready do not skip
             // a step.
-            multiplyer++;
+            multiplier++;
 
         }
 
