@@ -62,7 +62,7 @@ namespace DorteRia
 			if (hasPaused)
 				return;
         
-			SingletonForGameObject<AppEventManager>.Instance.SessioniTimeAppEventEveryFiveS();
+			SingletonForGameObject<AppEventManager>.Instance.SessionTimeAppEventEveryFiveS();
 			DG.Tweening.DOVirtual.DelayedCall(5,OnTick, true);
 		}
 		void OnApplicationPause(bool pauseStatus)
@@ -74,7 +74,7 @@ namespace DorteRia
 		/// <summary>
 		/// _fsAppevent exists only for new members, and only they schedule OnTick.
 		/// </summary>
-		public void SessioniTimeAppEventEveryFiveS()
+		public void SessionTimeAppEventEveryFiveS()
 		{
 			_fsAppevent.makeAndFlushEvent();
         }
