@@ -38,7 +38,7 @@ namespace DorteRia
 		{
 			// A missing "hasVisited" key means first launch. The flag is written at once, so later
 			// launches are not new members.
-			isNewMember = PlayerPrefs.GetInt("hasVisited", 0) == 0 ? true : false;
+			isNewMember = PlayerPrefs.GetInt("hasVisited", 0) == 0;
 			if (isNewMember)
 			{
 				PlayerPrefs.SetString("WDate", DateTime.Now.ToString());
