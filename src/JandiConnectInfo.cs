@@ -9,10 +9,10 @@ namespace DorteRia
 
         public string title;
 
-        public JandiConnectInfo(string _t, object _d)
+        public JandiConnectInfo(string title_, object description_)
         {
-            title = _t;
-            description = _d;
+            title = title_;
+            description = description_;
         }
     }
 }
