@@ -58,7 +58,7 @@ namespace DorteRia
 
             // * 여기서 Cache된 ID 정보를 넣음.
 
-            var did = Utility.GetDeviceID();
+            Utility.GetDeviceID();
 
 
 
