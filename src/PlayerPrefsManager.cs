@@ -39,9 +39,9 @@ namespace DorteRia
             return PlayerPrefs.GetInt(GetKeyByUID(strKey_));
         }
 
-        public static int GetInt(string strKey_, int nDefautValue_)
+        public static int GetInt(string strKey_, int nDefaultValue_)
         {
-            return PlayerPrefs.GetInt(GetKeyByUID(strKey_), nDefautValue_);
+            return PlayerPrefs.GetInt(GetKeyByUID(strKey_), nDefaultValue_);
         }
 
         public static float GetFloat(string strKey_)
@@ -49,9 +49,9 @@ namespace DorteRia
             return PlayerPrefs.GetFloat(GetKeyByUID(strKey_));
         }
 
-        public static float GetFloat(string strKey_, float nDefautValue_)
+        public static float GetFloat(string strKey_, float nDefaultValue_)
         {
-            return PlayerPrefs.GetFloat(GetKeyByUID(strKey_), nDefautValue_);
+            return PlayerPrefs.GetFloat(GetKeyByUID(strKey_), nDefaultValue_);
         }
 
         public static bool HasKey(string strKey_)
