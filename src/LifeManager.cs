@@ -36,7 +36,7 @@ public class LifeManager : SingletonForGameObject<LifeManager>
     {
         // A saved count of -1 or none falls back to a full count. The timer is registered only if
         // lives are below the cap and no timer with this id is running.
-        _nCurrentLife = PlayerPrefsManager.GetInt("life_count", _nMaxLife);
+        _nCurrentLife = PlayerPrefsManager.GetInt(PlayerPrefsManager.LIFE, _nMaxLife);
 		if(_nCurrentLife < _nMaxLife)
         {
 	        float nNextChargeSeconds = _nChargeTotalSeconds;
@@ -50,7 +50,7 @@ public class LifeManager : SingletonForGameObject<LifeManager>
     public void Increase(int nCount_)
     {
         _nCurrentLife += nCount_;
-        PlayerPrefsManager.SetInt("life_count", _nCurrentLife);
+        PlayerPrefsManager.SetInt(PlayerPrefsManager.LIFE, _nCurrentLife);
 
        	// At the cap the countdown is removed. Otherwise an expired timer is restarted for a full
        	// period.
@@ -84,7 +84,7 @@ public class LifeManager : SingletonForGameObject<LifeManager>
             {
                 SingletonForGameObject<TimerManager>.Instance.Regist(TIMER_ID, _nChargeTotalSeconds);
             }
-            PlayerPrefsManager.SetInt("life_count", _nCurrentLife);
+            PlayerPrefsManager.SetInt(PlayerPrefsManager.LIFE, _nCurrentLife);
     }
 
     /// <summary>
