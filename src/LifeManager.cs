@@ -39,10 +39,9 @@ public class LifeManager : SingletonForGameObject<LifeManager>
         _nCurrentLife = PlayerPrefsManager.GetInt(PlayerPrefsManager.LIFE, _nMaxLife);
 		if(_nCurrentLife < _nMaxLife)
         {
-	        float nNextChargeSeconds = _nChargeTotalSeconds;
 	        if(SingletonForGameObject<TimerManager>.Instance.IsUse(TIMER_ID) == false)
 	        {
-	            SingletonForGameObject<TimerManager>.Instance.Regist(TIMER_ID, Convert.ToSingle(nNextChargeSeconds));
+	            SingletonForGameObject<TimerManager>.Instance.Regist(TIMER_ID, _nChargeTotalSeconds);
 	        }
         }
     }
@@ -128,7 +127,7 @@ public class LifeManager : SingletonForGameObject<LifeManager>
             {
                 // In C# the remainder keeps the dividend's sign, so -700 % 300 is -100. That is
                 // how far past the last whole refill the clock ran.
-                nOverSeconds = Convert.ToSingle(nNextChargeSeconds) % _nChargeTotalSeconds;
+                nOverSeconds = nNextChargeSeconds % _nChargeTotalSeconds;
             }
 
             // Increase re-registers a full-length timer when the current one is at or below zero.
@@ -161,7 +160,7 @@ public class LifeManager : SingletonForGameObject<LifeManager>
     /// </summary>
     private void RefreshChargeSeconds(float nOverSeconds_)
     {
-        float nSeconds = Convert.ToSingle(_nChargeTotalSeconds + nOverSeconds_);
+        float nSeconds = _nChargeTotalSeconds + nOverSeconds_;
         SingletonForGameObject<TimerManager>.Instance.Modify(TIMER_ID, nSeconds);
     }
  }
