@@ -48,7 +48,7 @@ namespace DorteRia
         /// </summary>
         public void CancelAllLocalPushNotification()
         {
-            for (int i = 0, nMax = (int)idList.Count; i < nMax; i++)
+            for (int i = 0, nMax = idList.Count; i < nMax; i++)
             {
                 CancelLocalPushNotification(idList[i]);
             }
