@@ -65,13 +65,13 @@ namespace DorteRia
             // The JSON is read back as a map; each top-level entry becomes one form field (a nested
             // struct such as param goes as its JSON text), and null values are left out.
             Dictionary<string, object> dicData = JsonReader.Deserialize<Dictionary<string, object>>( strData_ );
-            var postString = dicData.GetEnumerator();
-            while( postString.MoveNext() )
+            var fieldEnumerator = dicData.GetEnumerator();
+            while( fieldEnumerator.MoveNext() )
             {
-                if( postString.Current.Value == null )
+                if( fieldEnumerator.Current.Value == null )
                     continue;
 
-                request.AddField( postString.Current.Key, postString.Current.Value as string ?? JsonWriter.Serialize( postString.Current.Value ) );
+                request.AddField( fieldEnumerator.Current.Key, fieldEnumerator.Current.Value as string ?? JsonWriter.Serialize( fieldEnumerator.Current.Value ) );
             }
 
             request.Send();
