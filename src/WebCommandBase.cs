@@ -36,14 +36,12 @@ namespace DorteRia
 		/// </summary>
 		public static WebCommand<RES_PACKET> MakeCommand(string subUrl, ReqPacketBase req, NetReqCompleteHandler callback) 
 		{
-			WebCommand<RES_PACKET> nw = new WebCommand<RES_PACKET>{req = req, OnComplete = callback}.MakeParam(SingletonForGameObject<NetworkManagerOLD>.Instance.URL + subUrl) as WebCommand<RES_PACKET>;
-			return nw;
+			return new WebCommand<RES_PACKET>{req = req, OnComplete = callback}.MakeParam(SingletonForGameObject<NetworkManagerOLD>.Instance.URL + subUrl);
 		}
 
 		public static WebCommand<RES_PACKET> MakeCommandForMaptool(ReqPacketBase req, NetReqCompleteHandler callback) 
 		{
-			WebCommand<RES_PACKET> nw = new WebCommand<RES_PACKET>{req = req, OnComplete = callback}.MakeParam(SingletonForGameObject<NetworkManagerOLD>.Instance.MapToolURL) as WebCommand<RES_PACKET>;
-			return nw;
+			return new WebCommand<RES_PACKET>{req = req, OnComplete = callback}.MakeParam(SingletonForGameObject<NetworkManagerOLD>.Instance.MapToolURL);
 		}
 
 		public WebCommand<RES_PACKET> MakeParam(string url) 
