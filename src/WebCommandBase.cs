@@ -67,7 +67,7 @@ namespace DorteRia
 
 				if(obj!=null)
 				{
-					res = (RES_PACKET)obj as ResPacketBase;
+					res = (RES_PACKET)obj;
 				}
 			}
 			catch (System.Exception) {
