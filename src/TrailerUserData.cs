@@ -60,9 +60,8 @@ namespace DorteRia
 
         public void UpdateOnFurnitureOpen(int furnitureID_, int furnitureType_)
         {
-            uint temp = nPossessionFurFlag;
             // check the furniture is opened or not
-            uint flag = (temp >> (furnitureID_ - 1)) % 2;
+            uint flag = (nPossessionFurFlag >> (furnitureID_ - 1)) % 2;
 
             // Opening twice is a no-op, so the addition below never carries into another bit.
             if (flag == 1) return;
@@ -96,9 +95,8 @@ namespace DorteRia
 
         public bool isOpenedFurniture(int furnitureID_)
         {
-            uint temp = nPossessionFurFlag;
             // check the furniture is opened or not
-            uint flag = (temp >> (furnitureID_ - 1)) % 2;
+            uint flag = (nPossessionFurFlag >> (furnitureID_ - 1)) % 2;
 
             return (flag == 1) ? true : false;
         }
