@@ -98,7 +98,7 @@ namespace DorteRia
             // check the furniture is opened or not
             uint flag = (nPossessionFurFlag >> (furnitureID_ - 1)) % 2;
 
-            return (flag == 1) ? true : false;
+            return flag == 1;
         }
 
         public void SetCurrentType(int furnitureID_, int furnitureType_)
