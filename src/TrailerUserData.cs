@@ -176,8 +176,8 @@ namespace DorteRia
                 }
 
                 temp = initNum >> i;
-                uint temp2 = (initNum >> i) % 2;
-                if (temp2 == 0)
+                uint bit = (initNum >> i) % 2;
+                if (bit == 0)
                 {
                     lockedList.Add(i + 1);
                 }
