@@ -34,10 +34,10 @@ namespace DorteRia
             // of that chain.
             _onComplete = onComplete_;
 
-            SetCDNServer();
+            InitializeAssetBundles();
         }
 
-        private void SetCDNServer()
+        private void InitializeAssetBundles()
         {
             SingletonForGameObject<AssetBundleManager>.Instance.Initialize(OnAssetBundleInitialize);
         }
