@@ -58,7 +58,7 @@ namespace UnityEngine
             {
                 foreach (Action a in h.GetInvocationList())
                 {
-                    try { ((Action)a)(); } catch (Exception e) { Debug.LogException(e); }
+                    try { a(); } catch (Exception e) { Debug.LogException(e); }
                 }
             }
             Engine.EndOfFrame();
