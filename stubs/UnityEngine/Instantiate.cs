@@ -168,11 +168,10 @@ namespace UnityEngine
             if (t.IsValueType)
             {
                 if (IsPlainStruct(t)) return v;
-                object boxed = v;   // a boxed copy; nested serialised fields copied by the same rules
-                object copy = RuntimeHelpers.GetUninitializedObject(t);
+                object copy = RuntimeHelpers.GetUninitializedObject(t);   // a boxed copy; nested serialised fields copied by the same rules
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
-                    object fv = f.GetValue(boxed);
+                    object fv = f.GetValue(v);
                     f.SetValue(copy, IsPlain(f.FieldType) ? fv : CopyValue(fv, f.FieldType, map, depth + 1));
                 }
                 return copy;

@@ -31,8 +31,7 @@ namespace UnityEngine
             if (obj == null) return "";
             Type t = obj.GetType();
             if (t.IsPrimitive || t.IsEnum || obj is string || t.IsArray || obj is IList) return "{}";
-            var s = JsonSerializerSettingsCopy(prettyPrint);
-            return JsonConvert.SerializeObject(obj, t, s);
+            return JsonConvert.SerializeObject(obj, t, JsonSerializerSettingsCopy(prettyPrint));
         }
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));

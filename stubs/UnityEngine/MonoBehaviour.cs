@@ -42,8 +42,7 @@ namespace UnityEngine
             IEnumerator routine;
             try { routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e, this); return null; }
-            Coroutine co = StartCoroutine(routine);
-            return co;
+            return StartCoroutine(routine);
         }
         public void StopCoroutine(Coroutine routine)
         {
