@@ -31,7 +31,7 @@ namespace UnityEngine
             if (obj == null) return "";
             Type t = obj.GetType();
             if (t.IsPrimitive || t.IsEnum || obj is string || t.IsArray || obj is IList) return "{}";
-            return JsonConvert.SerializeObject(obj, t, JsonSerializerSettingsCopy(prettyPrint));
+            return JsonConvert.SerializeObject(obj, t, SettingsFor(prettyPrint));
         }
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
@@ -52,7 +52,7 @@ namespace UnityEngine
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
         }
 
-        static JsonSerializerSettings JsonSerializerSettingsCopy(bool pretty)
+        static JsonSerializerSettings SettingsFor(bool pretty)
         {
             if (!pretty) return s_Settings;
             return new JsonSerializerSettings
