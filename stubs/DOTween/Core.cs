@@ -148,10 +148,10 @@ namespace DG.Tweening.Core.Easing
 
 namespace DG.Tweening.Plugins.Options
 {
-    internal class __Placeholder { }
+    internal class NamespacePlaceholder { }
 }
 
 namespace DG.Tweening.Plugins.Core.PathCore
 {
-    internal class __Placeholder { }
+    internal class NamespacePlaceholder { }
 }
