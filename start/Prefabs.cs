@@ -23,7 +23,6 @@ namespace DorteRiaStart
         public static Sprite[] clearConditionIcons, lobbyBackgrounds;   // CommonResource
         public static Font font;
 
-        const float CELL = 56f;     // Board.cellSize
         public const int EPISODES = 3, FURNITURE_SLOTS = 12;
 
         public static void Build()
@@ -96,7 +95,7 @@ namespace DorteRiaStart
                 {
                     GameObject go = Kit.Go(name, null, typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(Cell), typeof(MatchAnalyzer), typeof(GravityReactor));
                     go.GetComponent<SpriteRenderer>().sprite = new Sprite("cell");
-                    go.GetComponent<BoxCollider2D>().size = new Vector2(CELL, CELL);
+                    go.GetComponent<BoxCollider2D>().size = new Vector2(Board.cellSize, Board.cellSize);
                     return go;
                 }
                 case "ChipSelector": case "ConveyorPortal":
