@@ -12,7 +12,7 @@ namespace DorteRiaStart
 {
     public static class Device
     {
-        public const float FRAME = 1f / 60f;
+        public const float FRAME = 1f / World.FPS;
 
         // ---------------------------------------------------------------- finding objects
 

@@ -109,8 +109,8 @@ namespace DorteRiaTests
             float t = 0, stableSince = 0;
             while (!World.ActiveObjects().Any(g => g.name.StartsWith("eff_hint_outline") && g.transform.parent.GetComponent<Cell>()) && t < 15)
             {
-                World.Wait(1f / 60);
-                t += 1f / 60;
+                World.Wait(Device.FRAME);
+                t += Device.FRAME;
                 if (!IngameManager.boardHandler.IsStableBoard()) stableSince = t;
             }
             Assert.InRange(t - stableSince, 4.9f, 5.2f);

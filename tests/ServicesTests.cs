@@ -35,7 +35,7 @@ namespace DorteRiaTests
             while (!condition())
             {
                 if (clock.Elapsed > TimeSpan.FromSeconds(5)) return false;
-                World.Wait(1f / 60f);
+                World.Wait(Device.FRAME);
                 Thread.Sleep(2);
             }
             return true;
