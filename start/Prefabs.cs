@@ -66,14 +66,14 @@ namespace DorteRiaStart
         // The names a script registers in its private name -> index table, in index order.
         static List<string> Keys(Type script, string method)
         {
-            GameObject tmp = new GameObject("tmp");
-            Component c = tmp.AddComponent(script);   // an asset: no Awake
+            GameObject holder = new GameObject("holder");
+            Component c = holder.AddComponent(script);   // an asset: no Awake
             script.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(c, null);
             FieldInfo f = null;
             for (Type t = script; f == null && t != null; t = t.BaseType)
                 f = t.GetField("_dicResource", BindingFlags.Instance | BindingFlags.NonPublic);
             List<string> keys = Kit.KeysByIndex((IDictionary)f.GetValue(c));
-            UnityEngine.Object.DestroyImmediate(tmp);
+            UnityEngine.Object.DestroyImmediate(holder);
             return keys;
         }
 
