@@ -51,7 +51,7 @@ namespace DorteRiaTests
             World.Wait(8f);
         }
 
-        // ---------------------------------------------------------------- 1. analytics
+        // ---------------------------------------------------------------- analytics
 
         [Fact]
         public void AppEventsGoToFacebookAndThePostsToTheTeamChat()
@@ -87,7 +87,7 @@ namespace DorteRiaTests
             Assert.Empty(World.Server.JandiPosts);
         }
 
-        // ---------------------------------------------------------------- 2. the game server
+        // ---------------------------------------------------------------- the game server
 
         [Fact]
         public void ARequestShowsTheCoverWhileItWaitsThenCallsBack()
@@ -127,7 +127,7 @@ namespace DorteRiaTests
             Assert.False(called || Active("goBlackBg"));
         }
 
-        // ---------------------------------------------------------------- 3. the offline queue
+        // ---------------------------------------------------------------- the offline queue
 
         [Fact]
         public void APacketSentOfflineWaitsOnDiskAndGoesWhenTheServerIsBack()
@@ -151,7 +151,7 @@ namespace DorteRiaTests
             Assert.Empty(inUse);        // the sent request is back in the pool
         }
 
-        // ---------------------------------------------------------------- 4. level data from the map tool
+        // ---------------------------------------------------------------- level data from the map tool
 
         [Fact]
         public void TheMapToolServesALevelAndAnErrorStopsTheNetwork()
@@ -172,7 +172,7 @@ namespace DorteRiaTests
             Assert.False(called);
         }
 
-        // ---------------------------------------------------------------- 5. purchases
+        // ---------------------------------------------------------------- purchases
 
         // A purchase the market still held (flag shop_errMarket) and that the test paid for.
         [Fact]
@@ -226,7 +226,7 @@ namespace DorteRiaTests
             Assert.Equal(Table_shopRow.PRODUCT_1, PlayerPrefsManager.GetInt(PlayerPrefsManager.PURCHASE_ERROR_MARKET));
         }
 
-        // ---------------------------------------------------------------- 6. local notifications
+        // ---------------------------------------------------------------- local notifications
 
         [Fact]
         public void NotificationsAreScheduledAndCancelledButCancelAllKnowsOnlyItsIds()
@@ -245,7 +245,7 @@ namespace DorteRiaTests
             Assert.Equal(new[] { 7 }, NotificationManager.Scheduled.Keys);
         }
 
-        // ---------------------------------------------------------------- 7. reconnect
+        // ---------------------------------------------------------------- reconnect
 
         [Fact]
         public void ReconnectTearsDownAndComesBackThroughTheLoaderToTheLobby()
