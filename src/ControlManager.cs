@@ -114,7 +114,7 @@ namespace DorteRia
                     Utils.DirectionByVector(pressed2ndCell.pos.x - pressed1stCell.pos.x,
                                             pressed2ndCell.pos.y - pressed1stCell.pos.y);
                 pressed1stCell.GetChipTypeSpecifically<ToyBall>().BurstSpecialChip(burstDirection);
-                IngameManager.Instance.TrunEnd();
+                IngameManager.Instance.TurnEnd();
                 TouchOff();
             }
             else if (Utils.IsAdjoiningCellOnStraight(pressed1stCell.pos, pressed2ndCell.pos))
@@ -147,7 +147,7 @@ namespace DorteRia
             {
                 firecracker.BurstSpecialChip();
                 TouchOff();
-                IngameManager.Instance.TrunEnd();
+                IngameManager.Instance.TurnEnd();
             }
         }
 
@@ -171,7 +171,7 @@ namespace DorteRia
                     Utils.DirectionByVector(cellB.pos.x - cellA.pos.x,
                                             cellB.pos.y - cellA.pos.y);
                 cellA.GetChipTypeSpecifically<ToyBall>().BurstSpecialChip(burstDirection);
-                IngameManager.Instance.TrunEnd();
+                IngameManager.Instance.TurnEnd();
             }
         }
 
@@ -265,7 +265,7 @@ namespace DorteRia
                         rainbowYarnB.BurstSpecialChip(chipA.type);
                 }
 
-                IngameManager.Instance.TrunEnd();
+                IngameManager.Instance.TurnEnd();
             }
 
             cellA.isGravity = true;

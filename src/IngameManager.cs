@@ -95,7 +95,7 @@ namespace DorteRia
             ComboCount = 0;
         }
 
-        public void TrunEnd()
+        public void TurnEnd()
         {
             // MoveCount is clamped at zero by its setter, so a turn ending with no moves left
             // cannot push it negative.
