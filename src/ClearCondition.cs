@@ -25,7 +25,7 @@ namespace DorteRia
         {
             conditionType = type;
             conditionCount = count;
-            imgClearConditionIcon.sprite = SingletonForGameObject<CommonResource>.Instance.GetClearCondtiions(type);
+            imgClearConditionIcon.sprite = SingletonForGameObject<CommonResource>.Instance.GetClearConditionIcon(type);
             objCheckIcon.SetActive(false);
             txtClearConditionCount.gameObject.SetActive(true);
             UpdateCount();

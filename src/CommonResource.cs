@@ -13,7 +13,7 @@ namespace DorteRia
         // Lobby backgrounds, index = episode - 1.
         public Sprite[] arrLobbyBackground;
 
-        public Sprite GetClearCondtiions(BoardIngredient type_)
+        public Sprite GetClearConditionIcon(BoardIngredient type_)
         {
             return GetSprite(arrClearConditionIcon, (int)type_, "arrClearConditionIcon");
         }
