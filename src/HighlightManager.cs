@@ -38,7 +38,7 @@ namespace DorteRia
             else
             {
                 highlightObject.gameObject.transform.SetParent(transWorld);
-                highlightObject.gameObject.transform.localPosition = new Vector3(highlightObject.prevLocalPosotion.x, highlightObject.prevLocalPosotion.y, -10f);
+                highlightObject.gameObject.transform.localPosition = new Vector3(highlightObject.prevLocalPosition.x, highlightObject.prevLocalPosition.y, -10f);
             }
 
             this.SetLayerObjAndChild(highlightObject.gameObject, _nLayerIndex);
@@ -76,7 +76,7 @@ namespace DorteRia
         {
             object_.gameObject.transform.SetParent(object_.prevParent);
             object_.gameObject.transform.SetSiblingIndex(object_.prevSiblingIndex);
-            object_.gameObject.transform.localPosition = object_.prevLocalPosotion;
+            object_.gameObject.transform.localPosition = object_.prevLocalPosition;
 
             this.SetLayerObjAndChild(object_.gameObject, object_.prevLayerIndex);
 
@@ -131,7 +131,7 @@ namespace DorteRia
         public int 			prevSiblingIndex;
         public int 			prevLayerIndex;
 
-        public Vector3 prevLocalPosotion;
+        public Vector3 prevLocalPosition;
 
         public HighlightObject(GameObject obj_)
         {
@@ -140,7 +140,7 @@ namespace DorteRia
             prevLayerIndex = gameObject.layer;
             prevSiblingIndex = gameObject.transform.GetSiblingIndex();
             prevParent = gameObject.transform.parent;
-            prevLocalPosotion = gameObject.transform.localPosition;
+            prevLocalPosition = gameObject.transform.localPosition;
         }
     }
 }
