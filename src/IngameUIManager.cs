@@ -30,7 +30,7 @@ namespace DorteRia
             TxtLevel.text = "Lv." + SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.gid.ToString();
         }
 
-        public void SetLeveltext(int gid)
+        public void SetLevelText(int gid)
         {
             TxtLevel.text = "Lv." + gid.ToString();
         }

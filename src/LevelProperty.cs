@@ -96,7 +96,7 @@ namespace DorteRia
         void SetLevelBasicData(int gid)
         {
             //게임 레벨.
-            SingletonForGameObject<IngameUIManager>.Instance.SetLeveltext(gid);
+            SingletonForGameObject<IngameUIManager>.Instance.SetLevelText(gid);
         }
 
         void SetClearCondition(string clearCondition)
