@@ -389,11 +389,11 @@ namespace DorteRia
                 {
                     // Each cell swaps with a random cell from the same list, which may be itself,
                     // so only color-chip cells are ever mixed.
-                    Cell cellToExchage = listTargetCell[UnityEngine.Random.Range(0, listTargetCell.Count)];
+                    Cell cellToExchange = listTargetCell[UnityEngine.Random.Range(0, listTargetCell.Count)];
                     Chip originChip = cell.GetChip();
-                    Chip chipToExchange = cellToExchage.GetChip();
+                    Chip chipToExchange = cellToExchange.GetChip();
                     cell.SetChip(chipToExchange);
-                    cellToExchage.SetChip(originChip);
+                    cellToExchange.SetChip(originChip);
                 }
 
                 solutions = FindSolutions();
