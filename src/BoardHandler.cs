@@ -98,9 +98,9 @@ namespace DorteRia
         {
             int sumProb = 0;
             // The table has one slot per colour plus a final slot for the toy mouse. Its order
-            // must match the ingredition array.
+            // must match the ingredients array.
             int[] probabilityTable = new int[Board.maxColorOfChip + 1];
-            BoardIngredient[] ingredition = new BoardIngredient[]{
+            BoardIngredient[] ingredients = new BoardIngredient[]{
                 BoardIngredient.RedChip,
                 BoardIngredient.YellowChip,
                 BoardIngredient.GreenChip,
@@ -126,14 +126,14 @@ namespace DorteRia
                 sum += probabilityTable[index];
                 if (probabilityTable[index] > 0 && prob < sum)
                 {
-                    if (ingredition[index] == BoardIngredient.ToyMouse)
+                    if (ingredients[index] == BoardIngredient.ToyMouse)
                     {
                         // Drawing a toy mouse here counts it immediately, the same way as a mouse
                         // placed from the layout text.
                         IngameManager.levelProperty.generatedToyMouseOnBoard++;
                         IngameManager.levelProperty.totalGeneratedToyMouse++;
                     }
-                    return ingredition[index];
+                    return ingredients[index];
                 }
 
             }
