@@ -595,7 +595,7 @@ namespace DorteRia
 
                     // After 100 outer passes, the last colour drawn is kept even if it still
                     // matches.
-                    int fiveCounter = 0;
+                    int passCount = 0;
                     //cannot three same colored chip
                     do
                     {
@@ -641,7 +641,7 @@ namespace DorteRia
                         if (arr[x, y] != CheckBoardBoundaryOfChipID(arr, x, y - 1) || arr[x, y] != CheckBoardBoundaryOfChipID(arr, x + 1, y - 1) || arr[x, y] != CheckBoardBoundaryOfChipID(arr, x + 1, y))
                             break;
 
-                    } while (fiveCounter++ < 100);
+                    } while (passCount++ < 100);
                 }
 
             for (x = 0; x < Board.width; x++)
