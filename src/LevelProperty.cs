@@ -133,12 +133,12 @@ namespace DorteRia
                 // is converted to board coordinates first.
                 if (split[i].StartsWith("B")) //B=0.3:LUDDDDD-1.6:RURRRRR
                 {
-                    string[] splitbeltData = splitDetail[1].Split('-');
-                    for (int j = 0; j < splitbeltData.Length; j++)
+                    string[] splitBeltData = splitDetail[1].Split('-');
+                    for (int j = 0; j < splitBeltData.Length; j++)
                     {
-                        string[] splitbeltdata = splitbeltData[j].Split(':');
+                        string[] splitBelt = splitBeltData[j].Split(':');
 
-                        string[] pos = splitbeltdata[0].Split('.'); //시작위치
+                        string[] pos = splitBelt[0].Split('.'); //시작위치
                         int x, y;
                         int.TryParse(pos[0], out x);
                         int.TryParse(pos[1], out y);
@@ -149,15 +149,15 @@ namespace DorteRia
                         prevX = curX = x;
                         prevY = curY = y;
 
-                        for (int k = 0; k < splitbeltdata[1].Length; k++) // 방향
+                        for (int k = 0; k < splitBelt[1].Length; k++) // 방향
                         {
                             ConveyorData con = new ConveyorData ();
                             con.prevX = prevX;
                             con.prevY = prevY;
                             prevX = con.curX = curX;
                             prevY = con.curY = curY;
-                            curX += GetOffsetXOfDirection(splitbeltdata[1][k]);
-                            curY += GetOffsetYOfDirection(splitbeltdata[1][k]);
+                            curX += GetOffsetXOfDirection(splitBelt[1][k]);
+                            curY += GetOffsetYOfDirection(splitBelt[1][k]);
                             data.Add(con);
                         }
 
