@@ -302,21 +302,21 @@ namespace DorteRia
 
                 if (split[i].StartsWith("C")) // 비스킷 C=0.3:0:2-1.11:1:2 // 가로과자(0)인지 세로과자(1)인지 배율
                 {
-                    string[] splitMove = splitDetail[1].Split('-');
+                    string[] splitBiscuitData = splitDetail[1].Split('-');
 
-                    for (int j = 0; j < splitMove.Length; j++)
+                    for (int j = 0; j < splitBiscuitData.Length; j++)
                     {
-                        string[] splitDist = splitMove[j].Split(':');
+                        string[] splitBiscuit = splitBiscuitData[j].Split(':');
 
                         //가로 과자 인지 세로 과자 인지
                         int isHorizontal;
-                        int.TryParse(splitDist[1], out isHorizontal);
+                        int.TryParse(splitBiscuit[1], out isHorizontal);
 
                         //배율
                         int mag;
-                        int.TryParse(splitDist[2], out mag);
+                        int.TryParse(splitBiscuit[2], out mag);
 
-                        string[] posArray = splitDist[0].Split(',');
+                        string[] posArray = splitBiscuit[0].Split(',');
                        
                         for (int k = 0; k < posArray.Length; k++)
                         {
