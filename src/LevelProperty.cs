@@ -108,13 +108,13 @@ namespace DorteRia
                 string[] splitDetail = split[i].Split(':');
 
                 int count;
-                var ci = Board.GetBoardIngredient(splitDetail[0]);
+                var conditionType = Board.GetBoardIngredient(splitDetail[0]);
                 int.TryParse(splitDetail[1], out count);
 
-                var clearCond = SingletonForGameObject<IngameUIManager>.Instance.MakeClearCondition(ci, count);
+                var clearCond = SingletonForGameObject<IngameUIManager>.Instance.MakeClearCondition(conditionType, count);
                 // Dictionary.Add throws if the same goal appears twice in the string.
-                listClearCondition.Add(ci, clearCond);
-                if(ci == BoardIngredient.ToyMouse) maxCountOfGeneratingToyMouse = count;
+                listClearCondition.Add(conditionType, clearCond);
+                if(conditionType == BoardIngredient.ToyMouse) maxCountOfGeneratingToyMouse = count;
             }
         }
 
