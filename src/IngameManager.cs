@@ -136,7 +136,7 @@ namespace DorteRia
             // order as colorIndex, starting at red.
             BoardIngredient targetClearCondition = BoardIngredient.ColorChip_Red + colorIndex;
             // 만약 해당 색의 칩이 클리어 조건에 있으면.
-            if(levelProperty.listClearCondition.ContainsKey(targetClearCondition))
+            if(levelProperty.clearConditions.ContainsKey(targetClearCondition))
             { 
                 GameObject objCollectedClearCondition = SpawnStringIngameEffect.GetSpawnedObject(IngameEffectType.EffBrokenChip_Red + colorIndex);
                 objCollectedClearCondition.transform.SetParent(parentTrfm);
@@ -152,11 +152,11 @@ namespace DorteRia
         public void DecreaseClearCondition(GameObject objThrowingItem, BoardIngredient type, bool isPoolingObj = true)
         {
             // 해당하는 클리어 조건이 없으면 return;
-            if(!levelProperty.listClearCondition.ContainsKey(type)) return;
+            if(!levelProperty.clearConditions.ContainsKey(type)) return;
 
             // The count is decremented at once, while the UI counter updates only when the thrown
             // item lands about a second later.
-            levelProperty.listClearCondition[type].DecreaseCount();
+            levelProperty.clearConditions[type].DecreaseCount();
           
             SingletonForGameObject<IngameUIManager>.Instance.StartThrowingTheCollectItem(objThrowingItem, type, isPoolingObj);
         }

@@ -61,7 +61,7 @@ namespace DorteRia
 
         public void SetClearCondition()
         {
-            for(int i = 0; i < IngameManager.levelProperty.listClearCondition.Count; i++)
+            for(int i = 0; i < IngameManager.levelProperty.clearConditions.Count; i++)
             {
                 GameObject obj = Instantiate(prefabClearCondition);
             }
@@ -80,7 +80,7 @@ namespace DorteRia
         {
             // The flight aims at the counter's world position, where the collect effect is then
             // placed.
-            Vector3 targetPos = IngameManager.levelProperty.listClearCondition[type].transform.position;
+            Vector3 targetPos = IngameManager.levelProperty.clearConditions[type].transform.position;
 
             if(objThrowingItem)
             {
@@ -105,13 +105,13 @@ namespace DorteRia
 		SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_get_clear_obj");
 
             GameObject effCollecting = SpawnStringIngameEffect.GetSpawnedObject(IngameEffectType.EffCollect);
-            effCollecting.transform.SetParent(IngameManager.levelProperty.listClearCondition[type].transform);
+            effCollecting.transform.SetParent(IngameManager.levelProperty.clearConditions[type].transform);
             effCollecting.transform.position = targetPos;
             SpawnStringIngameEffect.Despawn(effCollecting.transform, 1f);
 
             // The counter display updates only here, after the item lands, which is after the
             // count was decremented in DecreaseClearCondition.
-            IngameManager.levelProperty.listClearCondition[type].UpdateCount();
+            IngameManager.levelProperty.clearConditions[type].UpdateCount();
         }
 
         public void OnClickOption()

@@ -38,7 +38,7 @@ namespace DorteRia
 		}
 		public static int MaxValuePowerUpGauge { get; private set; }
 
-        public Dictionary<BoardIngredient, ClearCondition> listClearCondition = new Dictionary<BoardIngredient, ClearCondition>();
+        public Dictionary<BoardIngredient, ClearCondition> clearConditions = new Dictionary<BoardIngredient, ClearCondition>();
 
         /// <summary>
         /// Layout of drop_data is the per-color drop weights, then the max toy mice on board, then
@@ -82,10 +82,10 @@ namespace DorteRia
 
         public void ClearDatas()
         {
-            foreach(ClearCondition item in listClearCondition.Values)
+            foreach(ClearCondition item in clearConditions.Values)
                 Destroy(item.gameObject);
 
-            listClearCondition.Clear();
+            clearConditions.Clear();
             listConveyorDatas.Clear();
             listRotationDatas.Clear();
             listMovementDatas.Clear();
@@ -113,7 +113,7 @@ namespace DorteRia
 
                 var clearCond = SingletonForGameObject<IngameUIManager>.Instance.MakeClearCondition(conditionType, count);
                 // Dictionary.Add throws if the same goal appears twice in the string.
-                listClearCondition.Add(conditionType, clearCond);
+                clearConditions.Add(conditionType, clearCond);
                 if(conditionType == BoardIngredient.ToyMouse) maxCountOfGeneratingToyMouse = count;
             }
         }
@@ -360,7 +360,7 @@ namespace DorteRia
 
         public bool IsClearAllCondition()
         {
-            foreach(ClearCondition clearCondition in listClearCondition.Values)
+            foreach(ClearCondition clearCondition in clearConditions.Values)
             {
                 if(!clearCondition.IsClear()) return false;
             }
