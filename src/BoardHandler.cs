@@ -680,18 +680,18 @@ namespace DorteRia
                 case 4:
                     // A 2x2 square takes priority over a line. A horizontal four creates a
                     // vertical bomb and a vertical four creates a horizontal bomb.
-                    if (solution.b)
+                    if (solution.isBox)
                         MakeElementOnBoard(BoardIngredient.SpecialChip2x2, GetCell(solution.x, solution.y));
-                    else if (solution.h)
+                    else if (solution.isHorizontal)
                         MakeElementOnBoard(BoardIngredient.VerticalBomb, GetCell(solution.x, solution.y));
-                    else if (solution.v)
+                    else if (solution.isVertical)
                         MakeElementOnBoard(BoardIngredient.HorizontalBomb, GetCell(solution.x, solution.y));
                     break;
                 case 5:
                 case 6:
                     // A horizontal line crossing a vertical one makes a round bomb. A straight
                     // five or six makes a rainbow ball.
-                    if (solution.v && solution.h)
+                    if (solution.isVertical && solution.isHorizontal)
                         MakeElementOnBoard(BoardIngredient.RoundBomb, GetCell(solution.x, solution.y));
                     else
                         MakeElementOnBoard(BoardIngredient.RainbowBall, GetCell(solution.x, solution.y));
@@ -923,15 +923,15 @@ namespace DorteRia
             int originX = solution_.originX;
             int originY = solution_.originY;
 
-            // The centre cell is included for any real match, or for a hint that has s set.
-            if (solution_.count >= 3 || (bForHint && solution_.s))
+            // The centre cell is included for any real match, or for a hint that has isSpecial set.
+            if (solution_.count >= 3 || (bForHint && solution_.isSpecial))
             {
                 cellList.Add(GetCell(bUsingOriginPos_ ? originX : x, bUsingOriginPos_ ? originY : y));
             }
 
             // posH and negH count the cells to the right and left of the centre. posV and negV
             // count the cells above and below it.
-            if (solution_.h)
+            if (solution_.isHorizontal)
             {
                 for (int i = x + 1; i <= x + solution_.posH; i++)
                 {
@@ -943,7 +943,7 @@ namespace DorteRia
                 }
             }
             //include vertical
-            if (solution_.v)
+            if (solution_.isVertical)
             {
                 for (int i = y + 1; i <= y + solution_.posV; i++)
                 {
@@ -956,7 +956,7 @@ namespace DorteRia
                 }
             }
 
-            if (solution_.b)
+            if (solution_.isBox)
             {
                 // The box adds only the three corners other than the centre. Their offsets come
                 // from boxCombinationPos.

@@ -114,13 +114,13 @@ namespace DorteRia
                 case 3:
                     break;
                 case 4:
-                    if (solution.b) SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_2x2_appear");
-                    else if (solution.h) SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_4x1_or_3x3_appear");
-                    else if (solution.v) SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_4x1_or_3x3_appear");
+                    if (solution.isBox) SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_2x2_appear");
+                    else if (solution.isHorizontal) SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_4x1_or_3x3_appear");
+                    else if (solution.isVertical) SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_4x1_or_3x3_appear");
                     break;
                 case 5:
                 case 6:
-                    if (solution.v && solution.h) SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_4x1_or_3x3_appear");
+                    if (solution.isVertical && solution.isHorizontal) SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_4x1_or_3x3_appear");
                     else SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_5x1_appear");
                     break;
                 case 7:

@@ -20,10 +20,10 @@ namespace DorteRia
 
 		public int originX;
 		public int originY;
-		public bool h;		//horizontal
-		public bool v;		//vertical
-		public bool b;		//box
-		public bool s;		//special or mix x
+		public bool isHorizontal;		//horizontal
+		public bool isVertical;		//vertical
+		public bool isBox;		//box
+		public bool isSpecial;		//special or mix x
 		public int count;
 		public int negH;	//horizontal negative direction
 		public int negV;	//vertical negative direction
@@ -174,7 +174,7 @@ namespace DorteRia
 				solution.y = y;
 				solution.originX = originX_;
 				solution.originY = originY_;
-				solution.b = true;
+				solution.isBox = true;
 				solution.count = 4;
 				solution.boxCombinationPos = crossComboPos;
 			}
@@ -185,8 +185,8 @@ namespace DorteRia
 				solution.y = y;
 				solution.originX = originX_;
 				solution.originY = originY_;
-				solution.h = (countNegH + countPosH) >= 2;
-				solution.v = (countNegV + countPosV) >= 2;
+				solution.isHorizontal = (countNegH + countPosH) >= 2;
+				solution.isVertical = (countNegV + countPosV) >= 2;
 				solution.count = comboCount;
 				solution.posH = countPosH;
 				solution.negH = countNegH;
@@ -200,7 +200,7 @@ namespace DorteRia
 				solution.y = y;
 				solution.originX = originX_;
 				solution.originY = originY_;
-				solution.s = true;
+				solution.isSpecial = true;
 				solution.count = 1;
 			}	
 			return solution;
