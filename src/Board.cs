@@ -126,17 +126,17 @@ namespace DorteRia
         {
             for (int idx = 0; idx < maxColorOfChip; idx++)
             {
-                // The casts assume the six colour chips are enum values 8 through 13, in the same
-                // order as Chip's (int)type - 8.
-                pairingRule.Add(new BombPair(BoardIngredient.HorizontalBomb, ((BoardIngredient)(8 + idx))));
-                pairingRule.Add(new BombPair(BoardIngredient.VerticalBomb, ((BoardIngredient)(8 + idx))));
-                pairingRule.Add(new BombPair(BoardIngredient.RoundBomb, ((BoardIngredient)(8 + idx))));
-                pairingRule.Add(new BombPair(BoardIngredient.RainbowBall, ((BoardIngredient)(8 + idx))));
+                // These assume the six colour chips are enum values 8 through 13 from Chip1, in
+                // the same order as Chip's type - Chip1.
+                pairingRule.Add(new BombPair(BoardIngredient.HorizontalBomb, BoardIngredient.Chip1 + idx));
+                pairingRule.Add(new BombPair(BoardIngredient.VerticalBomb, BoardIngredient.Chip1 + idx));
+                pairingRule.Add(new BombPair(BoardIngredient.RoundBomb, BoardIngredient.Chip1 + idx));
+                pairingRule.Add(new BombPair(BoardIngredient.RainbowBall, BoardIngredient.Chip1 + idx));
                 // Each pair is added in both orders, because BombPair equality depends on order.
-                pairingRule.Add(new BombPair(((BoardIngredient)(8 + idx)), BoardIngredient.HorizontalBomb));
-                pairingRule.Add(new BombPair(((BoardIngredient)(8 + idx)), BoardIngredient.VerticalBomb));
-                pairingRule.Add(new BombPair(((BoardIngredient)(8 + idx)), BoardIngredient.RoundBomb));
-                pairingRule.Add(new BombPair(((BoardIngredient)(8 + idx)), BoardIngredient.RainbowBall));
+                pairingRule.Add(new BombPair(BoardIngredient.Chip1 + idx, BoardIngredient.HorizontalBomb));
+                pairingRule.Add(new BombPair(BoardIngredient.Chip1 + idx, BoardIngredient.VerticalBomb));
+                pairingRule.Add(new BombPair(BoardIngredient.Chip1 + idx, BoardIngredient.RoundBomb));
+                pairingRule.Add(new BombPair(BoardIngredient.Chip1 + idx, BoardIngredient.RainbowBall));
             }
 
             pairingRule.Add(new BombPair(BoardIngredient.HorizontalBomb, BoardIngredient.HorizontalBomb));

@@ -653,7 +653,7 @@ namespace DorteRia
                     // Chip colours are stored as 1-based indices, so colour c maps to ingredient
                     // value 8 + c - 1, which assumes the six colour chips sit consecutively from
                     // value 8. For example, colour 3 gives ingredient value 10.
-                    MakeElementOnBoard((BoardIngredient)(8 + arr[x, y] - 1), GetCell(x, y));
+                    MakeElementOnBoard(BoardIngredient.Chip1 + arr[x, y] - 1, GetCell(x, y));
                 }
         }
 

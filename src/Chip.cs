@@ -66,7 +66,7 @@ namespace DorteRia
             sprite.gameObject.transform.DOScale(0, 0.2f);
             // The collect index assumes colour chips start at enum value 8, matching the board
             // pairing rules.
-            SingletonForGameObject<IngameManager>.Instance.CollectColorChip(curCell.transform, (int)type - 8);
+            SingletonForGameObject<IngameManager>.Instance.CollectColorChip(curCell.transform, type - BoardIngredient.Chip1);
             yield return new WaitForSeconds(0.2f);
             // The chip is removed from its cell only after the 0.2 s shrink finishes.
             curCell.DestroyChip();
@@ -93,7 +93,7 @@ namespace DorteRia
                 sprite.gameObject.transform.DOMove(targetCell.transform.position, 0.2f);
                 sprite.gameObject.transform.DOScale(0.7f, 0.2f);
             }
-            SingletonForGameObject<IngameManager>.Instance.CollectColorChip(curCell.transform, (int)type - 8);
+            SingletonForGameObject<IngameManager>.Instance.CollectColorChip(curCell.transform, type - BoardIngredient.Chip1);
             yield return new WaitForSeconds(0.2f);
             curCell.DestroyChip();
             isPopping = false;

@@ -26,7 +26,7 @@ namespace DorteRia
         {
             // Maps a colour index from the board to a BoardIngredient with an offset of 8 - 1;
             // colour 1 maps to ingredient 8.
-            BurstSpecialChip((BoardIngredient)(8 + IngameManager.boardHandler.GetRandomColorOfChip() - 1));
+            BurstSpecialChip(BoardIngredient.Chip1 + IngameManager.boardHandler.GetRandomColorOfChip() - 1);
         }
 
         public override void BurstSpecialChip(BoardIngredient type_)
