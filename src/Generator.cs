@@ -19,7 +19,7 @@ namespace DorteRia
             cell.generator = this;
             // Offsets new chips by one cell against the drop direction, so they enter from outside
             // the board edge.
-            this.startLocalPosition = Utils.GetNormalizedStartPositionOfDirection(cell.DropDir) * (float)Board.cellSize;
+            this.startLocalPosition = Utils.GetNormalizedStartPositionOfDirection(cell.DropDir) * Board.cellSize;
 		}
 
 		/// <summary>

@@ -39,7 +39,7 @@ namespace DorteRia
         {
             // fillAmount is 0..1, taken as the share of the gauge maximum. A maximum of 0 gives
             // Infinity or NaN.
-            ImgPowerUpGauge.fillAmount = (float)value / (float)LevelProperty.MaxValuePowerUpGauge;
+            ImgPowerUpGauge.fillAmount = (float)value / LevelProperty.MaxValuePowerUpGauge;
         }
 
         public void SetMoveCount(int value)
