@@ -334,8 +334,7 @@ namespace DorteRia
 
 		public T GetChipTypeSpecifically<T>() where T : Chip
 		{
-			T ret = this.chip as T;
-			return ret;
+			return this.chip as T;
 		}
 	}
 }
