@@ -206,8 +206,7 @@ namespace DorteRia
                 cell = board.cells.ToArray().ElementAt(index).Value;
                 if (cell.IsThereOnlyColorChip())
                 {
-                    boardPos = cell.pos;
-                    return boardPos;
+                    return cell.pos;
                 }
             }
 

@@ -208,8 +208,7 @@ namespace DorteRia
 
 		private bool CanICountForSameColor(int x, int y)
 		{
-			Cell other = IngameManager.boardHandler.GetCell(x, y);
-			return CanICountForSameColor(other);
+			return CanICountForSameColor(IngameManager.boardHandler.GetCell(x, y));
 		}
 
 		/// <summary>
