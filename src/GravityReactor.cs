@@ -220,9 +220,9 @@ namespace DorteRia
 			}
 		}
 
-		private bool IsDroppableCell(Cell s)
+		private bool IsDroppableCell(Cell target)
 		{
-			if (s && s.GetChip() == null && !s.isFixed && s.isGravity)
+			if (target && target.GetChip() == null && !target.isFixed && target.isGravity)
 			{
 				return true;
 			}

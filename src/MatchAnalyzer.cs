@@ -215,26 +215,26 @@ namespace DorteRia
 		/// A null cell passes the first two checks but fails on colour, so the board edge and holes
 		/// never count.
 		/// </summary>
-		private bool CanICountForSameColor(Cell s)
+		private bool CanICountForSameColor(Cell other)
 		{
-			if (s != null && s.IsMatchable() == false)
+			if (other != null && other.IsMatchable() == false)
 			{
 				return false;
 			}
-			if (s != null && s.GetChip() != null && !Utils.IsColorChip(s.GetChip().type))
+			if (other != null && other.GetChip() != null && !Utils.IsColorChip(other.GetChip().type))
 			{
 				return false;
 			}
-			if (DoesChipHaveSameColor(s) == false)
+			if (DoesChipHaveSameColor(other) == false)
 			{
 				return false;
 			}
 			return true;
 		}
 
-		private bool DoesChipHaveSameColor(Cell s)
+		private bool DoesChipHaveSameColor(Cell other)
 		{
-			if (s != null && s.GetChip() != null && s.GetChip().type == cell.GetChip().type)
+			if (other != null && other.GetChip() != null && other.GetChip().type == cell.GetChip().type)
 			{
 				return true;
 			}
