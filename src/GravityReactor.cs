@@ -240,7 +240,7 @@ namespace DorteRia
 			}
 
 			Cell upCell = GetNearCellDropUp();
-			var tgtCell = upCell;
+			var firstUpCell = upCell;
 			while (true)
 			{
 				if (!upCell || upCell.isFixed)
@@ -262,7 +262,7 @@ namespace DorteRia
 
 				// Stops on returning to the first upward cell, so a looping drop chain cannot spin
 				// forever.
-				if (tgtCell == upCell)
+				if (firstUpCell == upCell)
 				{
 					return true;
 				}
