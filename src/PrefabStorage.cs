@@ -21,7 +21,7 @@ namespace DorteRia
         public static PrefabStorage inst = null;
         public List<PrefabStorageItem> cItems = null;
         private readonly Dictionary<PrefabStorageType, GameObject> content = new Dictionary<PrefabStorageType, GameObject>();
-        private GameObject zObj = null;
+        private GameObject spawnedObj = null;
 
         private void Awake()
         {
@@ -50,23 +50,23 @@ namespace DorteRia
 
         public T GetItem<T>(PrefabStorageType type, Vector3 position) where T : Component
         {
-            zObj = GetItem(type);
-            zObj.transform.position = position;
-            return zObj.GetComponent<T>();
+            spawnedObj = GetItem(type);
+            spawnedObj.transform.position = position;
+            return spawnedObj.GetComponent<T>();
         }
 
         public GameObject GetItem(PrefabStorageType type, Vector3 position)
         {
-            zObj = GetItem(type);
-            zObj.transform.position = position;
-            return zObj;
+            spawnedObj = GetItem(type);
+            spawnedObj.transform.position = position;
+            return spawnedObj;
         }
 
         public GameObject GetItem(PrefabStorageType type, Vector3 position, Quaternion rotation)
         {
-            zObj = GetItem(type, position);
-            zObj.transform.rotation = rotation;
-            return zObj;
+            spawnedObj = GetItem(type, position);
+            spawnedObj.transform.rotation = rotation;
+            return spawnedObj;
         }
     }
 }
