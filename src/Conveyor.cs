@@ -238,9 +238,9 @@ namespace DorteRia
             curCell.SetBase(newBase);
             curCell.SetLayered(newLayered);
 
-            // Despite the name, this is the vector from the next segment to this one, used as the
-            // start offset for a jump-in.
-            var OffsetPos = transform.position - nextConveyor.transform.position;
+            // The vector from the next segment to this one, used as the start offset for a
+            // jump-in.
+            var nextToThis = transform.position - nextConveyor.transform.position;
 
             if (newBase)
             {
@@ -252,7 +252,7 @@ namespace DorteRia
                 {
                     // Portal arrivals start half size at the offset and grow to full size while
                     // sliding to the centre.
-                    newBase.transform.localPosition = Utils.v3Zero + OffsetPos;
+                    newBase.transform.localPosition = Utils.v3Zero + nextToThis;
                     newBase.transform.localScale = Utils.v3One * 0.5f;
                     newBase.transform.DOScale(1f, duration);
                     newBase.transform.DOLocalMove(Utils.v3Zero, duration);
@@ -266,7 +266,7 @@ namespace DorteRia
                 }
                 else
                 {
-                    newLayered.transform.localPosition = Utils.v3Zero + OffsetPos;
+                    newLayered.transform.localPosition = Utils.v3Zero + nextToThis;
                     newLayered.transform.localScale = Utils.v3One * 0.5f;
                     newLayered.transform.DOScale(1f, duration);
                     newLayered.transform.DOLocalMove(Utils.v3Zero, duration);
