@@ -25,7 +25,7 @@ namespace DorteRia
         private Coroutine coroutineMainLoop;
         private Coroutine coroutineHintLoop;
 
-        private int ComboCount;
+        private int comboCount;
 
         // ================================================================================================
         // ================================================================================================
@@ -85,14 +85,14 @@ namespace DorteRia
         {
             // The combo resets only in TurnStart, so the sound index climbs with each break in a
             // turn and stays at 8 from the eighth on.
-            ComboCount++;
-            int value = Mathf.Min(8, ComboCount);
+            comboCount++;
+            int value = Mathf.Min(8, comboCount);
             SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_ingame_block_break_" + value);
         }
 
         public void TurnStart()
         {
-            ComboCount = 0;
+            comboCount = 0;
         }
 
         public void TurnEnd()
