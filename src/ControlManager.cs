@@ -272,7 +272,7 @@ namespace DorteRia
             cellB.isGravity = true;
         }
 
-        private IEnumerator AnimateSwap(Chip a, Chip b, Vector3 PosA, Vector3 PosB, bool isReturn)
+        private IEnumerator AnimateSwap(Chip a, Chip b, Vector3 posA, Vector3 posB, bool isReturn)
         {
             SoundManager.Instance.sfx.Play(isReturn ? "pt_sfx_ingame_block_miss" : "pt_sfx_ingame_block_move");
             if (a)
@@ -284,8 +284,8 @@ namespace DorteRia
                 b.curCell.isSwapping = true;
             }
 
-            Vector3 fromPos = isReturn ? PosB : PosA;
-            Vector3 toPos = isReturn ? PosA : PosB;
+            Vector3 fromPos = isReturn ? posB : posA;
+            Vector3 toPos = isReturn ? posA : posB;
 
             if (isReturn)
             {
