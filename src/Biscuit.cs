@@ -96,7 +96,7 @@ namespace DorteRia
             float duration = 0.5f;
             if (isHorizontal)
             {
-                transform.DOLocalRotate(new Vector3(0, 0, 0), duration, RotateMode.Fast);
+                transform.DOLocalRotate(Utils.v3Zero, duration, RotateMode.Fast);
                 yield return new WaitForSeconds(duration);
             }
             transform.DOScale(0.25f, 1);
