@@ -21,7 +21,7 @@ namespace DorteRia
 
         public void StartScene(SceneParamData param)
         {
-            SetLobbyCameraActive(true);
+            SetGameCameraActive(true);
 
             SetIngameBG();
 
@@ -33,7 +33,7 @@ namespace DorteRia
 
         public void EndScene()
         {
-            SetLobbyCameraActive(false);
+            SetGameCameraActive(false);
         }
 
         public void OnSceneReady(SceneParamData param_)
@@ -114,7 +114,7 @@ namespace DorteRia
             }
         }
 
-        private void SetLobbyCameraActive(bool isActive_)
+        private void SetGameCameraActive(bool isActive_)
         {
             Container.Instance.gameCamera.gameObject.SetActive(isActive_);
             Container.Instance.gameUI.SetActive(isActive_);
