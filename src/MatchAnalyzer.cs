@@ -68,7 +68,7 @@ namespace DorteRia
 			int countNegV = 0;	// 현재 cell 기준 세로 방향으로 아래에 있는 count 
 			int countNegH = 0;  // 현재 cell 기준 가로 방향으로 왼쪽에 있는 count
 
-			int crossComboPos = -1;
+			int boxCombinationPos = -1;
 
 			// Each run stops at the first cell that differs or the board edge, so these counts are
 			// contiguous.
@@ -118,7 +118,7 @@ namespace DorteRia
 				}
 				if (j == findBoxCellArray.Length)
 				{
-					crossComboPos = i;
+					boxCombinationPos = i;
 				}
 			}
 
@@ -165,7 +165,7 @@ namespace DorteRia
 
 			// A square counts as a bomb only when no line is found (1) or only a single line of
 			// three (3); longer lines or crosses win over the square.
-			bool isMatchBomb = crossComboPos > -1 && (comboCount == 1 || comboCount == 3);
+			bool isMatchBomb = boxCombinationPos > -1 && (comboCount == 1 || comboCount == 3);
 			if (isMatchBomb)
 			{
 				// make 4 box
@@ -176,7 +176,7 @@ namespace DorteRia
 				solution.originY = originY_;
 				solution.isBox = true;
 				solution.count = 4;
-				solution.boxCombinationPos = crossComboPos;
+				solution.boxCombinationPos = boxCombinationPos;
 			}
 			else if (comboCount >= 3)
 			{
