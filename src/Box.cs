@@ -4,7 +4,7 @@ namespace DorteRia
 {
     public class Box : Block  // 박스는 장기판에 올라갈 수 없음
     {
-        GameObject BoxBylevel;
+        GameObject boxByLevel;
 
         int curLevel;
 
@@ -29,12 +29,12 @@ namespace DorteRia
         {
             // The visual for each level is chosen by counting from EffBombWhiteChip, so level n
             // uses the effect n-1 places after it.
-            BoxBylevel = SpawnStringIngameEffect.GetSpawnedObject(IngameEffectType.EffBombWhiteChip + level - 1);
-            BoxBylevel.transform.SetParent(transform);
-            BoxBylevel.transform.localPosition = Utils.v3Zero;
-            BoxBylevel.transform.localScale = Utils.v3One;
+            boxByLevel = SpawnStringIngameEffect.GetSpawnedObject(IngameEffectType.EffBombWhiteChip + level - 1);
+            boxByLevel.transform.SetParent(transform);
+            boxByLevel.transform.localPosition = Utils.v3Zero;
+            boxByLevel.transform.localScale = Utils.v3One;
 
-            sprite = BoxBylevel.GetComponent<SpriteRenderer>();
+            sprite = boxByLevel.GetComponent<SpriteRenderer>();
             sprite.sortingOrder = Board.orderInLayerBasis;
         }
 
@@ -57,7 +57,7 @@ namespace DorteRia
                 SpawnStringIngameEffect.Despawn(goEffect.transform, 0.667f);
                 // The old level visual is despawned before a new one is made or the box is
                 // destroyed.
-                SpawnStringIngameEffect.Despawn(BoxBylevel.transform);
+                SpawnStringIngameEffect.Despawn(boxByLevel.transform);
 
                 if (curLevel > 0)
                 {

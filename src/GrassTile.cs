@@ -10,7 +10,7 @@ namespace DorteRia
         #region Inspector Variables
         #endregion
 
-        GameObject GrassTileBylevel;
+        GameObject grassTileByLevel;
 
         private int curLevel;
         #region Member Variables
@@ -32,13 +32,13 @@ namespace DorteRia
         /// </summary>
         public void MakeGrassTileByLevel(int level)
         {
-            GrassTileBylevel = SpawnStringIngameEffect.GetSpawnedObject((IngameEffectType)(14 + (level - 1)));
-            GrassTileBylevel.transform.SetParent(transform);
-            GrassTileBylevel.transform.localPosition = Utils.v3Zero;
-            GrassTileBylevel.transform.localScale = Utils.v3One;
+            grassTileByLevel = SpawnStringIngameEffect.GetSpawnedObject((IngameEffectType)(14 + (level - 1)));
+            grassTileByLevel.transform.SetParent(transform);
+            grassTileByLevel.transform.localPosition = Utils.v3Zero;
+            grassTileByLevel.transform.localScale = Utils.v3One;
             // Points sprite at the pooled visual so the sort order and later changes affect the
             // current level's art.
-            sprite = GrassTileBylevel.GetComponent<SpriteRenderer>();
+            sprite = grassTileByLevel.GetComponent<SpriteRenderer>();
             sprite.sortingOrder = Board.orderInLayerCarpet;
         }
 
@@ -57,7 +57,7 @@ namespace DorteRia
                 SpawnStringIngameEffect.Despawn(eff.transform, 0.667f);
                 // The old level's visual is returned to the pool before the lower level is spawned
                 // in its place.
-                SpawnStringIngameEffect.Despawn(GrassTileBylevel.transform);
+                SpawnStringIngameEffect.Despawn(grassTileByLevel.transform);
 
                 if (curLevel > 0)
                 {

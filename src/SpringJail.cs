@@ -10,7 +10,7 @@ namespace DorteRia
         #region Inspector Variables
         #endregion
 
-        GameObject SpringJailBylevel;
+        GameObject springJailByLevel;
 
         private int curLevel;
         #region Member Variables
@@ -28,11 +28,11 @@ namespace DorteRia
         public void MakeSpringJailByLevel(int level)
         {
             // Level 1 uses effect index 16, so level must be at least 1.
-            SpringJailBylevel = SpawnStringIngameEffect.GetSpawnedObject((IngameEffectType)(16 + (level -1)));
-            SpringJailBylevel.transform.SetParent(transform);
-            SpringJailBylevel.transform.localPosition = Utils.v3Zero;
-            SpringJailBylevel.transform.localScale = Utils.v3One;
-            sprite = SpringJailBylevel.GetComponent<SpriteRenderer>();
+            springJailByLevel = SpawnStringIngameEffect.GetSpawnedObject((IngameEffectType)(16 + (level -1)));
+            springJailByLevel.transform.SetParent(transform);
+            springJailByLevel.transform.localPosition = Utils.v3Zero;
+            springJailByLevel.transform.localScale = Utils.v3One;
+            sprite = springJailByLevel.GetComponent<SpriteRenderer>();
             sprite.sortingOrder = Board.orderInLayerLayered;
 
         }
@@ -50,7 +50,7 @@ namespace DorteRia
                 eff.transform.localScale = Utils.v3One;
 
                 SpawnStringIngameEffect.Despawn(eff.transform, 0.667f);
-                SpawnStringIngameEffect.Despawn(SpringJailBylevel.transform);
+                SpawnStringIngameEffect.Despawn(springJailByLevel.transform);
                 if (curLevel > 0)
                 {
                     MakeSpringJailByLevel(curLevel);
