@@ -31,7 +31,7 @@ namespace DorteRia
             lobbyCamera.gameObject.SetActive(false);
             // The letterbox shows only when height/width is at or above 0.568125; for example
             // 1080/1920 = 0.5625 hides it, and 1536/2048 = 0.75 shows it.
-            goLetterBox.SetActive(!IsDesiredRadio());
+            goLetterBox.SetActive(!IsDesiredRatio());
 
             // Start Container Sequnce
             StartCoroutine(LoadLoaderSceneCoroutine());
@@ -47,7 +47,7 @@ namespace DorteRia
             UnityEngine.SceneManagement.SceneManager.SetActiveScene(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Loader"));
         }
 
-        public bool IsDesiredRadio()
+        public bool IsDesiredRatio()
         {
             const float desiredRatio = 0.568125f;
             float validRatio = (float)Screen.height / (float)Screen.width;
