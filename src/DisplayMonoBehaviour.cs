@@ -44,7 +44,7 @@ namespace DorteRia
             base.gameObject.SetActive(false);
         }
 
-        public bool IsShowInHierachy()
+        public bool IsShowInHierarchy()
         {
             if (base.gameObject == null)
             {
