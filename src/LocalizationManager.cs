@@ -11,14 +11,14 @@ namespace DorteRia
             int nLangIndex = PlayerPrefs.GetInt(PlayerPrefsManager.LOCAL_LANG, -999);
             if (PlayerPrefs.GetInt(PlayerPrefsManager.LOCAL_LANG, -999) == -999)
             {
-                SetCurrentLanuage(Application.systemLanguage);
+                SetCurrentLanguage(Application.systemLanguage);
                 return;
             }
 
             _systemLanguage = (SystemLanguage)nLangIndex;
         }
 
-        public void SetCurrentLanuage(SystemLanguage language_)
+        public void SetCurrentLanguage(SystemLanguage language_)
         {
             _systemLanguage = language_;
             PlayerPrefs.SetInt(PlayerPrefsManager.LOCAL_LANG, (int)language_);
@@ -31,7 +31,7 @@ namespace DorteRia
                 int nLangIndex = PlayerPrefs.GetInt(PlayerPrefsManager.LOCAL_LANG, -999);
                 if (nLangIndex == -999)
                 {
-                    SetCurrentLanuage(SystemLanguage.English);
+                    SetCurrentLanguage(SystemLanguage.English);
                     return _systemLanguage;
                 }
                 else
