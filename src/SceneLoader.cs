@@ -7,7 +7,7 @@ namespace DorteRia
     public class SceneLoader
     {
         public const string CONTAINER = "Container";
-        public const string CONATINER_PATH = "Assets/DorteRiaProject/Scenes/Container.unity";
+        public const string CONTAINER_PATH = "Assets/DorteRiaProject/Scenes/Container.unity";
 
         private int _nLoadIndex = 0;
 
