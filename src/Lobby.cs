@@ -209,11 +209,11 @@ namespace DorteRia
 			trailerHandler.OnSelectFurniture(furId, typeId);
 		}
 
-		public void OnCancleFurniture()
+		public void OnCancelFurniture()
 		{
 			//프리뷰상태 취소.
 			LobbyUIManager.Instance.PlayEffectVisitFromLoader();
-			trailerHandler.OnCancleIcon();
+			trailerHandler.OnCancelIcon();
 		}
 
 		public void OnConfirmFurniture(int currentID_)

@@ -49,7 +49,7 @@ namespace DorteRia
 			currentTrailer.ShowTempFurniture(furnitureID_, typeID_);
 		}
 
-        public void OnCancleIcon()
+        public void OnCancelIcon()
         {
             currentTrailer.CancelSelect();
         }

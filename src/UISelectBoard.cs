@@ -218,7 +218,7 @@ namespace DorteRia
 
 			SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_common_button");
 			SingletonForGameObject<LobbyUIManager>.Instance.SetTweenVisible(false, this);
-			SingletonForGameObject<Lobby>.Instance.OnCancleFurniture();
+			SingletonForGameObject<Lobby>.Instance.OnCancelFurniture();
 			_currentType = 0;
 		}
 	}
