@@ -105,11 +105,11 @@ namespace DorteRia
 			else if(euser.hasPassedEnd == false)
 			{
 				int totalFurnitureNum = DataManager.Instance.GetSpecData().furnitureSpecData.GetEpisodeFurniture(_bsUser.lobbyEpisode).totalFurnitureNum;
-				int openedPuritureNum = euser.GetOpenedFurnitureNum();
+				int openedFurnitureNum = euser.GetOpenedFurnitureNum();
 
 				// All furniture is owned but the end script is unseen, so it plays now instead of
 				// the visit effect.
-				if (totalFurnitureNum == openedPuritureNum)
+				if (totalFurnitureNum == openedFurnitureNum)
 				{
 					ScriptManager.Instance.PlayScript(E_ScriptType.EPI_END, _bsUser.lobbyEpisode, 0);
 					trailerHandler.SetIconVisible(false);
@@ -221,8 +221,8 @@ namespace DorteRia
 			// The price comes from the current episode's spec and is taken before the buy script
 			// plays.
 			int episodeId = _bsUser.lobbyEpisode;
-			int price_ = DataManager.Instance.GetSpecData().furnitureSpecData.GetEpisodeFurniture(episodeId).GetFurniturePrice(currentID_);
-			_bsUser.UpdateForBuyFurniture(price_);
+			int price = DataManager.Instance.GetSpecData().furnitureSpecData.GetEpisodeFurniture(episodeId).GetFurniturePrice(currentID_);
+			_bsUser.UpdateForBuyFurniture(price);
 			trailerHandler.OnConfirmIcon();
 			ScriptManager.Instance.PlayScript(E_ScriptType.BUY_FURNITURE, _bsUser.lobbyEpisode, currentID_);
 			// The icon stays hidden until the BUY_FURNITURE script ends and OnFinishScript shows
