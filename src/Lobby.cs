@@ -177,7 +177,7 @@ namespace DorteRia
         }
 
 		//Temp Function. 로컬에서 레벨 설정해주는 임시 코드.
-		public void GameStart2(int value)
+		public void GameStartAtLevel(int value)
 		{
 			DataManager.Instance.LoadLevelData(value, OnLoadLevelData);
 		}

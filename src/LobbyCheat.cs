@@ -21,7 +21,7 @@ namespace DorteRia
     {
       button.onClick.AddListener(onBtnClick);
       inputLevel.onEndEdit.AddListener(onEditLevel);
-	  inputLevel2.onEndEdit.AddListener(onEditLevel2);
+	  inputLevel2.onEndEdit.AddListener(onEditStartLevel);
 	  
 	  
 		button.gameObject.SetActive(false);
@@ -56,12 +56,12 @@ namespace DorteRia
 	  /// Starts a level directly with the typed number, falling back to the current gid on bad
 	  /// input.
 	  /// </summary>
-	  private void onEditLevel2(string content)
+	  private void onEditStartLevel(string content)
 	  {
 		  int level = SingletonForGameObject<DataManager>.Instance.GetUserData().basicUserData.gid;
 		  int parsed;
 		  if(int.TryParse(content, out parsed)) level = parsed;
-		  SingletonForGameObject<Lobby>.Instance.GameStart2(level);
+		  SingletonForGameObject<Lobby>.Instance.GameStartAtLevel(level);
 	  }
   } 
 }
