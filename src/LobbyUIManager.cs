@@ -205,7 +205,6 @@ namespace DorteRia
 					isUseY = false;
 					break;
 			}
-			var duration = duration_;
 
 			Vector3 vEnd;
 			DG.Tweening.Ease easeType;
@@ -229,14 +228,14 @@ namespace DorteRia
 
 			if (isUseY)
 			{
-				targetObj_.targetTransform.DOLocalMoveY(vEnd.y, duration)
+				targetObj_.targetTransform.DOLocalMoveY(vEnd.y, duration_)
 						.SetDelay(delay_)
 						.SetEase(easeType)
 						.OnComplete(targetObj_.OnSlideComplete);
 			}
 			else
 			{
-				targetObj_.targetTransform.DOLocalMoveX(vEnd.x, duration)
+				targetObj_.targetTransform.DOLocalMoveX(vEnd.x, duration_)
 						.SetDelay(delay_)
 						.SetEase(easeType)
 						.OnComplete(targetObj_.OnSlideComplete);
@@ -246,9 +245,9 @@ namespace DorteRia
 		/// <summary>
 		/// Toggles interactable on the whole lobby UI canvas group, not just this manager's panels.
 		/// </summary>
-		public void SetInputActive(bool hasEnalbed_)
+		public void SetInputActive(bool hasEnabled_)
 		{
-			SingletonForGameObject<Container>.Instance.lobbyUI.GetComponent<CanvasGroup>().interactable = hasEnalbed_;
+			SingletonForGameObject<Container>.Instance.lobbyUI.GetComponent<CanvasGroup>().interactable = hasEnabled_;
 		}
 	}
 }
