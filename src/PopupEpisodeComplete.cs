@@ -7,7 +7,7 @@ namespace DorteRia
 {
 	public class PopupEpisodeComplete : AbstractPopup
 	{
-		public GameObject flimAni;
+		public GameObject filmAni;
 		public GameObject trophyAni;
 		public GameObject textAni;
 		public GameObject characterAni;
@@ -19,7 +19,7 @@ namespace DorteRia
 		{
 			// Only the film animation's end closes the popup, through OnAnimationComplete. The
 			// other animations only play.
-			AnimationPlayer.PlayMecanim(this.flimAni.gameObject.GetComponent<Animator>(), "film_ani", this.OnAnimationComplete);
+			AnimationPlayer.PlayMecanim(this.filmAni.gameObject.GetComponent<Animator>(), "film_ani", this.OnAnimationComplete);
 			AnimationPlayer.PlayMecanim(this.trophyAni.gameObject.GetComponent<Animator>(), "trophy");
 			AnimationPlayer.PlayMecanim(this.textAni.gameObject.GetComponent<Animator>(), "crankup_ani");
 			AnimationPlayer.PlayMecanim(this.characterAni.gameObject.GetComponent<Animator>(), "character_ani");
