@@ -73,7 +73,7 @@ namespace DorteRia
 
 		public void SetAsLastSibling<POPUP_TYPE>() where POPUP_TYPE : POPUP_TYPE_BASE, new()
 		{
-			POPUP_TYPE_BASE popup = (POPUP_TYPE_BASE)Get<POPUP_TYPE>();
+			POPUP_TYPE_BASE popup = Get<POPUP_TYPE>();
 
 			if (popup != null)
 			{
@@ -153,7 +153,7 @@ namespace DorteRia
 					// line throws.
 					var obj = ResourceManager.Instance.Get(strClass);
 
-					var z = obj.transform.localPosition;
+					var position = obj.transform.localPosition;
 
 					obj = Instantiate<GameObject>(obj);
 					// GetComponent by string requires the prefab's component class to have exactly
@@ -165,9 +165,9 @@ namespace DorteRia
 
 					// The prefab's x and y are kept and z is reset to 0 under this manager's
 					// transform.
-					z.z = 0;
+					position.z = 0;
 
-					obj.transform.localPosition = z;
+					obj.transform.localPosition = position;
 					obj.transform.localScale = Vector3.one;
 
 					dicPopups.Add(strClass, popup);
