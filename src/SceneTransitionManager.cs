@@ -238,9 +238,9 @@ namespace DorteRia
 
         private void SwitchActiveScene()
         {
-            GameObject tempG = GetCurrentSceneComponent();
-            tempG.GetComponent(GetName(this.currentSceneType)).SendMessage("EndScene");
-            tempG.SetActive(false);
+            GameObject sceneRoot = GetCurrentSceneComponent();
+            sceneRoot.GetComponent(GetName(this.currentSceneType)).SendMessage("EndScene");
+            sceneRoot.SetActive(false);
 
             // Unloading starts asynchronously while the next scene is activated at once.
             if (this._afterRemoveHolder)
@@ -256,16 +256,16 @@ namespace DorteRia
             this.currentScene = SceneManager.GetSceneByName(newSceneName);
             this.currentSceneType = this._typeHolder;
 
-            tempG = GetCurrentSceneComponent();
-            tempG.SetActive(true);
-            tempG.GetComponent(newSceneName).SendMessage("StartScene", this._paramHolder);
+            sceneRoot = GetCurrentSceneComponent();
+            sceneRoot.SetActive(true);
+            sceneRoot.GetComponent(newSceneName).SendMessage("StartScene", this._paramHolder);
         }
 
         private void SwitchEpisode()
         {
-            GameObject tempG = GetCurrentSceneComponent();
+            GameObject sceneRoot = GetCurrentSceneComponent();
             // Uses the target type's name, which for lobby to lobby equals the current scene.
-            tempG.GetComponent(GetName(this._typeHolder)).SendMessage("StartNewEpisode");
+            sceneRoot.GetComponent(GetName(this._typeHolder)).SendMessage("StartNewEpisode");
         }
 
         private void SetTransitionType(SceneType fromType_, SceneType toType_)
@@ -319,9 +319,9 @@ namespace DorteRia
 
             // Assumes the scene's first root object holds its controller; it is cached after the
             // first lookup.
-            GameObject tempG = this.currentScene.GetRootGameObjects()[0];
-            sceneComponentsDic[(int)this.currentSceneType] = tempG;
-            return tempG;
+            GameObject sceneRoot = this.currentScene.GetRootGameObjects()[0];
+            sceneComponentsDic[(int)this.currentSceneType] = sceneRoot;
+            return sceneRoot;
         }
 
         string GetName(SceneType type_)
