@@ -58,7 +58,7 @@ namespace DorteRia
         /// <summary>
         /// 사운드 재생.
         /// </summary>
-        public virtual void Play(string strIndex_)
+        public virtual void Play(string strKey_)
         {
            
         }
