@@ -31,7 +31,7 @@ namespace DorteRia
         {
             SetAudioSource(true, 1.0f);
 
-            _strSoundPath = "Assets/DorteRiaProject/WorkAssets/Resource/Sound/BGM";
+            _strSoundPath = SoundManager.BGM_PATH;
 
             SetResourceList();
         }

@@ -36,7 +36,7 @@ namespace DorteRia
         {
             SetAudioSource(false, 1f);
 
-            _strSoundPath = "Assets/DorteRiaProject/WorkAssets/Resource/Sound/SFX";
+            _strSoundPath = SoundManager.SFX_PATH;
             _dicLoop = new Dictionary<string, Coroutine>();
 
             SetResourceList();
