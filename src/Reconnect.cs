@@ -12,7 +12,7 @@ namespace DorteRia
         IEnumerator Start()
         {
             yield return null;
-            UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("Container", UnityEngine.SceneManagement.LoadSceneMode.Single);
+            UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(SceneLoader.CONTAINER, UnityEngine.SceneManagement.LoadSceneMode.Single);
         }
     }
 }
