@@ -32,7 +32,7 @@ namespace DorteRia
             // Both ratios are width divided by height. The reference ratio is 1280/720, about
             // 1.778.
             float nRatio = Convert.ToSingle(Screen.width) / Convert.ToSingle(Screen.height);
-            float nDefaultRatio = Convert.ToSingle(1280f) / Convert.ToSingle(720f);
+            float nDefaultRatio = 1280f / 720f;
 
             // Screens narrower than 16:9 get a larger orthographic size to keep 1280 width. For
             // example, at 1440x1080 the size is 360*(1080/720)*(1280/1440) = 480.
