@@ -47,8 +47,8 @@ namespace DorteRia
                 float nRatioHeight = nNewHeight / nOldHeight;
                 float nRatioWidth = nOldWidth / nNewWidth;
 
-                float nRatio3 = ((720f / 2) * (nRatioHeight * nRatioWidth));
-                mainCam.orthographicSize = nRatio3 * resizeValue;
+                float nNewSize = ((720f / 2) * (nRatioHeight * nRatioWidth));
+                mainCam.orthographicSize = nNewSize * resizeValue;
             } else
             {
                 float nNewSize = ((720f / 2) / PIXELS_TO_UNITS);
