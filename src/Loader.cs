@@ -58,7 +58,7 @@ namespace DorteRia
             GameConfig.appStartTime = System.DateTime.Now;
         }
 
-        public void OnScene(Scene Scene, Scene aMode)
+        public void OnScene(Scene previous_, Scene next_)
         {
             SceneManager.activeSceneChanged -= OnScene;
 
