@@ -63,8 +63,8 @@ namespace DorteRia
 		//------------------------------------------------
 		//	Particle
 		//------------------------------------------------
-		GameObject _effectForPaintype;
-		GameObject _effectforNormaltype;
+		GameObject _effectForPaintType;
+		GameObject _effectForNormalType;
 		GameObject _currentParticle;
 
 		//============================
@@ -564,19 +564,19 @@ namespace DorteRia
 			{
 				AnimationPlayer.PlayMecanim(_currentFurniture.GetComponent<Animator>(), "FT_APPEAR");
 
-				if (_effectforNormaltype == null)
+				if (_effectForNormalType == null)
 				{
-					_effectforNormaltype = Instantiate(SingletonForGameObject<ResourceManager>.Instance.Get("eff_furniture_select2"), Utils.v3Zero, Utils.defaultRotation);
+					_effectForNormalType = Instantiate(SingletonForGameObject<ResourceManager>.Instance.Get("eff_furniture_select2"), Utils.v3Zero, Utils.defaultRotation);
 				}
-				_currentParticle = _effectforNormaltype;
+				_currentParticle = _effectForNormalType;
 			}
 			else
 			{
-				if (_effectForPaintype == null)
+				if (_effectForPaintType == null)
 				{
-					_effectForPaintype = Instantiate(SingletonForGameObject<ResourceManager>.Instance.Get("eff_furniture_select"), Utils.v3Zero, Utils.defaultRotation);
+					_effectForPaintType = Instantiate(SingletonForGameObject<ResourceManager>.Instance.Get("eff_furniture_select"), Utils.v3Zero, Utils.defaultRotation);
 				}
-				_currentParticle = _effectForPaintype;
+				_currentParticle = _effectForPaintType;
 			}
 			// The effect is reparented to the slot of the confirmed furniture each time; only one
 			// instance per effect kind is created.
