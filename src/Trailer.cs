@@ -420,7 +420,7 @@ namespace DorteRia
 			_nCurrentType = typeID_;
 			_nCurrentFurnitureID = furnitureID_;
 
-			string nKey = Utility.UseStringBuilder("{0}_{1}", _currentEpisodeID, furnitureID_);
+			string strKey = Utility.UseStringBuilder("{0}_{1}", _currentEpisodeID, furnitureID_);
 
 			//----- 가구 선택 모드 진입
 			if (!_isSelectMode)
@@ -430,20 +430,20 @@ namespace DorteRia
 				parent.gameObject.SetActive(true);
 
 				Vector3 target;
-				if (!_furnitureDic.ContainsKey(nKey))
+				if (!_furnitureDic.ContainsKey(strKey))
 				{
 					GameObject original = SingletonForGameObject<ResourceManager>.Instance.Get("Furniture_" + _currentEpisodeID + "_" + furnitureID_);
 					target = original.transform.localPosition;
 
 					_currentFurniture = Instantiate(original);
-					_furnitureDic[nKey] = _currentFurniture;
-					_targetVectorDic[nKey] = target;
+					_furnitureDic[strKey] = _currentFurniture;
+					_targetVectorDic[strKey] = target;
 				}
 				else
 				{
-					_currentFurniture = _furnitureDic[nKey];
+					_currentFurniture = _furnitureDic[strKey];
 					_currentFurniture.SetActive(true);
-					target = _targetVectorDic[nKey];
+					target = _targetVectorDic[strKey];
 				}
 				_currentFurniture.transform.SetParent(parent.transform);
 				_currentFurniture.transform.localPosition = target;
@@ -474,13 +474,13 @@ namespace DorteRia
 		/// </summary>
 		void SetType(int id)
 		{
-			string nName = string.Empty;
+			string strName = string.Empty;
 			switch (id)
 			{
-				case 1: nName = "A"; break;
-				case 2: nName = "B"; break;
-				case 3: nName = "C"; break;
-				default: nName = string.Empty; break;
+				case 1: strName = "A"; break;
+				case 2: strName = "B"; break;
+				case 3: strName = "C"; break;
+				default: strName = string.Empty; break;
 			}
 
 			// Only child 0 is checked; when it is named ICON_CHECKER, the first child of every
@@ -498,7 +498,7 @@ namespace DorteRia
 				{
 					if (hasChecker) { child.transform.GetChild(0).gameObject.SetActive(false); }
 
-					if (nName.Equals(child.name))
+					if (strName.Equals(child.name))
 					{
 						child.gameObject.SetActive(true);
 					}
@@ -590,11 +590,11 @@ namespace DorteRia
 			SingletonForGameObject<SoundManager>.Instance.sfx.Play("pt_sfx_episode_insert_furni_success");
 
 			//----- 저장할 필요가 없으므로, 제거합니다.
-			string nKey = Utility.UseStringBuilder("{0}_{1}", _currentEpisodeID, _nCurrentFurnitureID);
+			string strKey = Utility.UseStringBuilder("{0}_{1}", _currentEpisodeID, _nCurrentFurnitureID);
 			// Dropping the key keeps the confirmed instance in the scene as owned furniture, so a
 			// later preview of the same id makes a fresh clone instead of reusing it.
-			_furnitureDic.Remove(nKey);
-			_targetVectorDic.Remove(nKey);
+			_furnitureDic.Remove(strKey);
+			_targetVectorDic.Remove(strKey);
 			_currentFurniture = null;
 
 			_nCurrentFurnitureID = 0;
