@@ -30,11 +30,11 @@ namespace DorteRia
 
             if (!this._thumbnailDic.ContainsKey(_key))
             {
-                GameObject _ori = SingletonForGameObject<ResourceManager>.Instance.Get("Furniture_" + episodeID_ + "_" + furnitureID_);
+                GameObject _original = SingletonForGameObject<ResourceManager>.Instance.Get("Furniture_" + episodeID_ + "_" + furnitureID_);
 
                 if (!_transformDic.ContainsKey(_transformKey))
                 {
-                    _transform = _ori.GetComponent<RectTransform>();
+                    _transform = _original.GetComponent<RectTransform>();
                     _transformDic[_transformKey] = _transform;
                 }
                 else
@@ -42,7 +42,7 @@ namespace DorteRia
 
                 // The cached transform is the prefab's, not the copy's, so the offset below is
                 // measured from the prefab's position.
-                _furniture = GameObject.Instantiate<GameObject>(_ori, _ori.transform.position, Utils.defaultRotation);
+                _furniture = GameObject.Instantiate<GameObject>(_original, _original.transform.position, Utils.defaultRotation);
 
                 this._thumbnailDic[_key] = _furniture;
             }
