@@ -161,10 +161,10 @@ namespace DorteRia
 			}
 		}
 
-		public void SetGuideScript(string txt1_, bool isAutoHide_)
+		public void SetGuideScript(string message_, bool isAutoHide_)
 		{
 			guideAutoHide = isAutoHide_;
-			guideTxt.text = txt1_;
+			guideTxt.text = message_;
 		}
 
 		public void ShowPlayGuide(bool isShow_, bool hasAni_ = true)
