@@ -27,11 +27,11 @@ namespace DorteRia
             selectBack.SetActive(isSelected_);
         }
 
-        public void SetGrayScale(bool _isGray)
+        public void SetGrayScale(bool isGray_)
         {
             var color = gameObject.GetComponent<Image>().color;
             // Gray mode makes the image fully transparent rather than gray.
-            color.a = _isGray ? 0 : 1;
+            color.a = isGray_ ? 0 : 1;
             gameObject.GetComponent<Image>().color = color;
         }
 
