@@ -405,7 +405,7 @@ namespace DorteRia
             var juicedText = title.GetComponent<JuicedText>();
             // The wait covers the per-character reveal. For example, 10 characters with a 0.05 gap
             // and a 0.2 duration give 9*0.05+0.2+0.5 = 1.15 s.
-            var delayTime = (title.GetComponent<LocalizationText>().text.Length - 1)* juicedText.delayBtweenChar + juicedText.durationperChar + 0.5f;
+            var delayTime = (title.GetComponent<LocalizationText>().text.Length - 1)* juicedText.delayBetweenChar + juicedText.durationPerChar + 0.5f;
 
             color = title.GetComponent<LocalizationText>().color;
             color.a = 1;

@@ -6,15 +6,15 @@ namespace DorteRia
 {
     /// <summary>
     /// Reveals the Text on the same object one character at a time, each time it is enabled or
-    /// its text is set. The whole text shows after (length - 1) * delayBtweenChar +
-    /// durationperChar seconds, the wait CoverManager.AppearEpisodeTitle allows for.
+    /// its text is set. The whole text shows after (length - 1) * delayBetweenChar +
+    /// durationPerChar seconds, the wait CoverManager.AppearEpisodeTitle allows for.
     /// </summary>
     public class JuicedText : MonoBehaviour
     {
         // Time between the starts of two characters.
-        public float delayBtweenChar = 0.05f;
+        public float delayBetweenChar = 0.05f;
         // Time one character takes to appear.
-        public float durationperChar = 0.2f;
+        public float durationPerChar = 0.2f;
 
         private Text _text;
         private string _fullText;
@@ -58,13 +58,13 @@ namespace DorteRia
             if (_fullText.Length == 0)
                 yield break;
 
-            yield return YieldInstructionCache.WaitForSeconds(durationperChar);
+            yield return YieldInstructionCache.WaitForSeconds(durationPerChar);
 
             for (int i = 1; i <= _fullText.Length; ++i)
             {
                 SetShownText(_fullText.Substring(0, i));
                 if (i < _fullText.Length)
-                    yield return YieldInstructionCache.WaitForSeconds(delayBtweenChar);
+                    yield return YieldInstructionCache.WaitForSeconds(delayBetweenChar);
             }
         }
 
