@@ -237,7 +237,7 @@ namespace DorteRia
 
 			// This overload stores only the one-button callback. Passing a CANCEL_ type here
 			// leaves both side buttons without callbacks.
-			SetPopupTwoButtonText(eButtonType_);
+			SetPopupButtonText(eButtonType_);
 
 			return this;
 		}
@@ -256,7 +256,7 @@ namespace DorteRia
 
 			// This overload stores only the left and right callbacks, so OK or RETRY would show a
 			// button that has no callback.
-			SetPopupTwoButtonText(eButtonType_);
+			SetPopupButtonText(eButtonType_);
 
 			return this;
 		}
@@ -424,7 +424,7 @@ namespace DorteRia
 		/// The string table rows used are 1 for OK, 2 for cancel and 3 for retry. NONE leaves every
 		/// label unchanged.
 		/// </summary>
-		void SetPopupTwoButtonText(E_Button eButtonType_)
+		void SetPopupButtonText(E_Button eButtonType_)
 		{
 			switch (eButtonType_)
 			{
