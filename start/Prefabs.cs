@@ -255,7 +255,7 @@ namespace DorteRiaStart
             if (script == typeof(PopupEpisodeComplete))
             {
                 var p = go.GetComponent<PopupEpisodeComplete>();
-                p.filmAni = Kit.Go("flimAni", go.transform, typeof(Animator));
+                p.filmAni = Kit.Go("filmAni", go.transform, typeof(Animator));
                 p.trophyAni = Kit.Go("trophyAni", go.transform, typeof(Animator));
                 p.textAni = Kit.Go("textAni", go.transform, typeof(Animator));
                 p.characterAni = Kit.Go("characterAni", go.transform, typeof(Animator));
