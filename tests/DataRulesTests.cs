@@ -35,7 +35,7 @@ namespace DorteRiaTests
         {
             Load();
             TableManager t = TableManager.Instance;
-            Assert.Equal(10, t.GetconfigRow(3).value);
+            Assert.Equal(10, t.GetconfigRow(Table_configRow.MAX_LEVEL).value);
             Table_furnitureRow paint = t.GetfurnitureRow(202);
             Assert.Equal((2, 2, 150f), (paint.episode, paint.type, paint.price));
             Assert.Equal("A New Home", t.GetscriptRow(10000).script_en);
